@@ -1,0 +1,12 @@
+using Melvato.Net;
+
+namespace Melvato.LordaFen.Functional.AgentController.Behaviour
+{
+    public class PowerOnBehaviour : AbstractBehaviour
+    {
+        public override void Initialize(ref AgentRequest request)
+        {
+            request.OrderCode = 1002;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+namespace Melvato.BzProduct.Common {
+    /// <summary>
+    /// プロダクト情報クラスを定義します。（Adobe Acrobat）
+    /// </summary>
+    public class BzMPDicAdobeAcrobatInfo {
+
+        /// <summary>
+        /// Field-name keys for one version entry, made of major, minor, build and revision parts.
+        /// </summary>
+        public const string CODE = "Code";
+        public const string MAJOR = "Major";
+        public const string MINOR = "Minor";
+        public const string BUILD = "Build";
+        public const string REVISION = "Revision";
+        public const string VALID = "Valid";
+
+        /// <summary>
+        /// プロダクト情報クラスのコンストラクタ
+        /// </summary>
+        public BzMPDicAdobeAcrobatInfo() { }
+
+        /// <summary>
+        /// プロダクト情報クラスのコンストラクタ
+        /// </summary>
+        /// <param name="code">識別コード</param>
+        /// <param name="major">メジャーバージョン</param>
+        /// <param name="minor">マイナーバージョン</param>
+        /// <param name="build">ビルドバージョン</param>
+        /// <param name="revision">リビジョンバージョン</param>
+        /// <param name="valid">有効/無効</param>
+        public BzMPDicAdobeAcrobatInfo(int code, string major, string minor, string build, string revision, bool valid) {
+            // The version parts are kept as strings, not numbers.
+            Code = code;
+            Major = major;
+            Minor = minor;
+            Build = build;
+            Revision = revision;
+            Valid = valid;
+        }
+
+        #region プロパティ
+        /// <summary>
+        /// 識別コードを表す整数を取得または設定する
+        /// </summary>
+        public int Code { get; set; }
+
+        /// <summary>
+        /// メジャーバージョンを表す文字列を取得または設定する
+        /// </summary>
+        public string Major { get; set; }
+
+        /// <summary>
+        /// マイナーバージョンを表す文字列を取得または設定する
+        /// </summary>
+        public string Minor { get; set; }
+
+        /// <summary>
+        /// ビルドバージョンを表す文字列を取得または設定する
+        /// </summary>
+        public string Build { get; set; }
+
+        /// <summary>
+        /// リビジョンバージョンを表す文字列を取得または設定する
+        /// </summary>
+        public string Revision { get; set; }
+
+        /// <summary>
+        /// 有効/無効を表すBooleanを取得または設定する
+        /// </summary>
+        public bool Valid { get; set; }
+        #endregion
+    }
+}

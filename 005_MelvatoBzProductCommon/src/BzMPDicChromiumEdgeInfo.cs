@@ -1,0 +1,62 @@
+namespace Melvato.BzProduct.Common {
+    /// <summary>
+    /// プロダクト情報クラスを定義します。（Chromium Edge）
+    /// </summary>
+    public class BzMPDicChromiumEdgeInfo {
+
+        /// <summary>
+        /// Field-name keys; there are none for Major, Minor, Build or Revision.
+        /// </summary>
+        public const string CODE = "Code";
+        public const string VERSION = "Version";
+        public const string FOLLOWNEWVERSION = "FollowNewVersion";
+        public const string VALID = "Valid";
+
+        /// <summary>
+        /// プロダクト情報クラスのコンストラクタ
+        /// </summary>
+        public BzMPDicChromiumEdgeInfo() { }
+
+        /// <summary>
+        /// プロダクト情報クラスのコンストラクタ
+        /// </summary>
+        /// <param name="code">識別コード</param>
+        /// <param name="version">バージョン</param>
+        /// <param name="followNewVersion">最新バージョン追従</param>
+        /// <param name="valid">有効/無効</param>
+        public BzMPDicChromiumEdgeInfo(int code, string version, bool followNewVersion, bool valid) {
+            // The constructor does not set the version parts, so they stay null.
+            Code = code;
+            Version = version;
+            FollowNewVersion = followNewVersion;
+            Valid = valid;
+        }
+
+        #region プロパティ
+        /// <summary>
+        /// 識別コードを表す整数を取得または設定する
+        /// </summary>
+        public int Code { get; set; }
+
+        /// <summary>
+        /// The version is held whole, apart from the separate part properties.
+        /// </summary>
+        public string Version { get; set; }
+
+        public bool FollowNewVersion { get; set; }
+
+        /// <summary>
+        /// 有効/無効を表すBooleanを取得または設定する
+        /// </summary>
+        public bool Valid { get; set; }
+
+        /// <summary>
+        /// These parts have no key constant and are set only by callers.
+        /// </summary>
+        public string Major { get; set; }
+        public string Minor { get; set; }
+        public string Build { get; set; }
+        public string Revision { get; set; }
+        #endregion
+    }
+}

@@ -1,0 +1,40 @@
+using Melvato.BzProduct.Common;
+
+namespace Melvato.BzProduct.Functional.ServerInterface.ManagePolicy
+{
+    /// <summary>
+    /// 共通ポリシー情報取得プロパティアイテムデータクラス
+    /// </summary>
+    public class CommonPolicyResponse
+    {
+        /// <summary>
+        /// string値 Value1
+        /// </summary>
+        public string Value1 { get; set; }
+
+        /// <summary>
+        /// string値 Value2
+        /// </summary>
+        public string Value2 { get; set; }
+
+        /// <summary>
+        /// string値 Value3
+        /// </summary>
+        public string Value3 { get; set; }
+
+        /// <summary>
+        /// string値 Value4
+        /// </summary>
+        public string Value4 { get; set; }
+
+        /// <summary>
+        /// string値 Value5
+        /// </summary>
+        public string Value5 { get; set; }
+
+        /// <summary>
+        /// long値 LongValue
+        /// </summary>
+        public string LongValue { get; set; }
+    }
+}
