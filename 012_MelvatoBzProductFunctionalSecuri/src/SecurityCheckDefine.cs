@@ -1,5 +1,4 @@
 using Melvato.BzProduct.Functional.SecurityCheck;
-using Melvato.BzProduct.Functional.SecurityData.Xml;
 using Melvato.Common;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck

@@ -4,6 +4,8 @@ using System.Reflection;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck.Common
 {
+    using Util = global::Melvato.Util;
+
     /// <summary>
     /// BzSec環境を取り扱うモジュールです。
     /// </summary>

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using Melvato.Common;
 using Melvato.BzProduct.Common;
 using System.Reflection;
-using Melvato.BzProduct.Project.SortieMP;
 using Melvato.Util;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck.Common

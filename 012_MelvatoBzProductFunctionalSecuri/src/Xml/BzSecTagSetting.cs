@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using Melvato.BzProduct.Functional.SecurityCheck;
-using Melvato.BzProduct.Functional.SecurityData.Xml;
 using Melvato.Common;
 using Melvato.Util;
 
