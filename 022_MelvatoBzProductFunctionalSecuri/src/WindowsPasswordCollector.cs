@@ -14,6 +14,8 @@ using Melvato.BzProduct.Common;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck.Paswd
 {
+    using Util = global::Melvato.Util;
+
     /// <summary>
     /// Reports whether the logon account has a password: 0 no password, 1 password set, 2 the value
     /// produced by the old method's logon test when no password is detected. A cached earlier

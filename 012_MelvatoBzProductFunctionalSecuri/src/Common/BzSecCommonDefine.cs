@@ -319,7 +319,12 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
             /// <summary>
             /// NotFound
             /// </summary>
-            NotFound = 100
+            NotFound = 100,
+            WARN = Warning,
+            /// <summary>
+            /// 診断できなかった(エラー)
+            /// </summary>
+            NOCHECK = Ex
         }
 
         /// <summary>
@@ -379,7 +384,25 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
             /// <summary>
             /// ファイル更新日時
             /// </summary>
-            UD
+            UD,
+            /// <summary>
+            /// 外部プログラム連携(Renkei.xml の取り込み結果)
+            /// </summary>
+            EXTERNAL_PROGRAM_RENKEI,
+            AntiVirus = AV,
+            Password = PW,
+            /// <summary>
+            /// Windows パスワード(SEC-6175)の結果を持つカテゴリ
+            /// </summary>
+            Other = PW,
+            Software = SW,
+            Encryption = EN,
+            WEBBROWSER = WB,
+            mailer = ML,
+            Elearning = EL,
+            eLearning = EL,
+            e_learning = EL,
+            UniversalDiagnosis = UD
         }
 
     }
