@@ -138,7 +138,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting
 					"Google Chrome バージョン取得: HKEY={0}, KeyName={1}, RegName={2}, 64BitFlag={3}",
 					(RegistryUtil.Hkey)param[0], (string)param[1], (string)param[2], (bool)param[3]);
 
-				if (RegistryUtil.GetRegString((RegistryUtil.Hkey)param[0], (string)param[1], (string)param[2], ref getChromeVersion, (bool)param[3]))
+				if (RegistryUtil.GetRegString((RegistryUtil.Hkey)param[0], (string)param[1], (string)param[2], out getChromeVersion, (bool)param[3]))
 				{
 					break;
 				}

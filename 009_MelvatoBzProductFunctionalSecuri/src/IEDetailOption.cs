@@ -11,6 +11,8 @@ using Melvato.BzProduct.Functional.SecurityCheck.Xml.Inventry;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting
 {
+    using Util = global::Melvato.Util;
+
     /// <summary>
     /// Internet Explorer 詳細オプション情報取得クラスです。
     /// </summary>

@@ -1,7 +1,6 @@
 using Melvato.Common;
 using System.Runtime.InteropServices.ComTypes;
 using Melvato.BzProduct.Functional.SecurityCheck.Common;
-using RegSetting = Melvato.BzProduct.Functional.SecurityCheck.Util.RegistrySettings;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting
 {

@@ -88,6 +88,19 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Xml.Inventry
         /// </summary>
         [System.Xml.Serialization.XmlElement("Type")]
         public int Type { get; set; }
+
+        /// <summary>
+        /// 種別(Type)の値
+        /// </summary>
+        public enum BrowserKind
+        {
+            IE = 1,
+            FireFox = 2,
+            Edge = 3,
+            Chrome = 4,
+            ChromeEdge = 5,
+            Unknown = 99
+        }
     }
 
     /// <summary>
