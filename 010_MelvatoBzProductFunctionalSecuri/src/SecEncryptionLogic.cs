@@ -6,7 +6,6 @@ using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml.Inventry;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml.Result;
-using Melvato.BzProduct.Functional.SecurityCheck.Xml.Master;
 using Melvato.Common;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck

@@ -5,19 +5,12 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using Melvato.Common;
-using Melvato.Common.Exceptions;
 using Melvato.Util;
-using Melvato.Commu;
 using Melvato.BzProduct.Functional.SecurityCheck.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml.Result;
-using Melvato.BzProduct.Functional.SecurityCheck.Tool;
 using Melvato.BzProduct.Functional.SecurityCheck.Exceptions;
-using Melvato.BzProduct.Functional.SecurityCheck.Service;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.Agent.Common;
-using Melvato.BzProduct.Logic;
-using Melvato.BzProduct.Model.D4;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck
 {

@@ -292,6 +292,22 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
         }
 
         /// <summary>
+        /// 既定のメールソフト(MailerSetting.DefaultMailSoft の値)
+        /// </summary>
+        public enum MailInfo
+        {
+            /// <summary>メールソフトなし</summary>
+            NotBeing = 0,
+            OutlookExpress = 1,
+            WindowsMail = 2,
+            WindowsLiveMail = 3,
+            Thunderbird = 4,
+            Outlook = 5,
+            /// <summary>それ以外</summary>
+            Other = 99
+        }
+
+        /// <summary>
         /// 判定結果コード
         /// </summary>
         public enum ResultCode
