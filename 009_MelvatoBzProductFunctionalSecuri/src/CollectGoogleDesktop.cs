@@ -5,6 +5,8 @@ using System;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting
 {
+    using Common = global::Melvato.BzProduct.Common;
+
     /// <summary>
     /// Records whether the desktop search tool is installed and its enabled_services value. It runs
     /// only when the policy item is valid and the process is not elevated.

@@ -92,7 +92,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
 						string referenceCode = string.Format("SE_UD_SUD_UniversalDiagnosis{0}", collectItem.Index);
 
 						// アラート取得
-						MPRstAlert mprAlart = BzManagePolicy.GetAlert(referenceCode);
+						int mprAlart = BzManagePolicy.GetAlert(referenceCode);
 
 						// 診断結果コード ＋ アラートレベルから結果コード変換メソッドを呼出
 						item.code = GetCode(item.resultcode, mprAlart);
