@@ -27,7 +27,7 @@ namespace Melvato.Util.Collections
         /// <summary>값이 나열된 배열 중 매개변수로 지정한 값이 포함되어 있는지를 반환합니다</summary>
         /// <param name="value">해당하는 값들이 존재하는지의 여부를 판단하기 위해 지정된 컬렉션에서 찾을 요소인지를 판단할 값</param>
         /// <param name="arrays">여부를 판단할 값이 지정된 배열 내에 있는지 판단할 배열</param>
-        public static bool Exists<T>(T value, params T[] arrays)
+        public static bool Exists<T>(this T value, params T[] arrays)
         {
             // Throws NullReferenceException if an array element is null, since Equals is called on
             // the element, not on value.
