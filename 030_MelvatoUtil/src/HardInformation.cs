@@ -28,7 +28,13 @@ namespace Melvato.Util
             /// <summary>筐体タイプ</summary>
             ChassisTypes,
             /// <summary>ブートドライブのディスクシリアル番号</summary>
-            BootPartitionDiskSerial
+            BootPartitionDiskSerial,
+
+            // Other spellings used by callers.
+            /// <summary>シリアル番号（型番と同じ）</summary>
+            SerialNumber = IdentifyingNumber,
+            /// <summary>PC機種名（モデルと同じ）</summary>
+            SystemProduct = Model,
         }
 
         /// <summary>取得した情報を一時保管するdictionary</summary>

@@ -38,6 +38,15 @@ namespace Melvato.Util
             LowSpeedWAN = 31,
 
             HighSpeedWAN = 32,
+
+            // Other spellings used by callers.
+            None = Unknown,
+            Others = Unknown,
+            Ethernet = WiredLAN,
+            Wifi = WirelessLAN,
+            Cellular = WAN,
+            Vpn = WAN,
+            OtherPhysical = WAN,
         }
         #endregion
 

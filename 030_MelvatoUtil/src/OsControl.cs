@@ -806,7 +806,12 @@ namespace Melvato.Util
             /// <summary>Suspend</summary>
             Suspend = 16,
             /// <summary>Hibernate</summary>
-            Hibernate = 17
+            Hibernate = 17,
+
+            // Other spellings used by callers.
+            Logoff = LogOff,
+            PowerReboot = Reboot,
+            NC_OS_REBOOT = Reboot,
         };
 
         /// <summary>

@@ -45,6 +45,17 @@ namespace Melvato.Util
 
             /// <summary>不明な値。</summary>
             Unknown = 99,
+
+            // Other spellings used by callers.
+            None = Non,
+            NONE = Non,
+            KIND_NULL = Non,
+            Error = Non,
+            REG_SZ = String,
+            DWORD = DWord,
+            Dword = DWord,
+            REG_DWORD = DWord,
+            unknown = Unknown,
         }
 
         public enum RegWow64Options

@@ -49,7 +49,39 @@ namespace Melvato.Util
 			CLASSES_ROOT,
 			LOCAL_MACHINE,
 			USERS,
-			CURRENT_CONFIG
+			CURRENT_CONFIG,
+
+			// Other spellings used by callers.
+			LocalMachine = LOCAL_MACHINE,
+			localMachine = LOCAL_MACHINE,
+			HKLM = LOCAL_MACHINE,
+			HKEY_LOCAL_MACHINE = LOCAL_MACHINE,
+			HkeyLocalMachine = LOCAL_MACHINE,
+			HKeyLocalMachine = LOCAL_MACHINE,
+			HKLocalMachine = LOCAL_MACHINE,
+			HklmMachine = LOCAL_MACHINE,
+			LocalMachineStandard = LOCAL_MACHINE,
+			LOCAL_MACHINE_32 = LOCAL_MACHINE,
+			L_MACHINE = LOCAL_MACHINE,
+			Local = LOCAL_MACHINE,
+			CU = LOCAL_MACHINE,
+			CurrentUser = CURRENT_USER,
+			HKCU = CURRENT_USER,
+			HKEY_CURRENT_USER = CURRENT_USER,
+			HkeyCurrentUser = CURRENT_USER,
+			HKeyCurrentUser = CURRENT_USER,
+			CurrentUserStandard = CURRENT_USER,
+			ClassesRoot = CLASSES_ROOT,
+			HKCR = CLASSES_ROOT,
+			HKEY_CLASSES_ROOT = CLASSES_ROOT,
+			HkeyClassesRoot = CLASSES_ROOT,
+			HKU = USERS,
+			HKUS = USERS,
+			HKEY_USERS = USERS,
+			CurrentConfig = CURRENT_CONFIG,
+			HKCC = CURRENT_CONFIG,
+			HKHW = CURRENT_CONFIG,
+			HKEY_CURRENT_CONFIG = CURRENT_CONFIG,
 		}
 
         public enum ValueKind
@@ -61,7 +93,18 @@ namespace Melvato.Util
             DWord,
             MultiString,
             QWord,
-            Unknown = 99
+            Unknown = 99,
+
+            // Other spellings used by callers.
+            None = Non,
+            NONE = Non,
+            KIND_NULL = Non,
+            Error = Non,
+            REG_SZ = String,
+            DWORD = DWord,
+            Dword = DWord,
+            REG_DWORD = DWord,
+            unknown = Unknown,
         }
         #endregion
 

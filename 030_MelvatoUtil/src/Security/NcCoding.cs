@@ -1283,6 +1283,12 @@ namespace Melvato.Util.Security
             REGISTRY_A1_A2 = 0,
             NCPROPERTY_SECRET1_SECRET2 = 2,
             NCPROPERTY_POLICY_SECRET1_SECRET2 = 3,
+
+            // Other spellings used by callers.
+            Local = REGISTRY_A1_A2,
+            PdzxMove = REGISTRY_A1_A2,
+            Location2 = NCPROPERTY_SECRET1_SECRET2,
+            Ep = NCPROPERTY_POLICY_SECRET1_SECRET2,
         }
 
         /// <summary>
