@@ -5,7 +5,7 @@ namespace Melvato.Util
     /// </summary>
     public class OsClassification : OsInformation.Classification
     {
-        internal OsClassification()
+        public OsClassification()
         {
         }
     }

@@ -21,28 +21,37 @@ namespace Melvato.Util
         /// </summary>
         public class Classification
         {
-            public int MajorVersion { get; internal set; }
-            public int MinorVersion { get; internal set; }
-            public int BuildNo { get; internal set; }
-            public int ServicePackMajorVersion { get; internal set; }
-            public int ServicePackMinorVersion { get; internal set; }
+            public int MajorVersion { get; set; }
+            public int MinorVersion { get; set; }
+            public int BuildNo { get; set; }
+            public int ServicePackMajorVersion { get; set; }
+            public int ServicePackMinorVersion { get; set; }
             /// <summary>Suite mask (VER_SUITE_*).</summary>
-            public int SuiteMask { get; internal set; }
-            /// <summary>Product type (VER_NT_WORKSTATION 1, DOMAIN_CONTROLLER 2, SERVER 3).</summary>
-            public int ProductType { get; internal set; }
-            /// <summary>Home edition (VER_SUITE_PERSONAL).</summary>
-            public bool SuitePersonal { get { return (SuiteMask & VER_SUITE_PERSONAL) != 0; } }
+            public int SuiteMask { get; set; }
+            /// <summary>
+            /// Edition bits of the suite mask: VER_SUITE_SINGLEUSERTS (256, client Windows) and
+            /// VER_SUITE_PERSONAL (512, Home editions); 0 when unknown.
+            /// </summary>
+            public int SuitePersonal { get; set; }
+            /// <summary>Product type (VER_NT_WORKSTATION 1, DOMAIN_CONTROLLER 2, SERVER 3); 0 when unknown.</summary>
+            public int ProductType { get; set; }
             /// <summary>Server OS (product type other than workstation).</summary>
             public bool IsServer { get { return ProductType != 0 && ProductType != VER_NT_WORKSTATION; } }
-            public bool Is64bit { get; internal set; }
-            public bool IsWow64 { get; internal set; }
+            public bool Is64bit { get; set; }
+            public bool IsWow64 { get; set; }
             /// <summary>32 or 64.</summary>
             public int CpuBit { get { return Is64bit ? 64 : 32; } }
 
+            /// <summary>Writes the values to the log.</summary>
+            public void Describe()
+            {
+                NcUtilLogger.Information(System.Reflection.MethodBase.GetCurrentMethod(), "OsClassification: {0}", this.ToString());
+            }
+
             public override string ToString()
             {
-                return string.Format("{0}.{1}.{2} SP{3}.{4} {5}bit{6}", MajorVersion, MinorVersion, BuildNo,
-                    ServicePackMajorVersion, ServicePackMinorVersion, CpuBit, IsServer ? " Server" : "");
+                return string.Format("{0}.{1}.{2} Suite={3:X4}({4}) SP{5}.{6} ProductType={7} {8}bit{9}", MajorVersion, MinorVersion, BuildNo,
+                    SuiteMask, SuitePersonal, ServicePackMajorVersion, ServicePackMinorVersion, ProductType, CpuBit, IsWow64 ? " WOW64" : "");
             }
         }
 
@@ -79,6 +88,7 @@ namespace Melvato.Util
 
         #endregion
 
+        private const int VER_SUITE_SINGLEUSERTS = 0x0100;
         private const int VER_SUITE_PERSONAL = 0x0200;
         private const int VER_NT_WORKSTATION = 1;
 
@@ -133,6 +143,7 @@ namespace Melvato.Util
                             oc.ServicePackMajorVersion = vi.wServicePackMajor;
                             oc.ServicePackMinorVersion = vi.wServicePackMinor;
                             oc.SuiteMask = vi.wSuiteMask;
+                            oc.SuitePersonal = vi.wSuiteMask & (VER_SUITE_SINGLEUSERTS | VER_SUITE_PERSONAL);
                             oc.ProductType = vi.wProductType;
                         }
                     }
