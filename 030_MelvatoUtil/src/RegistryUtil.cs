@@ -437,6 +437,11 @@ namespace Melvato.Util
         public static string GetString(Hkey hKey, string keyName, string regName)
         {
             System.Reflection.MethodBase mb = System.Reflection.MethodBase.GetCurrentMethod();
+            // 指定したキーにある指定した値の値データの型を取得し、型によって処理を分ける
+            // The kind is read before this method opens the key: on Mono, closing another handle
+            // of the same key (as GetRegistryValueKind does) empties a handle still open.
+            ValueKind kind = GetRegistryValueKind(hKey, keyName, regName);
+
             // キーを指定して、レジストリを開く
             RegistryKey key = OpenRegObj(hKey, keyName);
 
@@ -452,8 +457,6 @@ namespace Melvato.Util
             }
 
             string result = null;
-            // 指定したキーにある指定した値の値データの型を取得し、型によって処理を分ける
-            ValueKind kind = GetRegistryValueKind(hKey, keyName, regName);
 
             // 指定したキーにある指定した値の値データを取得
             switch (kind)
