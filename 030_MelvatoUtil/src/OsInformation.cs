@@ -318,7 +318,8 @@ namespace Melvato.Util
             try
             {
                 string domain = IPGlobalProperties.GetIPGlobalProperties().DomainName;
-                if (!string.IsNullOrEmpty(domain) && !host.EndsWith("." + domain, StringComparison.OrdinalIgnoreCase))
+                // "(none)" is how Linux reports that no domain is set.
+                if (!string.IsNullOrEmpty(domain) && domain != "(none)" && !host.EndsWith("." + domain, StringComparison.OrdinalIgnoreCase))
                 {
                     return host + "." + domain;
                 }
