@@ -425,6 +425,17 @@ namespace Melvato.Util
         }
 
         /// <summary>
+        /// キーの既定値 (名前のない値) を返す
+        /// </summary>
+        /// <param name="hKey">HKEY</param>
+        /// <param name="keyName">キー名</param>
+        /// <returns>既定値</returns>
+        public static string GetString(Hkey hKey, string keyName)
+        {
+            return GetString(hKey, keyName, string.Empty);
+        }
+
+        /// <summary>
         /// 値の内容が REG_SZ のものを 1 個返す
         /// </summary>
         /// <param name="hKey">HKEY</param>
