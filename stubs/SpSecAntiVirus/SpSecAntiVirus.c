@@ -12,6 +12,7 @@
  * (/var/lib/clamav/daily.cvd|cld, else main.cvd|cld); real-time scan is running when clamd or clamonacc runs.
  * Codes follow AntiVirusCheckResult (008): real-time 1 running / 3 disabled, scan code 2019.
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecAntiVirus.so stubs/SpSecAntiVirus/SpSecAntiVirus.c
+ * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in BzSecAntiVirus.dll.config points the DLL name at that library.
  */
 #include <ctype.h>

@@ -12,6 +12,7 @@
  * they can be on Linux: $WINEPREFIX or ~/.wine) and reports bInstalled with all settings off when it is found,
  * bInstalled FALSE otherwise. Returns 0.
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecMailProduct.so stubs/SpSecMailProduct/SpSecMailProduct.c
+ * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in Melvato.BzProduct.Functional.SecurityCheck.MailSetting.dll.config points the DLL name there.
  */
 #include <stdint.h>

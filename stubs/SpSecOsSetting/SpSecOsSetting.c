@@ -12,6 +12,7 @@
  *  - CheckUserGroup: result 1 when the user ("DOMAIN\user" or "user") belongs to a group named guests or guest.
  * Returns 0, or 1 when a file cannot be read.
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecOsSetting.so stubs/SpSecOsSetting/SpSecOsSetting.c
+ * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in Melvato.BzProduct.Functional.SecurityCheck.OsInfo.dll.config points the DLL name there.
  */
 #include <dirent.h>

@@ -20,6 +20,7 @@
  *  - Hard disk password: the ATA security state of the first disk from "hdparm -I" (1 enabled, 0 disabled,
  *    2 not supported, 3 unknown when hdparm or the disk gives nothing).
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecPassword.so stubs/SpSecPassword/SpSecPassword.c
+ * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in Melvato.BzProduct.Functional.SecurityCheck.Paswd.dll.config points the DLL name at that library.
  */
 #include <pwd.h>

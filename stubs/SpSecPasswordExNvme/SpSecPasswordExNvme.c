@@ -8,6 +8,7 @@
  * an NVMe system disk (/sys/class/nvme present) of a notebook chassis with bNvmeTarget set has no ATA
  * password state to read here, so it is reported as 3 (unknown).
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecPasswordExNvme.so stubs/SpSecPasswordExNvme/SpSecPasswordExNvme.c
+ * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in Melvato.BzProduct.Functional.SecurityCheck.Paswd.dll.config points the DLL name at that library.
  */
 #include "../SpSecPassword/SpSecPassword.c"
