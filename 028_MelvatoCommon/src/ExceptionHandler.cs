@@ -208,7 +208,7 @@ namespace Melvato.Common
 		/// </summary>
 		/// <param name="fileName">ファイル名</param>
 		/// <param name="message">メッセージ</param>
-		private static void WriteLogFile(string fileName, string message)
+		internal static void WriteLogFile(string fileName, string message)
 		{
 			// false overwrites any existing file; the encoding is Shift_JIS rather than UTF-8.
 			using (StreamWriter writer = new StreamWriter(fileName, false, Encoding.GetEncoding("Shift_JIS")))
@@ -224,7 +224,7 @@ namespace Melvato.Common
 		/// </summary>
 		/// <param name="erroredPath">エラーとなったパス</param>
 		/// <param name="message">メッセージ</param>
-		private static void WriteAlternativeLog(ref string erroredPath, string message)
+		internal static void WriteAlternativeLog(ref string erroredPath, string message)
 		{
 			try
 			{

@@ -20,7 +20,17 @@ namespace Melvato.Common
 
 			WindowForm,
 
-			ConsoleCommand
+			ConsoleCommand,
+
+			// Spellings used by the programs: a window program runs GetMainForm/ExecuteWindowProcess,
+			// the others run their work in ExecuteProcess.
+			WindowApplication = WindowForm,
+			NO_ARGUMENT = ConsoleCommand,
+			OfflineMode = ConsoleCommand,
+			Logon = ConsoleCommand,
+			RUNS_IN_CONTENT = ConsoleCommand,
+			UseEntireProgramExecution = ConsoleCommand,
+			IMMEDIATE_EXEC = ConsoleCommand,
 		}
 
 		private AppProgramParameter cpParam = null;

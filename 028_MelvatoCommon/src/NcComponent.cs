@@ -37,6 +37,36 @@ namespace Melvato.Common {
         INetSecAgent                = 0x00800000,
         SkCoopAgent                 = 0x01000000,
         LLConsole                   = 0x02000000,
+
+        // [Other spellings used by callers]
+        ManagementConsole           = Console,
+        COMPONENT_GROUP_CONSOLE_KEY = Console,
+        Win32App                    = Console,
+        BzAgCtrl                    = Console,
+        EasyAgent                   = Agent,
+        ProcessAgent                = Agent,
+        LogTransfer                 = Agent,
+        Security                    = Agent,
+        SecurityHelper              = Agent,
+        SubAgent                    = Agent,
+        BzPresOnline                = Agent,
+        W_COMPONENT_BIZSTATION      = Agent,
+        BZ_DMZ                      = Agent,
+        UpdateAgent                 = QupAgent,
+        EPNet                       = Server,
+        NcC                         = Tool,
+        Other                       = Tool,
+        BzPresOffline               = Tool,
+        BizClient                   = Tool,
+        W_COMPONENT_SPTOOL          = Tool,
+        オフラインセキュリティチェック = Tool,
+        /// <summary>
+        /// Spellings that name no component; they compare equal to None.
+        /// </summary>
+        Invalid                     = None,
+        LoccalFile                  = None,
+        ManagementAgent             = None,
+        Active                      = None,
     }
 
 }

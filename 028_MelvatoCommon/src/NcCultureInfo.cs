@@ -580,13 +580,13 @@ namespace Melvato.Common
             // A new list is created rather than cleared. Policy order is kept, and duplicate
             // entries are not removed.
             supportedCultureList = new List<CultureInfo>();
-            List<string> cultureStringList = NcPolicy.GetAttributeValues("/Global/LanguageList/Language", "value");
+            List<string> cultureStringList = new List<string>(NcPolicy.GetAttributeValues("/Global/LanguageList/Language", "value"));
             foreach (string culture in cultureStringList)
             {
                 supportedCultureList.Add(CultureInfo.GetCultureInfo(culture));
             }
 
-            List<String> dateCultureList = NcPolicy.GetAttributeValues("/Global/DateFormatList", "culture");
+            List<String> dateCultureList = new List<String>(NcPolicy.GetAttributeValues("/Global/DateFormatList", "culture"));
             foreach (string culture in dateCultureList)
             {
                 Dictionary<DatePattern, string> patternDic = new Dictionary<DatePattern, string>();
@@ -595,7 +595,7 @@ namespace Melvato.Common
                 // The culture string is placed directly into the XPath predicate. A value
                 // containing a single quote would break the query.
                 string key = string.Format("/Global/DateFormatList[@culture='{0}']/DateFormat", culture);
-                List<string> patternList = NcPolicy.GetAttributeValues(key, "pattern");
+                List<string> patternList = new List<string>(NcPolicy.GetAttributeValues(key, "pattern"));
                 foreach (string pattern in patternList)
                 {
                     string value = NcPolicy.GetValue(key, "pattern", pattern);
@@ -606,7 +606,7 @@ namespace Melvato.Common
                 }
             }
 
-            List<String> timeCultureList = NcPolicy.GetAttributeValues("/Global/TimeFormatList", "culture");
+            List<String> timeCultureList = new List<String>(NcPolicy.GetAttributeValues("/Global/TimeFormatList", "culture"));
             foreach (string culture in timeCultureList)
             {
                 Dictionary<TimePattern, string> patternDic = new Dictionary<TimePattern, string>();
@@ -615,7 +615,7 @@ namespace Melvato.Common
                 timeFormatDic.Add(CultureInfo.GetCultureInfo(culture), patternDic);
 
                 string key = string.Format("/Global/TimeFormatList[@culture='{0}']/TimeFormat", culture);
-                List<string> patternList = NcPolicy.GetAttributeValues(key, "pattern");
+                List<string> patternList = new List<string>(NcPolicy.GetAttributeValues(key, "pattern"));
                 foreach (string pattern in patternList)
                 {
                     string value = NcPolicy.GetValue(key, "pattern", pattern);
@@ -624,14 +624,14 @@ namespace Melvato.Common
                 }
             }
 
-            List<string> currencyFormatCultureList = NcPolicy.GetAttributeValues("/Global/CurrencyFormatList/CurrencyFormat", "culture");
+            List<string> currencyFormatCultureList = new List<string>(NcPolicy.GetAttributeValues("/Global/CurrencyFormatList/CurrencyFormat", "culture"));
             foreach (string culture in currencyFormatCultureList)
             {
                 string value = NcPolicy.GetValue("/Global/CurrencyFormatList/CurrencyFormat", "culture", culture);
                 currencyFormatDic.Add(CultureInfo.GetCultureInfo(culture), value);
             }
 
-            List<string> currencyUnitCultureList = NcPolicy.GetAttributeValues("/Global/CurrencyUnitList/CurrencyUnit", "culture");
+            List<string> currencyUnitCultureList = new List<string>(NcPolicy.GetAttributeValues("/Global/CurrencyUnitList/CurrencyUnit", "culture"));
             foreach (string culture in currencyUnitCultureList)
             {
                 string value = NcPolicy.GetValue("/Global/CurrencyUnitList/CurrencyUnit", "culture", culture);

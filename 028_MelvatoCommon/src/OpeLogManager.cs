@@ -308,7 +308,7 @@ namespace Melvato.Common
     }
     void WriteLogBoard( bool isStart )
     {
-      OsInformation.Classification cls = OsInformation.GetOsClassification();
+      OsClassification cls = OsInformation.GetOsClassification();
       StringBuilder sb = new StringBuilder( 256 );
       string product = string.Format( "{0} {1}", NcPolicy.GetValue( "/Product/DisplayName" ), NcPolicy.GetValue( "/Product/DisplayVersion" ) );
       if( !isStart ) {

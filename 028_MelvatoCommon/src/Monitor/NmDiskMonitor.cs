@@ -38,7 +38,7 @@ namespace Melvato.Common.Monitor
             var mi = MethodBase.GetCurrentMethod();
 
             // すべてのハードディスク
-            List<string> driveLetterList = DiskInformation.GetAllDriveLetter();
+            List<string> driveLetterList = new List<string>(DiskInformation.GetAllDriveLetter());
 
             foreach (string driveLetter in driveLetterList)
             {
