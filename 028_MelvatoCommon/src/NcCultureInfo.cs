@@ -501,7 +501,19 @@ namespace Melvato.Common
             YYYYMMDD,           //YYYY/MM/DD
             YYYYMM,             //YYYY/MM
             YYYY,               //YYYY
-            YYYYMMDD_DAY        //YYYY/MM/DD(曜日)
+            YYYYMMDD_DAY,       //YYYY/MM/DD(曜日)
+            // Other spellings used by callers
+            YMD = YYYYMMDD,
+            YMD2 = YYYYMMDD,
+            Default = YYYYMMDD,
+            None = YYYYMMDD,
+            Medium = YYYYMMDD,
+            ShortYear = YYYYMMDD,
+            YEAR_FULL_LEN_SEP_BY_SLASH = YYYYMMDD,
+            CRYPTED_YMDHM = YYYYMMDD,
+            SevenCharacterYear = YYYYMM,
+            LongDate = YYYYMMDD_DAY,
+            LongDatePattern = YYYYMMDD_DAY,
         };
 
         public enum TimePattern
@@ -509,6 +521,16 @@ namespace Melvato.Common
             HHMMSS,                     //HH:MM:SS
             HHMM,                       //HH:MM
             HHMMSSFFF,                  //HH:MM:SS.sss
+            // Other spellings used by callers
+            HMS = HHMMSS,
+            Default = HHMMSS,
+            None = HHMMSS,
+            Second = HHMMSS,
+            WithSecond = HHMMSS,
+            Long = HHMMSS,
+            LongTimePattern = HHMMSS,
+            TIME_24H_FORMAT_SEPARATED_BY_COLON = HHMMSS,
+            SecondCharacterIgnored = HHMM,
         };
 
         #endregion

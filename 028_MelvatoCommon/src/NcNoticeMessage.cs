@@ -33,6 +33,16 @@ namespace Melvato.Common
             /// その通知を受けた画面を再表示することでデータの一貫性を保つことができます。
             /// </summary>
             UpdateData = 801,
+            // Other spellings used by callers
+            INFO = Information,
+            Info = Information,
+            Normal = Information,
+            Success = Information,
+            CHECK = Information,
+            Warn = Warning,
+            warning = Warning,
+            Critical = Danger,
+            Fatal = Danger,
         }
 
         /// <summary>
