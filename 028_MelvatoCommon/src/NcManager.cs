@@ -119,7 +119,16 @@ namespace Melvato.Common
 				startupTime = DateTime.Now;
 				mycomponent = ncc;
 				startupMode = mode;
-				runtimeInfo = new NcRuntimeInfo(ncc);
+				try
+				{
+					// 起動時点のメモリ情報（ホストによっては取得できない値がある。その場合は GetNcRuntimeInfo で再取得する）
+					runtimeInfo = new NcRuntimeInfo(ncc);
+				}
+				catch (Exception ex)
+				{
+					runtimeInfo = null;
+					NcUtilLogger.Trace(null, "NFW: NcRuntimeInfo is not available: {0} {1}", StringUtil.GetClassName(ex), ex.Message);
+				}
 
 				// 製品プロパティ（pdgrd）: 以降の初期化はすべてこのプロパティに依存する
 				NcProperty.InitializePhase1(ncc, path);
@@ -167,13 +176,22 @@ namespace Melvato.Common
 				catch (Exception ex)
 				{
 					NcLogger.Error(mb, "[NcCom] フレームワークの初期化に失敗しました：{0} {1}", StringUtil.GetClassName(ex), ex.Message);
-					NcLogger.Flush();
+					// 起動済みの機構を止めて、再度の起動（NbServiceProgram の再試行）に備える
+					try
+					{
+						NcMonitorManager.Finish();
+					}
+					catch (Exception)
+					{
+					}
+					NcOpeLogger.Finish();
+					NcLogger.Finish();
 					throw;
 				}
 
 				isRunning = true;
 
-				if (NcLogger.ValidTrace())
+				if (NcLogger.ValidTrace() && runtimeInfo != null)
 				{
 					NcManagementSupporter.ReportSystemInformation(false);
 				}

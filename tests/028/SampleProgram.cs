@@ -17,12 +17,25 @@ namespace Melvato.Common.Tests
             new SampleProgram().RunProcess(args);
         }
 
+        private readonly bool second;
+
+        public SampleProgram() { }
+
+        private SampleProgram(bool second) { this.second = second; }
+
         protected override NcComponent GetNcComponent() { return NcComponent.MainProgram; }
 
         protected override RunMode GetRunMode() { return RunMode.ConsoleCommand; }
 
         protected override AppProgramParameter GetAppProgramParameter()
         {
+            if (second)
+            {
+                // The framework is already up in this process, so InitializeFrameWork does not
+                // read this instance's (empty) arguments; they are read here instead.
+                GetArgumentSupporter().Argument = new string[0];
+                GetArgumentSupporter().Analyze();
+            }
             var p = new AppProgramParameter();
             p.ProgramName = "SampleProgram";
             p.ProgramFunctionName = "Sample";
@@ -43,7 +56,7 @@ namespace Melvato.Common.Tests
             if (a.CheckOption("dup"))
             {
                 // The second instance runs on another thread, so the mutex held by this one refuses it.
-                var t = new Thread(() => new SampleProgram().RunProcess(new string[0]));
+                var t = new Thread(() => new SampleProgram(true).RunProcess(new string[0]));
                 t.Start();
                 t.Join();
             }
