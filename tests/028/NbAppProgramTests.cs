@@ -10,7 +10,8 @@ namespace Melvato.Common.Tests
 {
     public class NbAppProgramTests
     {
-        static readonly string Exe = typeof(SampleProgram).Assembly.Location;
+        // CodeBase, not Location: the test runner may run a shadow copy of this assembly.
+        static readonly string Exe = new Uri(typeof(SampleProgram).Assembly.CodeBase).LocalPath;
         static readonly string Bin = Path.GetDirectoryName(Exe);
 
         /// <summary>Runs the sample program under Mono in dir; returns exit code and stdout.</summary>
