@@ -467,6 +467,17 @@ namespace Melvato.Common
         /// 日時フォーマット取得処理
         /// </summary>
         /// <param name="culture">カルチャ</param>
+        /// <returns>日時フォーマット</returns>
+        public static string GetDateTimeFormat(CultureInfo culture)
+        {
+            // 標準の日付（年月日）と時刻（時分秒）のパターン
+            return GetDateTimeFormat(culture, DatePattern.YYYYMMDD, TimePattern.HHMMSS);
+        }
+
+        /// <summary>
+        /// 日時フォーマット取得処理
+        /// </summary>
+        /// <param name="culture">カルチャ</param>
         /// <param name="datePattern">日付パターン</param>
         /// <param name="timePattern">時刻パターン</param>
         /// <returns>日時フォーマット</returns>

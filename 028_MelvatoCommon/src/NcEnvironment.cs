@@ -72,6 +72,33 @@ namespace Melvato.Common
         }
 
         /// <summary>
+        /// レジストリ AddOnSetting の値（<see cref="AddOnSettingState"/>）の別名
+        /// </summary>
+        public enum AddOnSetting
+        {
+            /// <summary>
+            /// アドオン未設定（OFF）
+            /// </summary>
+            Default = AddOnSettingState.OFF,
+
+            /// <summary>
+            /// アドオン設定済み（ON）
+            /// </summary>
+            ShowLogsDisable = AddOnSettingState.ON
+        }
+
+        /// <summary>
+        /// サーバーの機能番号（BzDefine.FunctionID と同じ値）
+        /// </summary>
+        public enum FunctionNo
+        {
+            /// <summary>
+            /// ファイル操作ログ管理機能
+            /// </summary>
+            FileOpeLogFunctionalState = 9600
+        }
+
+        /// <summary>
         /// アドオン設定の状態
         /// </summary>
         public enum AddOnSettingState

@@ -279,6 +279,14 @@ namespace Melvato.Common {
 		}
 
         /// <summary>
+        /// メソッドの実行をトレースログに出力する（メッセージはメソッド名）。
+        /// </summary>
+        /// <param name="method">メソッド情報</param>
+        public static void Trace(MethodBase method) {
+			Trace(method, "{0}", method == null ? string.Empty : method.Name);
+		}
+
+        /// <summary>
         /// デバッグログを出力する。
         /// </summary>
         /// <param name="mb">メソッド情報</param>
