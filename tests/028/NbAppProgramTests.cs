@@ -98,7 +98,7 @@ namespace Melvato.Common.Tests
             DateTime start = DateTime.Now.AddSeconds(-1);
             var r = Run(Exe, Bin, "/crash");
             Assert.Equal(255, r.Item1);
-            var logs = Directory.GetFiles(TraceDir, "*_Exception_*.log").Where(f => File.GetLastWriteTime(f) >= start).ToList();
+            var logs = Directory.GetFiles(TraceDir, Path.GetFileNameWithoutExtension(Exe) + "_Exception_*.log").Where(f => File.GetLastWriteTime(f) >= start).ToList();
             Assert.Single(logs);
             string text = File.ReadAllText(logs[0], System.Text.Encoding.GetEncoding("Shift_JIS"));
             Assert.Contains("System.InvalidOperationException", text);
