@@ -180,7 +180,9 @@ namespace Melvato.Common
         /// 各コンポーネントが起動時に行う初期化処理で呼び出さなければなりません。
         /// </summary>
         /// <param name="ncc">コンポーネント</param>
-        internal static void Initialize(NcComponent ncc, string tenantId)
+        /// <param name="tenantId">テナントID</param>
+        /// <param name="installPath">起動時に指定されたインストールパス（-inspath）。null の場合はプログラムのフォルダ</param>
+        internal static void Initialize(NcComponent ncc, string tenantId, string installPath)
         {
             // With a valid component registry, paths come from HKLM values under the app base key.
             // Otherwise they are taken from the running program's location and the product config
@@ -232,7 +234,7 @@ namespace Melvato.Common
                     appBaseRegKey = RegistryUtil.Combine(NcProperty.GetProperty("product.registry.basekey"), comkey);
                 }
 
-                installPathName = ProcessUtil.GetProgramStoredPathName();
+                installPathName = String.IsNullOrEmpty(installPath) ? ProcessUtil.GetProgramStoredPathName() : installPath;
                 appEnvPathName = FileUtil.GetParentDirectoryOfFilePath(NcProperty.GetProductConfigFile());
                 programDataPathName = installPathName;
 

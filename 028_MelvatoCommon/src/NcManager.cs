@@ -136,7 +136,7 @@ namespace Melvato.Common
 				validComponentRegistry = CheckComponentRegistry(ncc, tenantId);
 
 				// 実行環境（インストールパス、Envフォルダ、レジストリキー）
-				NcEnvironment.Initialize(ncc, tenantId);
+				NcEnvironment.Initialize(ncc, tenantId, path);
 
 				// 基本プロパティ（pdpty）、Carnival、テーラリング
 				NcProperty.InitializePhase2();
