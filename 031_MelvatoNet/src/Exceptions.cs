@@ -1,4 +1,3 @@
-using Melvato.Core;
 using System;
 
 namespace Melvato.Net

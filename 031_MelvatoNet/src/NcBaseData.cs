@@ -33,6 +33,32 @@ namespace Melvato.Net
 		///  一文字コードの最大長４バイトで最大64MB使用
 		/// </summary>
 		private const int MAX_STRING_LENGTH = 1024*1024*64;
+
+		/// <summary>
+		///  ブール値の真を表すバイト（'A'）
+		/// </summary>
+		protected const byte A = (byte)'A';
+
+		/// <summary>
+		///  ブール値の偽を表すバイト（'Z'）
+		/// </summary>
+		protected const byte Z = (byte)'Z';
+
+		/// <summary>
+		///  レコードの終端を表すバイト（'#'）
+		/// </summary>
+		protected const byte SHARP = (byte)'#';
+
+		/// <summary>
+		///  UTF-16 の1文字あたりのバイト数
+		/// </summary>
+		protected const int PER_CHAR_N_BYTES = 2;
+
+		/// <summary>
+		///  レコード先頭のバージョン・バイト。数値はネットワーク・バイトオーダー（ビッグエンディアン）で
+		///  書くため、書き込んだマシンのバイトオーダーによらず同じ値（1）になる。
+		/// </summary>
+		protected const byte _MACHINE_ENDIAN_VERSION_ = 1;
 		
 		/// <summary>
 		///  データ名取得
@@ -293,6 +319,13 @@ namespace Melvato.Net
 			return nonValue;
 		}
 		
+		/// <summary>
+		///  文字列を取得（文字列が存在しない場合は空文字）
+		/// </summary>
+		protected string ReadString(BinaryReader breader) {
+			return ReadString(breader, string.Empty);
+		}
+
 		/// <summary>
 		///  ブール型値を出力
 		/// </summary>

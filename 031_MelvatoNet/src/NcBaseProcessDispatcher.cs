@@ -1,6 +1,4 @@
-using Melvato.Base;
 using Melvato.Common;
-using Melvato.Data;
 
 namespace Melvato.Net
 {

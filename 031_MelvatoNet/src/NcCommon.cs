@@ -31,30 +31,30 @@ namespace Melvato.Net
 			// leaves the property as it was.
 			if (this.Name != null && this.Name.Length > 0) {
 				abytes = Encoding.Unicode.GetBytes(this.Name);
-				bwriter.Write(this.ConvertToNet(abytes.Length));
+				bwriter.Write(ConvertToNet(abytes.Length));
 				bwriter.Write(abytes);
 			} else {
-				bwriter.Write(this.ConvertToNet(0));					// Length
+				bwriter.Write(ConvertToNet(0));					// Length
 			}
 
 			if (this.VolumeLabel != null && this.VolumeLabel.Length > 0) {
 				abytes = Encoding.Unicode.GetBytes(this.VolumeLabel);
-				bwriter.Write(this.ConvertToNet(abytes.Length));
+				bwriter.Write(ConvertToNet(abytes.Length));
 				bwriter.Write(abytes);
 			} else {
-				bwriter.Write(this.ConvertToNet(0));					// Length
+				bwriter.Write(ConvertToNet(0));					// Length
 			}
 
 			if (this.DriveFormat != null && this.DriveFormat.Length > 0) {
 				abytes = Encoding.Unicode.GetBytes(this.DriveFormat);
-				bwriter.Write(this.ConvertToNet(abytes.Length));
+				bwriter.Write(ConvertToNet(abytes.Length));
 				bwriter.Write(abytes);
 			} else {
-				bwriter.Write(this.ConvertToNet(0));					// Length
+				bwriter.Write(ConvertToNet(0));					// Length
 			}
 
 			// DriveType is widened to Int64 on the wire, so the reader must read 8 bytes here.
-			bwriter.Write(this.ConvertToNet((Int64)this.DriveType));
+			bwriter.Write(ConvertToNet((Int64)this.DriveType));
 
 			bwriter.Write(this.IsReady ? A : Z);
 
@@ -378,7 +378,7 @@ namespace Melvato.Net
 
 			this.SuccessTransferFileNum = breader.ReadInt64();
 
-			Int32 fileCnt = this.ConvertFromNet(breader.ReadInt32());
+			Int32 fileCnt = ConvertFromNet(breader.ReadInt32());
 
 			if (fileCnt > 0) {
 				for (Int32 i = 0; i < fileCnt; ++i) {
@@ -392,18 +392,18 @@ namespace Melvato.Net
 					val.IsAutoCreateDirectory = this.IsAutoCreateDirectory;
 					val.IsCheckedHash = this.IsCheckedHash;
 
-					len = this.ConvertFromNet(breader.ReadInt32());
+					len = ConvertFromNet(breader.ReadInt32());
 					abytes = ReadChunk(breader, len);
 					val.LocalFile = Encoding.Unicode.GetString(abytes);
 
-					len = this.ConvertFromNet(breader.ReadInt32());
+					len = ConvertFromNet(breader.ReadInt32());
 					abytes = ReadChunk(breader, len);
 					val.RemoteFile = Encoding.Unicode.GetString(abytes);
 
-					val.FileSize = this.ConvertFromNet(breader.ReadInt64());
+					val.FileSize = ConvertFromNet(breader.ReadInt64());
 
 					if (this.IsCheckedHash) {
-						len = this.ConvertFromNet(breader.ReadInt32());
+						len = ConvertFromNet(breader.ReadInt32());
 						abytes = ReadChunk(breader, len);
 						val.FileHash = Encoding.Unicode.GetString(abytes);
 					}
@@ -421,8 +421,8 @@ namespace Melvato.Net
 						}
 					}
 
-					val.lastWriteTime = this.ConvertFromNet(breader.ReadInt64());
-					val.fileAttributes = this.ConvertFromNet(breader.ReadInt64());
+					val.lastWriteTime = ConvertFromNet(breader.ReadInt64());
+					val.fileAttributes = ConvertFromNet(breader.ReadInt64());
 
 					this.AddTransfeFile(val);
 				}
@@ -687,7 +687,7 @@ namespace Melvato.Net
 			// VERSION
 			bwriter.Write((byte)0);
 
-			bwriter.Write(this.ConvertToNet(IntValue));
+			bwriter.Write(ConvertToNet(IntValue));
 
 			bwriter.Write((byte)255);
 		}
@@ -695,7 +695,7 @@ namespace Melvato.Net
 		protected override NcBaseData DeserializationBytesToData(MemoryStream ms, BinaryReader breader) {
 			breader.ReadByte();		// Version Skip
 
-			this.IntValue = this.ConvertFromNet(breader.ReadInt32());
+			this.IntValue = ConvertFromNet(breader.ReadInt32());
 
 			breader.ReadByte();
 

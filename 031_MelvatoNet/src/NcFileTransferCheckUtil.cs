@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Melvato.Base;
 using Melvato.Common;
 using Melvato.Util;
 

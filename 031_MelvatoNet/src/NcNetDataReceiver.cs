@@ -447,7 +447,7 @@ namespace Melvato.Net
                 nsrState.EndRecived(NcNetDataTransferState.ForcedCancellation);
                 throw new NcNetworkCancelException();
             }
-            else if (nsrState.InternalProcessingState != NcNetDataTransferState.Received)
+            else if (nsrState.State != NcNetDataTransferState.Received)
             {
                 ThrowNetworkDisconnectedException(null, "NNW-1109"); // 受
                 nsrState.EndRecived(NcNetDataTransferState.Error);

@@ -235,7 +235,7 @@ namespace Melvato.Net
 
                 // A state not named above (for example, still Sending after the loop ran out) with
                 // no EndSend reached is treated as an error.
-                if (nssState.InternalProcessingState != NcInternalProcessingState.EndSend)
+                if (nssState.State != NcNetDataTransferState.Sended)
                 {
                     ThrowNetworkDisconnectedException(null, "NNW-1110");
                     nssState.EndSended(NcNetDataTransferState.Error);

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Melvato.Common;
 using Melvato.Util;
-using Melvato.Net.Util;
 
 namespace Melvato.Net
 {
@@ -618,6 +617,7 @@ namespace Melvato.Net
 			ReplyHasNot = 0, //返却対象未送信
 			Replied = 1, //返却対象送信済み
 			RepliedAndWaitingBeginReceiving = 2, //受信開始を待機中
+			None = ReplyHasNot,
 		}
 
 

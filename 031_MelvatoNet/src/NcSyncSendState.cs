@@ -8,7 +8,6 @@ using Melvato.Util;
 using Melvato.Common;
 using System.Diagnostics;
 using System.Reflection;
-using Melvato.Net.Collection;
 
 namespace Melvato.Net
 {

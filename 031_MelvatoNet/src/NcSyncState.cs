@@ -3,7 +3,6 @@ using System.Net.Sockets;
 using System.Threading;
 using Melvato.Common;
 using Melvato.Util;
-using Melvato.Net.Collection;
 using System.Diagnostics;
 
 namespace Melvato.Net
@@ -30,6 +29,8 @@ namespace Melvato.Net
             /// 異常
             /// </summary>
             Error,
+
+            None = NoProblem,
         }
         #endregion
 

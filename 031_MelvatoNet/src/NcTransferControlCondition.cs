@@ -23,6 +23,7 @@ namespace Melvato.Net
             /// エージェントへ接続
             /// </summary>
             ToAgent,
+            Server = ToServer,
         }
         #endregion
 

@@ -1,8 +1,6 @@
 using System;
 using System.Reflection;
-using Melvato.Base;
 using Melvato.Common;
-using Melvato.Data;
 
 namespace Melvato.Net
 {

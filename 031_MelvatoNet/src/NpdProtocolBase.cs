@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Melvato.Base;
 using Melvato.Common;
-using Melvato.Data;
 using Melvato.Util;
 
 namespace Melvato.Net

@@ -3,10 +3,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
-using nc;
-using nc.net;
-using nc.util;
-using nc.com;
 
 namespace Melvato.Net
 {
@@ -29,6 +25,8 @@ namespace Melvato.Net
         None = 0,
         Put = 17,
         Get = 34,
+        ClientToServer = Put,
+        ServerToClient = Get,
     }
 
     internal delegate void FtProgress(long transSize);
@@ -101,6 +99,8 @@ namespace Melvato.Net
         ChildServer = 320,
         Tool = 800,
         ServerManager = 900,
+        Unknown = Unknow,
+        Other = Unknow,
     }
 
     public delegate void NcDisconnectedHandler();

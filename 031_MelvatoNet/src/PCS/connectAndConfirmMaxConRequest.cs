@@ -1,0 +1,37 @@
+namespace Melvato.Net.PCS
+{
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="connectAndConfirmMaxCon", WrapperNamespace="http://pcs.carnival.example", IsWrapped=true)]
+    internal partial class connectAndConfirmMaxConRequest
+    {
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://pcs.carnival.example", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string guid;
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://pcs.carnival.example", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string issueDate;
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://pcs.carnival.example", Order=2)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string tenantid1;
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://pcs.carnival.example", Order=3)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string tenantid2;
+
+        public connectAndConfirmMaxConRequest()
+        {
+        }
+
+        public connectAndConfirmMaxConRequest(string guid, string issueDate, string tenantid1, string tenantid2)
+        {
+            this.guid = guid;
+            this.issueDate = issueDate;
+            this.tenantid1 = tenantid1;
+            this.tenantid2 = tenantid2;
+        }
+    }
+}
