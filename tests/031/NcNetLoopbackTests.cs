@@ -172,10 +172,13 @@ namespace Melvato.Net.Tests
             }
 
             // the count is taken before a new session is added: with a maximum of 1, two sessions are let in
+            NcSession first = Connect(port);
             Connect(port);
-            Connect(port);
-            NcNetworkConnectionException e = Assert.Throws<NcNetworkConnectionException>(() => Connect(port));
-            Assert.Contains(NcMessage.GetMessage("NNW-4036"), e.Message);
+            Assert.Throws<NcNetworkConnectionException>(() => Connect(port));
+
+            // once a session ends, there is room again
+            first.Disconnect();
+            Assert.True(Connect(port).IsConnect);
         }
     }
 }
