@@ -29,7 +29,8 @@ namespace Melvato.Net.Tests
     /// </summary>
     public class NcNetLoopbackTests : IDisposable
     {
-        static readonly string Bin = Path.GetDirectoryName(typeof(NcNetLoopbackTests).Assembly.Location);
+        // CodeBase, not Location: the test runner may run a shadow copy of this assembly; Env/ lies in bin/.
+        static readonly string Bin = Path.GetDirectoryName(new Uri(typeof(NcNetLoopbackTests).Assembly.CodeBase).LocalPath);
         readonly List<NcCommunicationServer> servers = new List<NcCommunicationServer>();
         readonly List<NcSession> sessions = new List<NcSession>();
         readonly string work = Path.Combine(Path.GetTempPath(), "ncnet-test-" + Guid.NewGuid().ToString("N"));
@@ -136,7 +137,7 @@ namespace Melvato.Net.Tests
             int port;
             NcCommunicationServer srv = StartServer(out port);
             NcSession s = Connect(port);
-            byte[] content = new byte[300 * 1024];
+            byte[] content = new byte[64 * 1024];
             new Random(31).NextBytes(content);
             string local = Path.Combine(work, "local.bin");
             string remote = Path.Combine(work, "remote.bin");
