@@ -9,8 +9,8 @@
  * call only resets the idle timer once (nothing to keep here). Linux has no system idle timer that
  * this process could reset, so no other effect is produced.
  *
- * Build (into bin/ beside ncnet.dll):
- *   gcc -shared -fPIC -O2 -o bin/libkernel32stub.so stubs/kernel32/kernel32_stub.c
+ * Built by Directory.Build.targets (NativeStub item of ncnet.csproj) into bin/ beside ncnet.dll, i.e.:
+ *   gcc -shared -fPIC -O2 -o bin/libNcnetExecutionState.so stubs/kernel32/kernel32_stub.c
  */
 #include <stdint.h>
 
