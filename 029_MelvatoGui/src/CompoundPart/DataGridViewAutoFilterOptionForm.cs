@@ -551,7 +551,7 @@ namespace Melvato.Gui.CompoundPart
                 e.Cancel = !this._Bean.Validate();
                 if (e.Cancel)
                 {
-                    MessageBox.Show(this, Common.NcMessage.GetMessage("NNW-4003"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(this, Melvato.Common.NcMessage.GetMessage("NNW-4003"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
             }
             return;

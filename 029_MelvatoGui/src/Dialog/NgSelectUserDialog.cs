@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Melvato.Common;
-using Melvato.Gui.Base;
 using Melvato.Gui.Common;
 
 namespace Melvato.Gui.Dialog

@@ -21,6 +21,8 @@ namespace Melvato.Gui.Part
 		Outset		=	3		,
 		Groove		=	4		,
 		Ridge		=	5		,
-		DropShadow	=	6
+		DropShadow	=	6		,
+		Solid3D		=	7		,
+		Dual		=	8
 	}
 }

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using Melvato.Gui.Designer;
 using Melvato.Gui.Properties;
 
 namespace Melvato.Gui.Part

@@ -1,7 +1,6 @@
 #pragma warning disable format
 using Melvato.Common;
 using Melvato.Gui.Design;
-using Melvato.Plugin;
 using Melvato.Util;
 using Melvato.Util.Text;
 using System;

@@ -3,7 +3,6 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using Melvato.Gui.Designer;
 
 namespace Melvato.Gui.Part
 {

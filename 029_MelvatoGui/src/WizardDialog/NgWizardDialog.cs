@@ -7,8 +7,6 @@ using System.Runtime.InteropServices;
 using Melvato.Common;
 using Melvato.Gui.Part;
 using Melvato.Gui.Util;
-using Melvato.Gui.Viewer;
-using Melvato.Gui.Component;
 using Melvato.Gui.Dialog;
 
 //!

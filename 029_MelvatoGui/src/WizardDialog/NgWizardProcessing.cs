@@ -148,7 +148,7 @@ namespace Melvato.Gui.WizardDialog
 			} catch(Exception ex) {
 				// Only the command-executor mode shows a message box; otherwise the exception is
 				// only logged.
-				if(this.wzdManager.WizardRunMode == NgWizardManager.WizardRunModeEnumeration.CommandExecutor) {
+				if(this.wzdManager.WizardRunMode == NgWizardManager.RunMode.SilentMode) {
 					NgMessageBox.ShowErrorMessage(
 						StringUtil.Format(NcMessage.GetMessage("NNW-4024"), ex.Message)
 						, NcMessage.GetMessage("NNW-4025"));
@@ -241,7 +241,8 @@ namespace Melvato.Gui.WizardDialog
 			None, //コンストラクタで初期化しているので、必ず値が設定される
 			Running, //実行中も結果は返さないと、完了パネルの制御がおかしくなるので、このステータスを定義する。(2008.09.08)
 			NormalityEnd, //正常終了
-			AbnormalityEnd //異常終了
+			AbnormalityEnd, //異常終了
+			Cancel //キャンセル終了
 		}
 		//--------------------------------------
 		//エラー発生時のメッセージリスト

@@ -35,7 +35,9 @@ namespace Melvato.Gui.WizardDialog
             Processing,             //< 実行中ダイアログパネル
             Completion,             //< 実行完了ダイアログパネル
             Setup,                  //< セットアップパネル
-            NoPanelSetup            //< セットアップかつ、後続にパネルがない
+            NoPanelSetup,           //< セットアップかつ、後続にパネルがない
+            Unknown,                //< 不明
+            Config = Confirmation,  //< 実行前の設定確認パネル
         }
 
         /// <summary>
@@ -45,7 +47,9 @@ namespace Melvato.Gui.WizardDialog
         {
             Internal,               //< 種別属性用なので、内部値
             Unestablished,          //< セットアップ未完了
-            Completion              //< セットアップ完了
+            Completion,             //< セットアップ完了
+            Incompletion,           //< 未完了（中断）
+            None                    //< 設定なし（処理対象外）
         }
 
         /// <summary>
