@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Melvato.Common;
+using Melvato.Gui.Dialog;
+using Xunit;
+
+namespace Melvato.Gui.Tests
+{
+    /// <summary>Windows of 029 driven under Xvfb; one at a time, since the dialogs are modal.</summary>
+    [Collection("gui")]
+    public class GuiTests
+    {
+        static readonly Assembly Gui = typeof(NgMessageBox).Assembly;
+
+        static GuiTests()
+        {
+            // What the framework's culture start-up gives the message catalogue (no catalogue file here).
+            NcMessage.SetCurrentCulture(System.Globalization.CultureInfo.CurrentUICulture);
+        }
+
+        /// <summary>Runs action once the first open form of the given type shows, from a timer on the UI thread.</summary>
+        static void WhenShown(string formTypeName, Action<Form> action)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            int ticks = 0;
+            timer.Tick += (s, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == formTypeName && f.Visible);
+                if (form == null && ++ticks < 100) return;
+                timer.Stop();
+                timer.Dispose();
+                if (form != null) action(form);
+            };
+            timer.Start();
+        }
+
+        static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        [Fact]
+        public void MessageBoxAnswersTheButtonPressed()
+        {
+            WhenShown("NgMessageDialog", f => Find<Button>(f, "buttonNo").PerformClick());
+            Assert.Equal(DialogResult.No, NgMessageBox.Show("Delete?", "t", MessageBoxButtons.YesNo, MessageBoxIcon.Question));
+
+            // Escape is the Cancel button for OKCancel; with OK only, Escape answers OK.
+            WhenShown("NgMessageDialog", f => SendKeysTo(f, Keys.Escape));
+            Assert.Equal(DialogResult.Cancel, NgMessageBox.Show("Go?", "t", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning));
+            WhenShown("NgMessageDialog", f => SendKeysTo(f, Keys.Escape));
+            Assert.Equal(DialogResult.OK, NgMessageBox.ShowErrorMessage("Failed", "t"));
+        }
+
+        static void SendKeysTo(Form f, Keys key)
+        {
+            // ProcessDialogKey is what a key press reaches: Escape goes to CancelButton.
+            MethodInfo m = typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic);
+            m.Invoke(f, new object[] { key });
+        }
+
+        [Fact]
+        public void DuringProcessingStartsAndStops()
+        {
+            NgDuringProcessing.Start("title", "working");
+            try
+            {
+                Assert.True(SpinUntil(NgDuringProcessing.IsDisplaying));
+            }
+            finally
+            {
+                NgDuringProcessing.Stop();
+            }
+            Assert.False(NgDuringProcessing.IsDisplaying());
+
+            // A second Start after Stop shows a new dialog.
+            NgDuringProcessing.Start("title", "again");
+            Assert.True(SpinUntil(NgDuringProcessing.IsDisplaying));
+            NgDuringProcessing.Stop();
+        }
+
+        static bool SpinUntil(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(50);
+            return condition();
+        }
+
+        static NgSelectUserDialog UserDialog()
+        {
+            var dialog = new NgSelectUserDialog();
+            dialog.Initialize(
+                new List<NgAffiliationData> { new NgAffiliationData(1, "Sales"), new NgAffiliationData(2, "Dev") },
+                new List<NgUserData> { new NgUserData(10, "Ann", 1), new NgUserData(20, "Bob", 2), new NgUserData(21, "Cid", 2) });
+            dialog.SetFirstSelectedAffiliation(2);
+            return dialog;
+        }
+
+        [Fact]
+        public void SelectUserDialogReturnsTheChosenUser()
+        {
+            int listed = -1;
+            using (var dialog = UserDialog())
+            {
+                WhenShown("NgSelectUserDialog", f =>
+                {
+                    var users = Find<ListBox>(f, "listBoxUserName");
+                    listed = users.Items.Count;
+                    users.SelectedIndex = 1;
+                    Find<Button>(f, "btnOk").PerformClick();
+                });
+                dialog.ShowDialog();
+                Assert.Equal(2, listed);            // only the users of the first selected affiliation
+                Assert.Equal(21, dialog.GetSelectedUserId());
+            }
+
+            using (var dialog = UserDialog())
+            {
+                // OK with nothing selected keeps the dialog open; Cancel then leaves no selection.
+                WhenShown("NgSelectUserDialog", f =>
+                {
+                    Find<Button>(f, "btnOk").PerformClick();
+                    Assert.True(f.Visible);
+                    Find<Button>(f, "btnCancel").PerformClick();
+                });
+                dialog.ShowDialog();
+                Assert.Equal(-1, dialog.GetSelectedUserId());
+            }
+        }
+
+        [Fact]
+        public void FormsOpenFromTheirResources()
+        {
+            // Every form resource of the assembly belongs to a type that builds from it.
+            foreach (string name in Gui.GetManifestResourceNames().Where(n => n.EndsWith(".resources") && !n.Contains(".Properties.")))
+            {
+                Type type = Gui.GetType(name.Substring(0, name.Length - ".resources".Length), true);
+                if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
+                using ((IDisposable)Activator.CreateInstance(type, true)) { }
+            }
+
+            // Every image of Properties.Resources is there.
+            Type resources = Gui.GetType("Melvato.Gui.Properties.Resources", true);
+            foreach (PropertyInfo p in resources.GetProperties(BindingFlags.Static | BindingFlags.NonPublic)
+                .Where(p => p.PropertyType != typeof(System.Resources.ResourceManager) && p.PropertyType != typeof(System.Globalization.CultureInfo)))
+            {
+                Assert.True(p.GetValue(null) != null, p.Name);
+            }
+
+            using (var form = UserDialog())
+            {
+                form.Show();
+                Assert.Equal(436, form.ClientSize.Width);
+                form.Close();
+            }
+        }
+    }
+}
