@@ -53,7 +53,7 @@ namespace Melvato.Gui.Util {
 		[DllImport("user32.dll", SetLastError = true)]
 		static extern int TileWindows(IntPtr hwndParent, int wHow, IntPtr lpRect, uint cKids, [MarshalAs(UnmanagedType.LPArray)] IntPtr[] lpKids);
 
-		public enum WindowLayout {Default=-9, Restore=-4, Maximize=-3, Minimize=-2, Cascade=-1, TileVertical=0, TileHorizontal=1 }
+		public enum WindowLayout {Default=-9, Unknown=Default, Restore=-4, Maximize=-3, Minimize=-2, Cascade=-1, TileVertical=0, TileHorizontal=1 }
 
 		[DllImport("uxtheme.dll")]
 		static extern int SetWindowTheme(IntPtr hwnd, string subAppName, string subIdList);
