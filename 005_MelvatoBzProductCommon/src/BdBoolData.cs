@@ -3,7 +3,6 @@ using System.IO;
 
 using Melvato.Common;
 using Melvato.Net;
-using Melvato.Net.Be;
 using Melvato.Util;
 
 namespace Melvato.BzProduct.Common

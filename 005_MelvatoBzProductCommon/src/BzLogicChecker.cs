@@ -459,7 +459,7 @@ namespace Melvato.BzProduct.Common
             string disableChars = null;
             // On failure disableChars receives the offending characters, which are placed into the
             // message.
-            if (!Melvato.Util.StringUtil.ValidateMachineDependenceCharacter(s, ref disableChars))
+            if (!Melvato.Util.StringUtil.ValidateMachineDependenceCharacter(s, out disableChars))
             {
                 mess = string.Format(NcMessage.GetMessage("BZP-2011", disableChars));
                 return false;

@@ -209,7 +209,7 @@ namespace Melvato.BzProduct.Common
             XmlConfigFile xmlFile = null;
             // If the requested policy version cannot be loaded, an empty list is returned without
             // entering the try block or writing a log entry.
-            if (GetTargetPolicy(policyId, policyVersion, out xmlFile))
+            if (GetTargetPolicy(policyId, policyVersion, ref xmlFile))
             {
                 int count = 0;
                 string cFlag = "True";
@@ -345,7 +345,7 @@ namespace Melvato.BzProduct.Common
             XmlConfigFile xmlFile = null;
             // If the target policy cannot be found, the result is empty and nothing is logged
             // here.
-            if (GetTargetPolicy(policyId, policyVersion, out xmlFile))
+            if (GetTargetPolicy(policyId, policyVersion, ref xmlFile))
             {
                 int count = 0;
                 string cFlag = "True";
@@ -455,7 +455,7 @@ namespace Melvato.BzProduct.Common
             XmlConfigFile xmlFile = null;
             // The chosen policy file is used only to find the list name. The values are then read
             // by policy ID and version.
-            if (GetTargetPolicy(policyId, policyVersion, out xmlFile))
+            if (GetTargetPolicy(policyId, policyVersion, ref xmlFile))
             {
                 int count = 0;
                 string cFlag = "True";
@@ -563,7 +563,7 @@ namespace Melvato.BzProduct.Common
             List<BzMPDicWsusIdsKnowledge> list = new List<BzMPDicWsusIdsKnowledge>();
 
             XmlConfigFile xmlFile = null;
-            if (GetTargetPolicy(policyId, policyVersion, out xmlFile))
+            if (GetTargetPolicy(policyId, policyVersion, ref xmlFile))
             {
                 int count = 0;
                 string cFlag = "True";
@@ -676,7 +676,7 @@ namespace Melvato.BzProduct.Common
             List<BzMPDicWsusExcKnowledge> list = new List<BzMPDicWsusExcKnowledge>();
 
             XmlConfigFile xmlFile = null;
-            if (GetTargetPolicy(policyId, policyVersion, out xmlFile))
+            if (GetTargetPolicy(policyId, policyVersion, ref xmlFile))
             {
                 int count = 0;
                 string cFlag = "True";

@@ -3,7 +3,6 @@ using Melvato.Util;
 using System;
 using System.Diagnostics;
 using System.Reflection;
-using Melvato.BzProduct.BizSec;
 using System.Text;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -27,7 +26,7 @@ namespace Melvato.BzProduct.Common
             XmlConfigFile policyXmlObj = null;
             // When the policy for this id and version cannot be resolved, an empty list is
             // returned and nothing is logged here.
-            if (!GetTargetPolicy(policyId, policyVersion, out policyXmlObj))
+            if (!GetTargetPolicy(policyId, policyVersion, ref policyXmlObj))
             {
                 return categoryList;
             }
@@ -294,7 +293,7 @@ namespace Melvato.BzProduct.Common
             XmlConfigFile policyXmlObj = null;
             // If the target policy cannot be resolved, an empty list is returned before any lookup
             // is made.
-            if (!GetTargetPolicy(policyId, policyVersion, out policyXmlObj))
+            if (!GetTargetPolicy(policyId, policyVersion, ref policyXmlObj))
             {
                 return listApp;
             }
@@ -535,7 +534,7 @@ namespace Melvato.BzProduct.Common
 
             XmlConfigFile policyXmlObj = null;
             // An unresolved policy gives an empty list before any lookup is made.
-            if (!GetTargetPolicy(policyId, policyVersion, out policyXmlObj))
+            if (!GetTargetPolicy(policyId, policyVersion, ref policyXmlObj))
             {
                 return listApp;
             }
@@ -678,7 +677,7 @@ namespace Melvato.BzProduct.Common
 
             XmlConfigFile policyXmlObj = null;
             // An unresolved policy gives an empty list without a log entry here.
-            if (!GetTargetPolicy(policyId, policyVersion, out policyXmlObj))
+            if (!GetTargetPolicy(policyId, policyVersion, ref policyXmlObj))
             {
                 return hddList;
             }

@@ -7,8 +7,6 @@ using System.Reflection;
 
 using Melvato.Common;
 using Melvato.Util;
-using Melvato.Config;
-using Melvato.BzInventory.Common;
 
 namespace Melvato.BzProduct.Common
 {

@@ -28,7 +28,7 @@ namespace Melvato.BzProduct.Common
             // method returns an empty list without logging.
             XmlConfigFile requireXml = null;
             // 引数のポリシー適用ファイルを取得
-            if (GetTargetPolicy(policyId, policyVersion, out requireXml))
+            if (GetTargetPolicy(policyId, policyVersion, ref requireXml))
             {
                 int downCnt = 0;
                 string valid = "True";
@@ -159,7 +159,7 @@ namespace Melvato.BzProduct.Common
 
             XmlConfigFile prohibitXml = null;
             // 引数のポリシー適用ファイルを取得
-            if (GetTargetPolicy(policyId, policyVersion, out prohibitXml))
+            if (GetTargetPolicy(policyId, policyVersion, ref prohibitXml))
             {
                 int downCnt = 0;
                 string valid = "True";

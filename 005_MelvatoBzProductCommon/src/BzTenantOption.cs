@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-using Melvato.BzProduct.Common.ReadOnly;
 using Melvato.Common;
 using Melvato.Util;
 using Melvato.Util.Security;

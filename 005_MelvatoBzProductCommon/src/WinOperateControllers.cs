@@ -37,16 +37,6 @@ namespace Melvato.BzProduct.Common
         SaveLockoutDuration = 15
     }
 
-    /// <summary>
-    /// Numbering starts at 1, so the default value 0 matches none of these states.
-    /// </summary>
-    public enum ProcessState : int
-    {
-        RUNNING = 1,
-        SUCCESS = 2,
-        FAIL = 3
-    }
-
     #endregion
 
     /// <summary>
