@@ -2450,6 +2450,25 @@ namespace Melvato.BzProduct.Common
             DATA_CLASS = 4,
             DATA_CLASS_LIST = 5,
             HASHTABLE = 6,
+            // Names the server-interface classes (026) use for the same kinds.
+            NONE_DATA = NONE,
+            SINGLE_OBJECT = DATA_CLASS,
+            RESULT_DATA = DATA_CLASS,
+            RESPONSE_DATA_CLASS = DATA_CLASS,
+            CLASS_DATA = DATA_CLASS,
+            JsonList = DATA_CLASS,
+            BINARY_DATA = DATA_CLASS,
+            ARRAY_OBJECT = DATA_CLASS_LIST,
+            RESULT_DATA_LIST = DATA_CLASS_LIST,
+            CLASS_DATA_ARRAY = DATA_CLASS_LIST,
+            RESPONSE_DATA_CLASS_LIST = DATA_CLASS_LIST,
+            Json = DATA_CLASS_LIST,
+            SUCCESS_FAIL = GENERIC,
+            VALUE_TYPE = GENERIC,
+            NUMBER_DATA = GENERIC,
+            SUCCESS_FAIL_LIST = GENERIC_LIST,
+            ARRAY_STRING = GENERIC_LIST,
+            NUMBER_DATA_ARRAY = GENERIC_LIST,
         }
     }
 }
