@@ -34,7 +34,13 @@ namespace Melvato.BzProduct.Common
 	    	/// 危険
 	    	/// </summary>
 	    	[DescriptionAttribute( "BZP-6058" )]
-			Error
+			Error,
+
+			// Other spellings used by callers.
+			Info = Information,
+			ForWarning = Warning,
+			error = Error,
+			FORCE = Error
 		}
 
 		/// <summary>
@@ -58,7 +64,11 @@ namespace Melvato.BzProduct.Common
 			/// クライアント
 			/// </summary>
 			[DescriptionAttribute( "BZP-6060" )]
-			Agent
+			Agent,
+
+			// Other spellings used by callers.
+			BzAgent = Agent,
+			STANDARD_V1 = Agent
 		}
 
 		/// <summary>
@@ -74,7 +84,12 @@ namespace Melvato.BzProduct.Common
 			/// <summary> メール送信 </summary>
 			MailNotice = 2,
 			/// <summary> 画面表示(メッセージ)＋メール送信 </summary>
-			DisplayAndMailNotice = 3
+			DisplayAndMailNotice = 3,
+
+			// Other spellings used by callers (flags: Alert | Mail == DisplayAndMailNotice).
+			STD = DisplayNotice,
+			Alert = DisplayNotice,
+			Mail = MailNotice
 		}
 	}
 }

@@ -641,7 +641,11 @@ namespace Melvato.BzProduct.Common
 			NAS = 5,
 			Printer = 6,
 			Router = 7,
-			Others = 90
+			Others = 90,
+			/// <summary>OS種別未指定（検索条件で絞り込まない）</summary>
+			OS_UNKNOWN = -1,
+			/// <summary>全OS種別</summary>
+			ALL = 99
 		}
 
 		/// <summary>OS状態</summary>

@@ -414,6 +414,8 @@ namespace Melvato.BzProduct.Common
             CANCELED,
             REGISTY,
             OTHER,
+            /// <summary>クライアント側の入出力（レジストリ書き込み等）に失敗</summary>
+            IO_ERROR,
         }
 
         #endregion

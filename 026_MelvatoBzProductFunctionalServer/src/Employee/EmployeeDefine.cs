@@ -18,6 +18,9 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Employee
             /// </summary>
             EMPLOYEE_BY_GROUP = 100, //グループを指定した検索
             EMPLOYEE_BY_EMPLOYEE = 200, //担当者名を指定した検索
+            // Other spellings used by callers.
+            GROUPNO_SEARCH = EMPLOYEE_BY_GROUP,
+            EMPLOCDE_NAME_SEARCH = EMPLOYEE_BY_EMPLOYEE,
         }
     }
 }

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.Common.Alert;
+using static Melvato.BzProduct.Common.Alert;
 using Melvato.BzProduct.Functional.ServerInterface.Upload;
 using Melvato.Common;
 using Melvato.Util;
