@@ -1,4 +1,4 @@
-namespace Melvato.LordaFen.Functional.ManagePolicy
+namespace Melvato.BzProduct.Functional.ManagePolicy
 {
     /// <summary>
     /// Plain data holder for one USB device's identifying fields; it performs no validation, so any
