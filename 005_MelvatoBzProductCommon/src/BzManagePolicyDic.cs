@@ -4022,6 +4022,154 @@ namespace Melvato.BzProduct.Common
          return ret;
       }
 
+      #region 現在の運用ポリシーでのフィルタ（policyId 0）
+
+      /// <summary>
+      /// GetDicAdobeFlashPlayerInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicAdobeFlashPlayerInfo> GetDicAdobeFlashPlayerInfo(bool policyMergeflg)
+      {
+         return GetDicAdobeFlashPlayerInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicAdobeFlashPlayerPluginInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicAdobeFlashPlayerInfo> GetDicAdobeFlashPlayerPluginInfo(bool policyMergeflg)
+      {
+         return GetDicAdobeFlashPlayerPluginInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicAdobeReaderInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicAdobeReaderInfo> GetDicAdobeReaderInfo(bool policyMergeflg)
+      {
+         return GetDicAdobeReaderInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicJavaRuntimePluginInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicJavaRuntimePluginInfo> GetDicJavaRuntimePluginInfo(bool policyMergeflg)
+      {
+         return GetDicJavaRuntimePluginInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicAdobeAcrobatInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicAdobeAcrobatInfo> GetDicAdobeAcrobatInfo(bool policyMergeflg)
+      {
+         return GetDicAdobeAcrobatInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicRealPlayerInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicRealPlayerInfo> GetDicRealPlayerInfo(bool policyMergeflg)
+      {
+         return GetDicRealPlayerInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicBeckyInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicBeckyInfo> GetDicBeckyInfo(bool policyMergeflg)
+      {
+         return GetDicBeckyInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicFirefoxSupportInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicFirefoxSupportInfo> GetDicFirefoxSupportInfo(bool policyMergeflg)
+      {
+         return GetDicFirefoxSupportInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicThunderbirdSupportInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicThunderbirdSupportInfo> GetDicThunderbirdSupportInfo(bool policyMergeflg)
+      {
+         return GetDicThunderbirdSupportInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicOfficeXPInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicOfficeXPInfo> GetDicOfficeXPInfo(bool policyMergeflg)
+      {
+         return GetDicOfficeXPInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicFOMCInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicFOMCInfo> GetDicFOMCInfo(bool policyMergeflg)
+      {
+         return GetDicFOMCInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicIEInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicIEInfo> GetDicIEInfo(bool policyMergeflg)
+      {
+         return GetDicIEInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicFirefoxInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicFirefoxInfo> GetDicFirefoxInfo(bool policyMergeflg)
+      {
+         return GetDicFirefoxInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicEdgeInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicEdgeInfo> GetDicEdgeInfo(bool policyMergeflg)
+      {
+         return GetDicEdgeInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicChromiumEdgeInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicChromiumEdgeInfo> GetDicChromiumEdgeInfo(bool policyMergeflg)
+      {
+         return GetDicChromiumEdgeInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicChromeInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicChromeInfo> GetDicChromeInfo(bool policyMergeflg)
+      {
+         return GetDicChromeInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicAntiVirusInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicAntiVirusInfo> GetDicAntiVirusInfo(bool policyMergeflg)
+      {
+         return GetDicAntiVirusInfo(policyMergeflg, 0, null);
+      }
+
+      /// <summary>
+      /// GetDicMailInfo(policyMergeflg, 0, null) と同じ：現在の運用ポリシーでフィルタする。
+      /// </summary>
+      public static List<BzMPDicMailInfo> GetDicMailInfo(bool policyMergeflg)
+      {
+         return GetDicMailInfo(policyMergeflg, 0, null);
+      }
+
+      #endregion
+
       /// <summary>
       /// Removes standard entries whose Code appears in the policy's list of disabled items.
       /// Entries already invalid in the dictionary are removed as well.

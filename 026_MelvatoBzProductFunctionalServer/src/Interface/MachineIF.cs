@@ -628,6 +628,16 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
         }
 
         /// <summary>
+        /// 資産基本情報追加削除リクエスト（資産キー指定なし：asset_key は null で送信）
+        /// </summary>
+        /// <param name="assetNo">資産番号</param>
+        /// <returns>資産基本情報削除結果</returns>
+        public BzResponse DelAssetInfoExData(long assetNo)
+        {
+            return DelAssetInfoExData(assetNo, null);
+        }
+
+        /// <summary>
         /// 資産基本情報追加削除リクエスト
 		/// </summary>
 		/// <param name="assetNo">資産番号</param>
