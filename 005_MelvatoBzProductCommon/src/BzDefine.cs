@@ -384,7 +384,13 @@ namespace Melvato.BzProduct.Common
 
 			USERDIC_HDDSERIAL = 6, //  UserDictionaryHDD = UserDictionaryHDD
 
-			ANY = 8 //  任意
+			ANY = 8, //  任意
+
+			// Other names used by callers: numbering with a prefix and a numbered suffix, and the
+			// flag sent when the numbering failed.
+			SUFFIX_NUMBERING = PREFIX,
+
+			NUMBERING_ERROR = 9
 
 		}
 		#endregion
@@ -421,7 +427,11 @@ namespace Melvato.BzProduct.Common
 			/// </summary>
 			NOT_NEED_ACCEPT = 0, // 自動承認する
 
-			NEED_ACCEPT = 1 // 自動承認しない
+			NEED_ACCEPT = 1, // 自動承認しない
+
+			// Other spellings used by callers.
+			FIRST_WIN = NOT_NEED_ACCEPT, // 先勝ち
+			ACCEPT_MODE_YES = NEED_ACCEPT // 承認のみ
 		}
 		#endregion
 		//-------------------------------------------------------------------------
@@ -454,9 +464,27 @@ namespace Melvato.BzProduct.Common
 
 			Accepted = 1, // 承認
 
+			ACCEPTED = Accepted, // other spelling used by callers
+
 			Reject = 2, // 拒否
 
 			NotRun = 3 // 実行前
+		}
+		#endregion
+
+		//-------------------------------------------------------------------------
+		//' 関数名:AssetAcceptFlag / AcceptFlag（承認フラグ：レジストリ BzAcceptFlag / BzAgIniConfAcceptFlag の値）
+		//' 概  要: AgentInitAcceptFlag と同じ値を別名で参照する
+		//-------------------------------------------------------------------------
+		#region "AssetAcceptFlag / AcceptFlag Kind"
+		public enum AssetAcceptFlag : int
+		{
+			ACCEPTED_PREADD = AgentInitAcceptFlag.Accepted // 承認済み（資産管理番号の事前登録あり）
+		}
+
+		public enum AcceptFlag : int
+		{
+			UnApproved = AgentInitAcceptFlag.Init // 未承認
 		}
 		#endregion
 
@@ -473,7 +501,9 @@ namespace Melvato.BzProduct.Common
 			/// </summary>
 			NotRun = 0, // 実行前
 
-			Run = 1 // 実行中
+			Run = 1, // 実行中
+
+			NOT_ALIVE = NotRun // other spelling used by callers
 		}
 		#endregion
 		//-------------------------------------------------------------------------

@@ -416,6 +416,8 @@ namespace Melvato.BzProduct.Common
             OTHER,
             /// <summary>クライアント側の入出力（レジストリ書き込み等）に失敗</summary>
             IO_ERROR,
+            /// <summary>テナントオプションのローカル保存に失敗</summary>
+            LOCAL_TENANT_OPTION_SAVE_ERROR,
         }
 
         #endregion

@@ -59,6 +59,7 @@ namespace Melvato.BzProduct.Common
             EXT_USB_REG = 1 << 12,
             /// <summary>資産ID無しテナント(資産ID無しで運用するテナント)</summary>
             ASSETID_NOUSE_OPT = 1 << 13,
+            NON_ASSIET_NO = ASSETID_NOUSE_OPT, // other spelling used by callers
             /// <summary>ライセンスの運用管理</summary>
             LITERACY_LMS_OPT = 1 << 14,
             /// <summary>Desktop Transfer Package</summary>
