@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using Melvato.BzProduct.Common;
+using Xunit;
+
+namespace BzCommon.Tests
+{
+    // BzManagePolicy is static: these tests share its state, so they run one after another.
+    [Collection("BzManagePolicy")]
+    public class BzManagePolicyTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "bzmp-" + Guid.NewGuid().ToString("N"));
+
+        public BzManagePolicyTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            BzManagePolicy.Terminate();
+            Directory.Delete(dir, true);
+        }
+
+        private string WritePolicy(string usbValue, string wifiValid)
+        {
+            string path = Path.Combine(dir, "ManagePolicy.xml");
+            File.WriteAllText(path,
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<ManagePolicy>\n" +
+                "  <Info ID=\"12\" Version=\"3\" Name=\"Test\" />\n" +
+                "  <Item Serial=\"1\" Version=\"1\" Name=\"UsbCtrl\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"" + usbValue + "\" />\n" +
+                "  <Item Serial=\"2\" Version=\"1\" Name=\"Wifi\" Valid=\"" + wifiValid + "\" Alert=\"0\" List=\"False\" Value=\"x\" />\n" +
+                "</ManagePolicy>\n");
+            return path;
+        }
+
+        [Fact]
+        public void LoadsPolicyFileAndAnswersValidityAndValues()
+        {
+            WritePolicy("7", "False");
+
+            Assert.True(BzManagePolicy.Initialize(dir));
+            Assert.True(BzManagePolicy.IsInitialized);
+            Assert.Equal("12", BzManagePolicy.GetPolicyInfoID());
+            Assert.True(BzManagePolicy.IsValid("UsbCtrl"));
+            Assert.False(BzManagePolicy.IsValid("Wifi"));
+            Assert.Equal(7, BzManagePolicy.GetPolicyValueAsInt("UsbCtrl"));
+            Assert.Equal(2, BzManagePolicy.GetAlert("UsbCtrl"));
+        }
+
+        [Fact]
+        public void MissingItemIsNotValidAndHasNoIntValue()
+        {
+            WritePolicy("7", "True");
+            Assert.True(BzManagePolicy.Initialize(dir));
+
+            Assert.False(BzManagePolicy.IsValid("NoSuchItem"));
+            Assert.ThrowsAny<Exception>(() => BzManagePolicy.GetPolicyValueAsInt("NoSuchItem"));
+            Assert.Equal(5, BzManagePolicy.GetPolicyValueAsInt("NoSuchItem", 5));
+        }
+
+        [Fact]
+        public void ChangedFileIsReadAgainOnInitialize()
+        {
+            string path = WritePolicy("7", "False");
+            Assert.True(BzManagePolicy.Initialize(dir));
+            Assert.Equal(7, BzManagePolicy.GetPolicyValueAsInt("UsbCtrl"));
+
+            WritePolicy("9", "True");
+            File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddMinutes(1));
+            Assert.True(BzManagePolicy.Initialize(dir));
+
+            Assert.Equal(9, BzManagePolicy.GetPolicyValueAsInt("UsbCtrl"));
+            Assert.True(BzManagePolicy.IsValid("Wifi"));
+        }
+
+        [Fact]
+        public void InitializeFailsWithoutPolicyFile()
+        {
+            Assert.False(BzManagePolicy.Initialize(Path.Combine(dir, "none")));
+        }
+    }
+}
