@@ -40,7 +40,8 @@ namespace Melvato.BzProduct.Common
 			Info = Information,
 			ForWarning = Warning,
 			error = Error,
-			FORCE = Error
+			FORCE = Error,
+			Hardware = Warning
 		}
 
 		/// <summary>
@@ -89,7 +90,10 @@ namespace Melvato.BzProduct.Common
 			// Other spellings used by callers (flags: Alert | Mail == DisplayAndMailNotice).
 			STD = DisplayNotice,
 			Alert = DisplayNotice,
-			Mail = MailNotice
+			Mail = MailNotice,
+			InstantMessage = DisplayNotice,
+			SendOnly = DisplayNotice,
+			EventLogNotice = DisplayNotice
 		}
 	}
 }

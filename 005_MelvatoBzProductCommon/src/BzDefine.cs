@@ -725,7 +725,10 @@ namespace Melvato.BzProduct.Common
 			ShowingDesktop = 310,
 
 			// ''' <summary>スクリーンセーバー実行中の状態を表す定数</summary>
-			RunningScreensaver = 380
+			RunningScreensaver = 380,
+
+			// ''' <summary>ログオン済み（デスクトップ表示中）：呼び出し側の別名</summary>
+			LoggedInState = ShowingDesktop
 		}
 
 		/// <summary>

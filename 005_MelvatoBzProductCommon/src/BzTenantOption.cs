@@ -72,6 +72,12 @@ namespace Melvato.BzProduct.Common
             SECURITY_FILE_FILECON_OPT = 1 << 18,
             /// <summary>ファイル授受オプション(STORAGE)</summary>
             SECURITY_FILE_STORAGE_OPT = 1 << 19,
+            /// <summary>AD連携オプション</summary>
+            AD_LINK = 1 << 20,
+            /// <summary>運用機器情報の名称同期オプション</summary>
+            OpEqInfoNameSync = 1 << 21,
+            /// <summary>ワークステーション非同期収集オプション</summary>
+            WorkstationAsyncCollectOption = 1 << 22,
         };
 
         /// <summary>

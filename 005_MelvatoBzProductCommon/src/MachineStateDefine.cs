@@ -506,6 +506,7 @@ namespace Melvato.BzProduct.Common {
             ProcessingComplete = 60,
             Cancel = 98, // キャンセル
             Close = 99, // クローズ
+            CorrectionCompleted = Close, // 是正完了（呼び出し側の別名）
         }
 
         /// <summary>

@@ -18,7 +18,10 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
             /// <summary>ファイルタイプ：MELRIRA</summary>
             FILE_MELRIRA = 0,
             /// <summary>ファイルタイプ:LMS</summary>
-            FILE_LMS = 1
+            FILE_LMS = 1,
+            // Other spellings used by callers.
+            MELRIRA = FILE_MELRIRA,
+            LMS = FILE_LMS
         };
         /// <summary>
         /// サーバ機能名

@@ -939,7 +939,10 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
             PERSET_MANAGENUM_CHANGED = 3,
 
             /// <summary>その他</summary>
-            OTHER = 9
+            OTHER = 9,
+
+            /// <summary>資産番号をコンピュータ名に連動させた（PC_NAME_CHANGED の別名）</summary>
+            ComputerNameLinked = PC_NAME_CHANGED
         }
 
         /// <summary>
