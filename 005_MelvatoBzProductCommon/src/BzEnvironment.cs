@@ -392,7 +392,7 @@ namespace Melvato.BzProduct.Common
       try
       {
         // USER SIDの最終値-以下削除⇒SIDを取得済みのため除去
-        string sid = System.Security.Principal.WindowsIdentity.GetCurrent().User.Value;
+        string sid = UserInformation.CurrentUserSid().Value;
         // Removing the last "-" segment (the RID) from the current user SID leaves the
         // machine/domain SID; e.g. S-1-5-21-1-2-3-1001 gives S-1-5-21-1-2-3.
         return sid.Substring(0, sid.LastIndexOf('-'));

@@ -172,7 +172,7 @@ namespace Melvato.BzProduct.Common
 
             // スタートアップから実行されるモジュールの場合は、UseIEが選択された状態だとエラーになるため
             // 自身がLocalSystemで実行されており、かつIEが選択されている場合は、IEを使用しない設定とする。
-            SecurityIdentifier si = new SecurityIdentifier(WindowsIdentity.GetCurrent().User.Value);
+            SecurityIdentifier si = new SecurityIdentifier(UserInformation.CurrentUserSid().Value);
             if (si.IsWellKnown(WellKnownSidType.LocalSystemSid) && proxySetting.useIE && !string.IsNullOrEmpty(proxySetting.proxyUrl))
             {
                 proxySetting.useIE = false;
