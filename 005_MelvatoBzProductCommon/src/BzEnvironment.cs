@@ -2087,7 +2087,7 @@ namespace Melvato.BzProduct.Common
                 RegistryUtil.Hkey.HKLM,
                 winUpdCtrlItem.RegistryKey,
                 winUpdCtrlItem.ValueName,
-                ref branchReadinessLevel,
+                out branchReadinessLevel,
                 OsInformation.Is64BitOS());
               }
               
