@@ -8,10 +8,27 @@ using System.Threading;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.ServerInterface.Interface;
 using Melvato.BzProduct.Functional.ServerInterface.Machine;
+using Melvato.Common;
 using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Melvato.BzProduct.Functional.ServerInterface.Tests
 {
+    /// <summary>Starts the framework once as the management console, a client that is not the agent.</summary>
+    public class ConsoleFramework
+    {
+        public ConsoleFramework()
+        {
+            NcManager.Startup(NcComponent.Console, NcManager.StartupModeType.MinimumFunction, null);
+        }
+    }
+
+    [CollectionDefinition("ServerInterface")]
+    public class ConsoleFrameworkCollection : ICollectionFixture<ConsoleFramework>
+    {
+    }
+
     /// <summary>
     /// A one-shot HTTP server on 127.0.0.1: records the request XML of each POST and answers with the
     /// given result body.
@@ -84,6 +101,7 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Tests
         }
     }
 
+    [Collection("ServerInterface")]
     public class MachineIFTests
     {
         [Fact]
