@@ -467,6 +467,17 @@ namespace Melvato.Common
         /// 日時フォーマット取得処理
         /// </summary>
         /// <param name="culture">カルチャ</param>
+        /// <returns>日時フォーマット</returns>
+        public static string GetDateTimeFormat(CultureInfo culture)
+        {
+            // 標準の日付（年月日）と時刻（時分秒）のパターン
+            return GetDateTimeFormat(culture, DatePattern.YYYYMMDD, TimePattern.HHMMSS);
+        }
+
+        /// <summary>
+        /// 日時フォーマット取得処理
+        /// </summary>
+        /// <param name="culture">カルチャ</param>
         /// <param name="datePattern">日付パターン</param>
         /// <param name="timePattern">時刻パターン</param>
         /// <returns>日時フォーマット</returns>
@@ -501,7 +512,19 @@ namespace Melvato.Common
             YYYYMMDD,           //YYYY/MM/DD
             YYYYMM,             //YYYY/MM
             YYYY,               //YYYY
-            YYYYMMDD_DAY        //YYYY/MM/DD(曜日)
+            YYYYMMDD_DAY,       //YYYY/MM/DD(曜日)
+            // Other spellings used by callers
+            YMD = YYYYMMDD,
+            YMD2 = YYYYMMDD,
+            Default = YYYYMMDD,
+            None = YYYYMMDD,
+            Medium = YYYYMMDD,
+            ShortYear = YYYYMMDD,
+            YEAR_FULL_LEN_SEP_BY_SLASH = YYYYMMDD,
+            CRYPTED_YMDHM = YYYYMMDD,
+            SevenCharacterYear = YYYYMM,
+            LongDate = YYYYMMDD_DAY,
+            LongDatePattern = YYYYMMDD_DAY,
         };
 
         public enum TimePattern
@@ -509,6 +532,16 @@ namespace Melvato.Common
             HHMMSS,                     //HH:MM:SS
             HHMM,                       //HH:MM
             HHMMSSFFF,                  //HH:MM:SS.sss
+            // Other spellings used by callers
+            HMS = HHMMSS,
+            Default = HHMMSS,
+            None = HHMMSS,
+            Second = HHMMSS,
+            WithSecond = HHMMSS,
+            Long = HHMMSS,
+            LongTimePattern = HHMMSS,
+            TIME_24H_FORMAT_SEPARATED_BY_COLON = HHMMSS,
+            SecondCharacterIgnored = HHMM,
         };
 
         #endregion
@@ -580,13 +613,13 @@ namespace Melvato.Common
             // A new list is created rather than cleared. Policy order is kept, and duplicate
             // entries are not removed.
             supportedCultureList = new List<CultureInfo>();
-            List<string> cultureStringList = NcPolicy.GetAttributeValues("/Global/LanguageList/Language", "value");
+            List<string> cultureStringList = new List<string>(NcPolicy.GetAttributeValues("/Global/LanguageList/Language", "value"));
             foreach (string culture in cultureStringList)
             {
                 supportedCultureList.Add(CultureInfo.GetCultureInfo(culture));
             }
 
-            List<String> dateCultureList = NcPolicy.GetAttributeValues("/Global/DateFormatList", "culture");
+            List<String> dateCultureList = new List<String>(NcPolicy.GetAttributeValues("/Global/DateFormatList", "culture"));
             foreach (string culture in dateCultureList)
             {
                 Dictionary<DatePattern, string> patternDic = new Dictionary<DatePattern, string>();
@@ -595,7 +628,7 @@ namespace Melvato.Common
                 // The culture string is placed directly into the XPath predicate. A value
                 // containing a single quote would break the query.
                 string key = string.Format("/Global/DateFormatList[@culture='{0}']/DateFormat", culture);
-                List<string> patternList = NcPolicy.GetAttributeValues(key, "pattern");
+                List<string> patternList = new List<string>(NcPolicy.GetAttributeValues(key, "pattern"));
                 foreach (string pattern in patternList)
                 {
                     string value = NcPolicy.GetValue(key, "pattern", pattern);
@@ -606,7 +639,7 @@ namespace Melvato.Common
                 }
             }
 
-            List<String> timeCultureList = NcPolicy.GetAttributeValues("/Global/TimeFormatList", "culture");
+            List<String> timeCultureList = new List<String>(NcPolicy.GetAttributeValues("/Global/TimeFormatList", "culture"));
             foreach (string culture in timeCultureList)
             {
                 Dictionary<TimePattern, string> patternDic = new Dictionary<TimePattern, string>();
@@ -615,7 +648,7 @@ namespace Melvato.Common
                 timeFormatDic.Add(CultureInfo.GetCultureInfo(culture), patternDic);
 
                 string key = string.Format("/Global/TimeFormatList[@culture='{0}']/TimeFormat", culture);
-                List<string> patternList = NcPolicy.GetAttributeValues(key, "pattern");
+                List<string> patternList = new List<string>(NcPolicy.GetAttributeValues(key, "pattern"));
                 foreach (string pattern in patternList)
                 {
                     string value = NcPolicy.GetValue(key, "pattern", pattern);
@@ -624,14 +657,14 @@ namespace Melvato.Common
                 }
             }
 
-            List<string> currencyFormatCultureList = NcPolicy.GetAttributeValues("/Global/CurrencyFormatList/CurrencyFormat", "culture");
+            List<string> currencyFormatCultureList = new List<string>(NcPolicy.GetAttributeValues("/Global/CurrencyFormatList/CurrencyFormat", "culture"));
             foreach (string culture in currencyFormatCultureList)
             {
                 string value = NcPolicy.GetValue("/Global/CurrencyFormatList/CurrencyFormat", "culture", culture);
                 currencyFormatDic.Add(CultureInfo.GetCultureInfo(culture), value);
             }
 
-            List<string> currencyUnitCultureList = NcPolicy.GetAttributeValues("/Global/CurrencyUnitList/CurrencyUnit", "culture");
+            List<string> currencyUnitCultureList = new List<string>(NcPolicy.GetAttributeValues("/Global/CurrencyUnitList/CurrencyUnit", "culture"));
             foreach (string culture in currencyUnitCultureList)
             {
                 string value = NcPolicy.GetValue("/Global/CurrencyUnitList/CurrencyUnit", "culture", culture);

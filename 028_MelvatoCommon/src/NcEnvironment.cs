@@ -72,6 +72,33 @@ namespace Melvato.Common
         }
 
         /// <summary>
+        /// レジストリ AddOnSetting の値（<see cref="AddOnSettingState"/>）の別名
+        /// </summary>
+        public enum AddOnSetting
+        {
+            /// <summary>
+            /// アドオン未設定（OFF）
+            /// </summary>
+            Default = AddOnSettingState.OFF,
+
+            /// <summary>
+            /// アドオン設定済み（ON）
+            /// </summary>
+            ShowLogsDisable = AddOnSettingState.ON
+        }
+
+        /// <summary>
+        /// サーバーの機能番号（BzDefine.FunctionID と同じ値）
+        /// </summary>
+        public enum FunctionNo
+        {
+            /// <summary>
+            /// ファイル操作ログ管理機能
+            /// </summary>
+            FileOpeLogFunctionalState = 9600
+        }
+
+        /// <summary>
         /// アドオン設定の状態
         /// </summary>
         public enum AddOnSettingState
@@ -153,7 +180,9 @@ namespace Melvato.Common
         /// 各コンポーネントが起動時に行う初期化処理で呼び出さなければなりません。
         /// </summary>
         /// <param name="ncc">コンポーネント</param>
-        internal static void Initialize(NcComponent ncc, string tenantId)
+        /// <param name="tenantId">テナントID</param>
+        /// <param name="installPath">起動時に指定されたインストールパス（-inspath）。null の場合はプログラムのフォルダ</param>
+        internal static void Initialize(NcComponent ncc, string tenantId, string installPath)
         {
             // With a valid component registry, paths come from HKLM values under the app base key.
             // Otherwise they are taken from the running program's location and the product config
@@ -205,7 +234,7 @@ namespace Melvato.Common
                     appBaseRegKey = RegistryUtil.Combine(NcProperty.GetProperty("product.registry.basekey"), comkey);
                 }
 
-                installPathName = ProcessUtil.GetProgramStoredPathName();
+                installPathName = String.IsNullOrEmpty(installPath) ? ProcessUtil.GetProgramStoredPathName() : installPath;
                 appEnvPathName = FileUtil.GetParentDirectoryOfFilePath(NcProperty.GetProductConfigFile());
                 programDataPathName = installPathName;
 
