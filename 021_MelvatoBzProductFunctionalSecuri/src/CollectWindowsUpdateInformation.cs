@@ -183,9 +183,9 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.OsInfo
             using (IniFile file = new IniFile())
             {
                 IniFileSection init = new IniFileSection(INI_SECTION_INIT);
-                init.Add(INI_KEY_CHECK_MODE, BzManagePolicy.GetPolicyValueAsInt("SE_OS_WSU_WsusCheckMode").ToString());
-                init.Add(INI_KEY_DOWNLOAD_DATE, BzManagePolicy.GetPolicyValueAsInt("SE_OS_WSU_DownloadDate").ToString());
-                init.Add(INI_KEY_UPDATE_DATE, BzManagePolicy.GetPolicyValueAsInt("SE_OS_WSU_UpdateDate").ToString());
+                init.Add(INI_KEY_CHECK_MODE, BzManagePolicy.GetPolicyValueAsInt("SE_OS_WSU_WsusCheckMode", 0).ToString());
+                init.Add(INI_KEY_DOWNLOAD_DATE, BzManagePolicy.GetPolicyValueAsInt("SE_OS_WSU_DownloadDate", 0).ToString());
+                init.Add(INI_KEY_UPDATE_DATE, BzManagePolicy.GetPolicyValueAsInt("SE_OS_WSU_UpdateDate", 0).ToString());
                 file.Add(init);
 
                 IniFileSection priority = new IniFileSection(INI_SECTION_PROCESS_PRIORITY);

@@ -11,6 +11,10 @@
  * contains "ClamAV"; the version from "clamscan -V", the pattern date from the header of the signature database
  * (/var/lib/clamav/daily.cvd|cld, else main.cvd|cld); real-time scan is running when clamd or clamonacc runs.
  * Codes follow AntiVirusCheckResult (008): real-time 1 running / 3 disabled, scan code 2019.
+ * Note: Debian's Mono is built without COM interop and cannot marshal struct fields declared
+ * [MarshalAs(UnmanagedType.BStr)] ("marshaling conversion 3 not implemented"), so under it the calls whose
+ * structs hold BSTRs fail in the caller before reaching this library (the collectors report SEC-1005);
+ * they are answered here for a runtime that marshals BSTR fields.
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecAntiVirus.so stubs/SpSecAntiVirus/SpSecAntiVirus.c
  * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in BzSecAntiVirus.dll.config points the DLL name at that library.

@@ -11,6 +11,10 @@
  * looks for the program's executable on this machine (under a Wine prefix's "Program Files", the only place
  * they can be on Linux: $WINEPREFIX or ~/.wine) and reports bInstalled with all settings off when it is found,
  * bInstalled FALSE otherwise. Returns 0.
+ * Note: Debian's Mono is built without COM interop and cannot marshal struct fields declared
+ * [MarshalAs(UnmanagedType.BStr)] ("marshaling conversion 3 not implemented"), so under it the calls whose
+ * structs hold BSTRs fail in the caller before reaching this library (the collectors report SEC-1005);
+ * they are answered here for a runtime that marshals BSTR fields.
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecMailProduct.so stubs/SpSecMailProduct/SpSecMailProduct.c
  * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in Melvato.BzProduct.Functional.SecurityCheck.MailSetting.dll.config points the DLL name there.

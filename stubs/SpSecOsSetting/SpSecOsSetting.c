@@ -11,6 +11,10 @@
  *    (the settings list is not returned: shareFolderSettings 0, index = number of shares).
  *  - CheckUserGroup: result 1 when the user ("DOMAIN\user" or "user") belongs to a group named guests or guest.
  * Returns 0, or 1 when a file cannot be read.
+ * Note: Debian's Mono is built without COM interop and cannot marshal struct fields declared
+ * [MarshalAs(UnmanagedType.BStr)] ("marshaling conversion 3 not implemented"), so under it the calls whose
+ * structs hold BSTRs fail in the caller before reaching this library (the collectors report SEC-1005);
+ * they are answered here for a runtime that marshals BSTR fields.
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecOsSetting.so stubs/SpSecOsSetting/SpSecOsSetting.c
  * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in Melvato.BzProduct.Functional.SecurityCheck.OsInfo.dll.config points the DLL name there.

@@ -7,6 +7,10 @@
  * from the caller. The ATA answer is that of SpSecPassword's GetHardDiskPasswordStatus (same source file);
  * an NVMe system disk (/sys/class/nvme present) of a notebook chassis with bNvmeTarget set has no ATA
  * password state to read here, so it is reported as 3 (unknown).
+ * Note: Debian's Mono is built without COM interop and cannot marshal struct fields declared
+ * [MarshalAs(UnmanagedType.BStr)] ("marshaling conversion 3 not implemented"), so under it the calls whose
+ * structs hold BSTRs fail in the caller before reaching this library (the collectors report SEC-1005);
+ * they are answered here for a runtime that marshals BSTR fields.
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecPasswordExNvme.so stubs/SpSecPasswordExNvme/SpSecPasswordExNvme.c
  * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
  * The dllmap in Melvato.BzProduct.Functional.SecurityCheck.Paswd.dll.config points the DLL name at that library.
