@@ -89,6 +89,24 @@ namespace Melvato.Gui.Tests
             return condition();
         }
 
+        [Fact]
+        public void ModalSpinnerDisablesTheOwnerUntilStopped()
+        {
+            using (var owner = new Form())
+            {
+                owner.Show();
+                GuiUtil.StartProcessing(owner, ProgressTickStyle.Modal | ProgressTickStyle.Spinner);
+                Assert.False(owner.Enabled);
+                GuiUtil.StopProcessed(ProgressTickStyle.Spinner);
+                Assert.True(owner.Enabled);
+
+                // Modeless leaves the owner usable.
+                GuiUtil.StartProcessing(owner, ProgressTickStyle.Modeless | ProgressTickStyle.Spinner);
+                Assert.True(owner.Enabled);
+                GuiUtil.StopProcessed(ProgressTickStyle.Spinner);
+            }
+        }
+
         static NgSelectUserDialog UserDialog()
         {
             var dialog = new NgSelectUserDialog();

@@ -143,11 +143,11 @@ namespace Melvato.Gui.Dialog
                     {
                         if (processingForm.InvokeRequired)
                         {
-                            // Stop, Close and Dispose are invoked one after another in this order
-                            // on the dialog's own thread.
-                            processingForm.Invoke(new MethodInvoker(processingForm.Stop));
-                            processingForm.Invoke(new MethodInvoker(processingForm.Close));
-                            processingForm.Invoke(new MethodInvoker(processingForm.Dispose));
+                            // Stop, Close and Dispose run one after another in this order on the
+                            // dialog's own thread, in one call: once Close ends ShowDialog that
+                            // thread leaves its message loop and takes no further calls.
+                            NgDuringProcessingDialog form = processingForm;
+                            form.Invoke(new MethodInvoker(delegate { form.Stop(); form.Close(); form.Dispose(); }));
                         }
                         else
                         {
