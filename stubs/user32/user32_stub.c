@@ -12,8 +12,8 @@
  * NULL/0, HRESULT functions return E_NOTIMPL. GetWindowThreadProcessId answers with this process
  * and the calling thread, since every window handle the code passes is one of this process.
  *
- * Build (into bin/ beside Melvato.Gui.dll):
- *   gcc -shared -fPIC -O2 -o bin/libuser32stub.so stubs/user32/user32_stub.c
+ * Built beside Melvato.Gui.dll in bin/ by the NativeStub item of Melvato.Gui.csproj, i.e.
+ *   gcc -shared -fPIC -O2 -o bin/libMelvatoGuiUser32.so stubs/user32/user32_stub.c
  */
 #define _GNU_SOURCE
 #include <stdint.h>
