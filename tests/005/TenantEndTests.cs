@@ -36,6 +36,13 @@ namespace BzCommon.Tests
         {
             server.Start();
             server.BeginAcceptTcpClient(OnAccept, null);
+            // A registered agent: the request carries its asset number, device id and tenant.
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(BzBaseServerIF.GetBaseRegistryKey()))
+            {
+                key.SetValue("AssetNo", "A-0001");
+                key.SetValue("DeviceID", "D-0001");
+                key.SetValue("TenantNo", 7, RegistryValueKind.DWord);
+            }
         }
 
         private void OnAccept(IAsyncResult ar)
@@ -58,6 +65,15 @@ namespace BzCommon.Tests
                 if (key != null)
                 {
                     key.DeleteValue("TenantDeleteFlag", false);
+                }
+            }
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(BzBaseServerIF.GetBaseRegistryKey(), true))
+            {
+                if (key != null)
+                {
+                    key.DeleteValue("AssetNo", false);
+                    key.DeleteValue("DeviceID", false);
+                    key.DeleteValue("TenantNo", false);
                 }
             }
         }
