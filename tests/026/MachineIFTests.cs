@@ -21,6 +21,8 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Tests
         public ConsoleFramework()
         {
             NcManager.Startup(NcComponent.Console, NcManager.StartupModeType.MinimumFunction, null);
+            // As after the console's AUTH_APP login: the application token and tenant for every request.
+            new BzBaseServerIF().SaveAppToken("app-token-1", 7);
         }
     }
 
@@ -125,7 +127,9 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Tests
                 Assert.True(response.IsSuccess());
                 Assert.Equal("/machine", server.Paths[0]);
                 string sent = server.RequestXmls[0];
+                Assert.Contains("<access_token>app-token-1</access_token>", sent);
                 Assert.Contains("<command_name>SEARCH_MC_SIMPLE_DATA</command_name>", sent);
+                Assert.Contains("<tenant_no>7</tenant_no>", sent);
                 // [RequestXml("device_id")] names each list item; other properties go as snake_case.
                 Assert.Contains("<device_id>D-1</device_id><device_id>D-2</device_id>", sent);
                 Assert.Contains("<pc_name>PC*</pc_name>", sent);
