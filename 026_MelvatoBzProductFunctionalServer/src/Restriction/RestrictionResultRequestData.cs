@@ -127,6 +127,23 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Restriction
     public class RestrictionResultRequestData : BzBaseData
     {
         /// <summary>
+        /// 動作制限結果の種別（Type）。セキュリティ操作（ロックアウト、ロック解除）の結果は 9 で、
+        /// 結果コードは StatusString（MachineStateDefine.SecurityOperationStatus の2桁表記）で送る。
+        /// </summary>
+        public enum RestrictionResultType
+        {
+            SECURITYOPERATIONRESULT = 9,
+        }
+
+        /// <summary>
+        /// 動作制限結果の状態（Status）。セキュリティ操作の結果報告では 0。
+        /// </summary>
+        public enum RestrictionResultStatus
+        {
+            SECURITYOPERATIONSUCCESSED = 0,
+        }
+
+        /// <summary>
         /// コンストラクタ
         /// </summary>
         public RestrictionResultRequestData()
