@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -36,13 +37,32 @@ namespace BzCommon.Tests
         {
             server.Start();
             server.BeginAcceptTcpClient(OnAccept, null);
-            // A registered agent: the request carries its asset number, device id and tenant.
+            // A registered agent: the request carries its asset number, device id and tenant. Values
+            // another program left there are put back afterwards.
+            saved = Save(BzBaseServerIF.GetBaseRegistryKey(), "AssetNo", "DeviceID", "TenantNo");
+            saved.AddRange(Save(NcEnvironment.AppBaseRegistryKey, "TenantDeleteFlag"));
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(BzBaseServerIF.GetBaseRegistryKey()))
             {
                 key.SetValue("AssetNo", "A-0001");
                 key.SetValue("DeviceID", "D-0001");
                 key.SetValue("TenantNo", 7, RegistryValueKind.DWord);
             }
+        }
+
+        private readonly List<Tuple<string, string, object, RegistryValueKind>> saved;
+
+        private static List<Tuple<string, string, object, RegistryValueKind>> Save(string keyName, params string[] names)
+        {
+            var values = new List<Tuple<string, string, object, RegistryValueKind>>();
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyName))
+            {
+                foreach (string name in names)
+                {
+                    object value = key == null ? null : key.GetValue(name);
+                    values.Add(Tuple.Create(keyName, name, value, value == null ? RegistryValueKind.Unknown : key.GetValueKind(name)));
+                }
+            }
+            return values;
         }
 
         private void OnAccept(IAsyncResult ar)
@@ -60,20 +80,18 @@ namespace BzCommon.Tests
         public void Dispose()
         {
             server.Stop();
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(NcEnvironment.AppBaseRegistryKey, true))
+            foreach (var value in saved)
             {
-                if (key != null)
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(value.Item1))
                 {
-                    key.DeleteValue("TenantDeleteFlag", false);
-                }
-            }
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(BzBaseServerIF.GetBaseRegistryKey(), true))
-            {
-                if (key != null)
-                {
-                    key.DeleteValue("AssetNo", false);
-                    key.DeleteValue("DeviceID", false);
-                    key.DeleteValue("TenantNo", false);
+                    if (value.Item3 == null)
+                    {
+                        key.DeleteValue(value.Item2, false);
+                    }
+                    else
+                    {
+                        key.SetValue(value.Item2, value.Item3, value.Item4);
+                    }
                 }
             }
         }
