@@ -69,7 +69,8 @@ namespace Melvato.BzProduct.Common
 
 			// Other spellings used by callers.
 			BzAgent = Agent,
-			STANDARD_V1 = Agent
+			STANDARD_V1 = Agent,
+			所属しているセキュリティポリシーの旧バージョン = Agent
 		}
 
 		/// <summary>
@@ -93,7 +94,8 @@ namespace Melvato.BzProduct.Common
 			Mail = MailNotice,
 			InstantMessage = DisplayNotice,
 			SendOnly = DisplayNotice,
-			EventLogNotice = DisplayNotice
+			EventLogNotice = DisplayNotice,
+			管理者 = DisplayNotice
 		}
 	}
 }

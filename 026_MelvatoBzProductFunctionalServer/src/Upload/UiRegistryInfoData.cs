@@ -26,5 +26,13 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Upload
         /// </summary>
         public static int REG_COLUMN_COUNT = 3;
         public static int REG_VALUE_SIZE = 256;
+
+        /// <summary>
+        /// 各フィールドの値を文字列にする（ログ出力用）
+        /// </summary>
+        public string ReflectionToString()
+        {
+            return Melvato.Util.StringUtil.ReflectionToString(this);
+        }
     }
 }
