@@ -324,6 +324,15 @@ namespace Melvato.Net
 			return string.Join(delimiter, this.messageList.ToArray());
 		}
 
+		/// <summary>
+		/// サーバ要求結果に追加されている補足メッセージを区切文字なしで連結して返却します。
+		/// </summary>
+		/// <returns>連結されたメッセージ（メッセージがない場合は空文字）</returns>
+		public string GetMessage()
+		{
+			return GetMessage(string.Empty);
+		}
+
 		private const string RSET_SEPARATOR = ":";
 
 		public IEnumerable<KeyValuePair<string, string>> ResultSet
