@@ -126,6 +126,13 @@ namespace Melvato.Net.Tests
             Assert.Throws<NcNetworkConnectionException>(() => Connect(port));
             Assert.True(seen.ContainsKey("MachineName"));
 
+            // without certification the dispatcher is not reached: the answer is an error carrying the process code
+            NcSession anonymous = NcNetworkServiceManager.ConnectWithoutCert("127.0.0.1", port, "ncnet.dll", "Melvato.Net.NcSession", null);
+            sessions.Add(anonymous);
+            NcResponse refused = anonymous.SendRequest(new NcRequest(5000, 1, new NcStringData("x")));
+            Assert.True(refused.IsError());
+            Assert.Equal(5000, refused.GetResultCode());
+
             accept = true;
             NcSession s = Connect(port);
             Assert.Equal("echo:x", ((NcStringData)s.SendRequest(new NcRequest(5000, 1, new NcStringData("x"))).GetData()).StringValue);
