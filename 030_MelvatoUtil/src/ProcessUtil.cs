@@ -31,7 +31,7 @@ namespace Melvato.Util
         public static string GetCurrentProsessName()
         {
             string name = Process.GetCurrentProcess().ProcessName;
-            if (Assembly.GetEntryAssembly() != null && name.StartsWith("mono", StringComparison.OrdinalIgnoreCase))
+            if (name.StartsWith("mono", StringComparison.OrdinalIgnoreCase))
             {
                 return GetProgramName();
             }
@@ -43,7 +43,11 @@ namespace Melvato.Util
             return Thread.CurrentThread.ManagedThreadId;
         }
 
-        /// <summary>Full path of the program file (the entry assembly; else the process's main module).</summary>
+        /// <summary>
+        /// Full path of the program file: the entry assembly; else the process's main module. Where that
+        /// module is the Mono runtime hosting a program without entry assembly (a test host), the
+        /// program file named on the command line, taken in the application's base folder.
+        /// </summary>
         public static string GetProgramFullPathName()
         {
             Assembly entry = Assembly.GetEntryAssembly();
@@ -51,7 +55,16 @@ namespace Melvato.Util
             {
                 return Path.GetFullPath(entry.Location);
             }
-            return Process.GetCurrentProcess().MainModule.FileName;
+            string main = Process.GetCurrentProcess().MainModule.FileName;
+            if (Path.GetFileName(main).StartsWith("mono", StringComparison.OrdinalIgnoreCase))
+            {
+                string[] args = Environment.GetCommandLineArgs();
+                if (args.Length > 0 && !string.IsNullOrEmpty(args[0]))
+                {
+                    return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(args[0]));
+                }
+            }
+            return main;
         }
 
         /// <summary>Program file name without extension.</summary>
