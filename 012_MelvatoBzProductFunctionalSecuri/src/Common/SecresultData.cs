@@ -38,7 +38,9 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
         {
             try
             {
-                string dir = Path.GetDirectoryName(iniPath);
+                // The path may be written with Windows separators (Pref\CheckResult\SecResult.ini).
+                int cut = iniPath.LastIndexOfAny(new[] { '\\', '/' });
+                string dir = cut > 0 ? iniPath.Substring(0, cut) : null;
                 if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
                 {
                     Directory.CreateDirectory(dir);
