@@ -113,6 +113,75 @@ namespace Melvato.BzProduct.Process.Agent.BzConfig
 		public const int SKCL_LOGONPOINT_NOTSET		=	9;	// 未選択（終了行為）
 
         //----------------------------------------------------------------------------
+        // 復元タイプ (RESTORE:TYPE) / 復元モード (RESTORE:MODE) の名前付き定数
+        //----------------------------------------------------------------------------
+        public const int RESTORE_TYPE_OS_RECOVERY = SKCL_REPAIRTYPE_PARTITION;          // OS復元
+        public const int RESTORE_TYPE_USER_INITIALIZE = SKCL_REPAIRTYPE_FILEFOLDER;     // ユーザー初期化
+        public const int RESTORE_TYPE_RECOVERY_RESERVE = SKCL_REPAIRTYPE_NOINSTALL;     // 再インストール
+        public const int RESTORE_TYPE_BOOTPOINT_RESTORE = SKCL_REPAIRTYPE_MULTIENV;     // 起動ポイント復元
+        public const int RESTORE_TYPE_LAST_RITEM_RECOVERY = SKCL_REPAIRTYPE_IGNORE;     // 最終復元
+
+        public const int RESTORE_MODE_NORMAL = 0;
+        public const int RESTORE_MODE_RECOVERY_NORMAL = 1;
+        public const int RESTORE_MODE_RECOVERY_QUICK = 2;
+        public const int RESTORE_MODE_RECOVERY_HOMECUSTOM = 3;
+        public const int RESTORE_MODE_RECOVERY_SANITIZE = 4;
+        public const int RESTORE_MODE_RECOVERY_SANITIZE_INI = 5;
+        public const int RESTORE_MODE_RECOVERY_FORMAT = 6;
+        public const int RESTORE_MODE_RECOVERY_FORMAT_INI = 7;
+        public const int RESTORE_MODE_RECOVERY_PARTITION = 8;
+        public const int RESTORE_MODE_RECOVERY_MASTER = 9;
+        public const int RESTORE_MODE_RECOVERY_MASTER_INI = 10;
+
+        /// <summary>
+        /// Information セクションの値 (RESTORE:TYPE, MODE, ONETIMEACTION) の名前。
+        /// </summary>
+        public static class InformationData
+        {
+            /// <summary>RESTORE:TYPE / DEFAULTTYPE / PREVTYPE</summary>
+            public enum UpdateType
+            {
+                Repaire = SKCL_REPAIRTYPE_PARTITION,
+                Backup = SKCL_REPAIRTYPE_NOINSTALL,
+                Unsettled = SKCL_REPAIRTYPE_MULTIENV,
+                Nothing = SKCL_REPAIRTYPE_IGNORE,
+            }
+
+            /// <summary>RESTORE:MODE</summary>
+            public enum FireType
+            {
+                Nomal = SKCL_MODE_RECOVER_EVERYTIME,
+                Install = SKCL_MODE_NOINSTALL,
+            }
+
+            /// <summary>起動時の RESTORE:MODE</summary>
+            public enum StartMode
+            {
+                Normal = RESTORE_MODE_NORMAL,
+            }
+
+            /// <summary>RESTORE:ONETIMEACTION</summary>
+            public enum OneTime
+            {
+                Nothing = SKCL_ONETIME_NO,
+                RepairPoint = SKCL_ONETIME_ENVSAVE,
+                ForceRestore = SKCL_ONETIME_FORCERECOVER,
+            }
+        }
+
+        /// <summary>
+        /// MultiEnv セクションの値 (MEPOINT) の名前。
+        /// </summary>
+        public static class MultiEnvEnalbleData
+        {
+            public enum Point
+            {
+                None = 0,
+                QuickPoint = 1,
+            }
+        }
+
+        //----------------------------------------------------------------------------
         // _INF.datファイル用
         //----------------------------------------------------------------------------
         public const uint _INF_STATUSFLG_DRIVERHIGHSPEEDMODE = 0x1;	// ハイスピードモードで立ち上がっている

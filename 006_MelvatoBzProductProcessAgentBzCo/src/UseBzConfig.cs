@@ -4320,6 +4320,14 @@ namespace Melvato.BzProduct.Process.Agent.BzConfig {
             return ret;
         }
 
+        /// <summary>
+        /// NFWデータ取得 (サイズを UInt32 で渡す呼び出し元向け)
+        /// </summary>
+        public Int32 SC_GetNFWData(Int32 pos, out byte[] dataList, UInt32 size)
+        {
+            return SC_GetNFWData(pos, out dataList, (Int32)size);
+        }
+
         private delegate Int32 SC_SetNFWData_Delegate(Int32 pos, IntPtr data, Int32 size);
         /// <summary>
         /// NFWデータ設定
