@@ -11,7 +11,6 @@ using Melvato.Gui.Part;
 using Melvato.Gui.Util;
 using Melvato.Gui.Dialog;
 using Melvato.Common;
-using Melvato.Gui.Const;
 
 
 
