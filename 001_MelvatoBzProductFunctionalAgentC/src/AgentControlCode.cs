@@ -46,6 +46,12 @@ namespace Melvato.BzProduct.Functional.AgentController
         Reboot = 2010,
         [Description("シャットダウン")]
         ShutDown = 2020,
+        /// <summary>電源OFF (= ShutDown)</summary>
+        [Description("シャットダウン")]
+        PowerOff = ShutDown,
+        /// <summary>電源OFF（全台）: Kaoru 系エージェントだけが受け付ける</summary>
+        [Description("シャットダウン")]
+        PowerOffAll = 2021,
         [Description("スタンバイ")]
         Standby = 2030,
         [Description("ログオン")]
@@ -56,6 +62,9 @@ namespace Melvato.BzProduct.Functional.AgentController
         CheckDisk = 2520,
         [Description("OS切換え")]
         ChangeOS = 3010,
+        /// <summary>OS切換え (= ChangeOS)</summary>
+        [Description("OS切換え")]
+        ChgOs = ChangeOS,
         [Description("次回起動環境の切換え")]
         ChangeBootEnv = 3020,
         [Description("簡易環境設定画面の起動予約")]
@@ -88,6 +97,9 @@ namespace Melvato.BzProduct.Functional.AgentController
         FunctionStatusClose = 9990,
         [Description("状態通知")]
         RequestReport = 8001,
+        /// <summary>状態通知 (= RequestReport)</summary>
+        [Description("状態通知")]
+        RequestPing = RequestReport,
         [Description("再認証")]
         RequestReAuthentication = 8002,
         [Description("クイックアップデート開始")]

@@ -14,11 +14,7 @@ using Melvato.Net;
 using Melvato.Gui.Dialog;
 
 using Melvato.BzProduct.Functional.AgentController.Behaviour;
-using Melvato.BzProduct.Connection;
-using Melvato.BzProduct.ClientEntity;
-using Melvato.BzProduct.Path;
 using Melvato.BzProduct.Process.Agent.BzConfig;
-using Melvato.BzProduct.OsQuickRecovery;
 using Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg;
 
 namespace Melvato.BzProduct.Functional.AgentController
@@ -38,6 +34,8 @@ namespace Melvato.BzProduct.Functional.AgentController
 			None = -1,
 
 			Computer_ConnectInfo_IpAddress = 0, //既定
+
+			ComputerName_Ip_ConnectInfo = Computer_ConnectInfo_IpAddress,
 
 			IpAddress_Computer_ConnectInfo =  1,
 
@@ -622,13 +620,13 @@ namespace Melvato.BzProduct.Functional.AgentController
                 if (f.ShutdownKind == ShutdownRequestForm.ShutdownKindCode.PowerOff)
                 {
                     return this.ShutDown(aglist, f.Message, f.WaitTimeValue,
-                        (f.SendMessage == ShutdownRequestForm.SendMessageKindCode.CloseAnyTimes) ? BTN_TYPE.NONE : BTN_TYPE.OKCANCEL);
+                        (f.SendMessage == SendMessageType.CloseAfterSpecifiedTime) ? BTN_TYPE.NONE : BTN_TYPE.OKCANCEL);
                 }
                 // 再起動
                 else
                 {
                     return this.Reboot(aglist, f.Message, f.WaitTimeValue,
-                        (f.SendMessage == ShutdownRequestForm.SendMessageKindCode.CloseAnyTimes) ? BTN_TYPE.NONE : BTN_TYPE.OKCANCEL);
+                        (f.SendMessage == SendMessageType.CloseAfterSpecifiedTime) ? BTN_TYPE.NONE : BTN_TYPE.OKCANCEL);
                 }
             }
         }

@@ -26,6 +26,8 @@ namespace Melvato.BzProduct.Functional.AgentController
     {
 			/// <summary>不明。これは、クライアントPCが応答したAgentInfoには設定されない。</summary>
 			[DescriptionAttribute("不明")]		Unknow		= 0,
+			/// <summary>未設定 (= Unknow)。</summary>
+			[DescriptionAttribute("不明")]		EMPTY		= Unknow,
 			/// <summary>下ノードに存在するマイエージェント。（マイエージェントと通信できるはずは無いが定義しておく）</summary>
 			[DescriptionAttribute("下位エージェント")]		Sakura		= 1035,
 			/// <summary>下ノードに存在するカノエージェント。</summary>
@@ -65,6 +67,12 @@ namespace Melvato.BzProduct.Functional.AgentController
     {
 			/// <summary>未受取。</summary>
 			[DescriptionAttribute("依頼待ち")]		Request		= 0x00,
+			/// <summary>未送信 (= Request)。</summary>
+			[DescriptionAttribute("依頼待ち")]		NotSend		= Request,
+			/// <summary>送信待ち (= Request)。</summary>
+			[DescriptionAttribute("依頼待ち")]		Standby		= Request,
+			/// <summary>状態なし (= Request)。</summary>
+			[DescriptionAttribute("依頼待ち")]		None		= Request,
 			/// <summary>受取中。SetState()を呼び出して実行中状態に遷移する。</summary>
 			[DescriptionAttribute("実行中")]		Running		= 0x01,
 			/// <summary>終了受取。SetState()を呼び出して完了状態に遷移する。</summary>

@@ -1,6 +1,5 @@
 using Melvato.Common;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.BzClientEntity;
 using Melvato.Net;
 using Melvato.Util;
 using System;
@@ -111,6 +110,68 @@ namespace Melvato.BzProduct.Functional.AgentController
         #endregion
 
         #region Publicメンバ
+        /// <summary>
+        /// エージェント側 (リモート制御受付) で受け取る要求コード。値は <see cref="AgentControlCode"/> と同じ。
+        /// </summary>
+        public enum REMOTE_ORDER_CODE : int
+        {
+            /// <summary>電源制御：シャットダウン</summary>
+            Halt = AgentControlCode.ShutDown,
+            /// <summary>電源制御：リブート</summary>
+            Restart = AgentControlCode.Reboot,
+            /// <summary>電源制御：スタンバイ</summary>
+            SetStandby = AgentControlCode.Standby,
+            /// <summary>ログオン</summary>
+            LogOn = AgentControlCode.Logon,
+            /// <summary>ログオフ</summary>
+            LogOff = AgentControlCode.Logoff,
+            /// <summary>DISK チェック</summary>
+            CheckDisk = AgentControlCode.CheckDisk,
+            /// <summary>OS起動切換</summary>
+            ChangeOS = AgentControlCode.ChangeOS,
+            /// <summary>起動環境反映</summary>
+            ChangeBootEnv = AgentControlCode.ChangeBootEnv,
+            /// <summary>次回起動時シンプル環境説明ダイアログ表示依頼</summary>
+            ReserveBootSimpleEnvDlg = AgentControlCode.ReserveBootSimpleEnvDlg,
+            /// <summary>クライアントパラメータ取得</summary>
+            CPInfoDirect = AgentControlCode.GetClientEnv,
+            /// <summary>クライアントパラメータ設定</summary>
+            CPParamDirect = AgentControlCode.SetClientEnv,
+            /// <summary>パラメータのチェック (瞬間復元モード変更)</summary>
+            CheckParam = AgentControlCode.ChangeOsQuickRecoveryMode,
+            /// <summary>パスワード変更</summary>
+            ExChangePassword = AgentControlCode.ChangePassword,
+            /// <summary>指定時刻に電源操作 (メッセージ表示)</summary>
+            PowerOperationWithTimer = AgentControlCode.DisplayMessage,
+            /// <summary>状態通知依頼</summary>
+            ReportStatus = AgentControlCode.RequestReport,
+            /// <summary>再認証</summary>
+            ReAuthentication = AgentControlCode.RequestReAuthentication,
+            /// <summary>Qup</summary>
+            ExecuteQup = AgentControlCode.StartQuickUpdate,
+            /// <summary>インベントリ収集／報告依頼</summary>
+            ReportInventry = AgentControlCode.RequestUseInfoCollect,
+            /// <summary>コマンド実行</summary>
+            RunCommand = AgentControlCode.RunCommand,
+        }
+
+        /// <summary>
+        /// パラメータのチェック (CheckParam) の Action。値は <see cref="OsQuickRecoveryAction"/> と同じ。
+        /// </summary>
+        public enum ParamCheckAction : int
+        {
+            /// <summary>バックアップ区画自動更新</summary>
+            AUTO_CLM = OsQuickRecoveryAction.UpdateMode,
+            /// <summary>OS起動切換</summary>
+            CHANGE_BOOT_OS = OsQuickRecoveryAction.NoRecoveryMode,
+            /// <summary>バックアップ区画修復</summary>
+            CHANGE_REPAIER_FROM_CLM = OsQuickRecoveryAction.RecoveryMode,
+            /// <summary>リストア対象区画バックアップ</summary>
+            BACKUP_LCM_PARTITION = OsQuickRecoveryAction.SetRecoveryPoint,
+            /// <summary>リストア対象区画初期化</summary>
+            RESET_TO_FACTORY_STATE = OsQuickRecoveryAction.ForceRecovery,
+        }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>

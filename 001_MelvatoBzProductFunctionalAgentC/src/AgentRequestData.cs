@@ -1,5 +1,4 @@
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.BzClientEntity;
 using Melvato.Net;
 using System;
 using System.IO;

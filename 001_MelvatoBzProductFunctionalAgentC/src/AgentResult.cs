@@ -1,7 +1,6 @@
 using Melvato.Common;
 using Melvato.Util;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.BzClientEntity;
 using System;
 using System.ComponentModel;
 using Melvato.Util.Iterator;

@@ -17,6 +17,7 @@ namespace Melvato.BzProduct.Functional.AgentController
         /// </summary>
         MODE_FROM_CONSOLE = -2,
         MODE_NONE = -1,
+        RCH_NOT_ASSIGN = MODE_NONE,
         MODE_RECOVERY_EVERYTIME = 0,    //毎回修復
         MODE_UPDATE = 1,
         MODE_RECOVERY_EVERYDAY = 2,   //毎日修復

@@ -54,7 +54,7 @@ namespace Melvato.BzProduct.Functional.AgentController.Adapter
         {
             // PowerOff and PowerOffAll both send _OFF_. Any other order code fails with MCN-8096
             // without connecting.
-            switch (agreq.OrderCode)
+            switch ((AgentControlCode)agreq.OrderCode)
             {
                 case AgentControlCode.Reboot:
                     return this.SendCommand_REBOOT(agreq, aginfo, cninfo);

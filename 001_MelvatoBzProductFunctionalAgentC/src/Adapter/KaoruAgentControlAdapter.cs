@@ -7,7 +7,6 @@ using System.IO;
 using Melvato.Common;
 using Melvato.Util;
 using Melvato.Net;
-using Melvato.Net.NcSocketAgent;
 using Melvato.BzProduct.Common;
 
 namespace Melvato.BzProduct.Functional.AgentController.Adapter

@@ -5,7 +5,6 @@ using System.Reflection;
 using Melvato.Common;
 using Melvato.Util;
 using Melvato.Net;
-using Melvato.Net.NcSocketAgent;
 using Melvato.BzProduct.Common;
 
 namespace Melvato.BzProduct.Functional.AgentController.Adapter

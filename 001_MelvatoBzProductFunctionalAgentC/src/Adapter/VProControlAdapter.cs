@@ -5,7 +5,6 @@ using Melvato.Common;
 using Melvato.Net;
 using Melvato.Util;
 using Melvato.Util.Iterator;
-using Melvato.Util.VpLib;
 using System.Linq;
 
 namespace Melvato.BzProduct.Functional.AgentController.Adapter
@@ -141,7 +140,7 @@ namespace Melvato.BzProduct.Functional.AgentController.Adapter
                 uint ret = 0;
                 // Success depends on the call's return value. The reported code is the state
                 // written to ret, not the return value.
-                var powerState = Controller.PowerCheck(string.IsNullOrEmpty(agent.IpAddress), agent.MachineName, agent.IpAddressV4, agent.AuthUserName, string.IsNullOrEmpty(agent.AuthPassword) ? null : agent.AuthPassword.Decrypt, string.Empty, this.Timeout(request), out ret);
+                var powerState = Controller.PowerCheck(string.IsNullOrEmpty(agent.IpAddress), agent.MachineName, agent.IpAddressV4, agent.AuthUserName, string.IsNullOrEmpty(agent.AuthPassword) ? null : agent.AuthPassword.Decrypt, string.Empty, this.Timeout(request), ref ret);
                 // Unlike the other commands, no error message text is attached here.
                 return new NcResponse(powerState == 0, (int)ret);
             }

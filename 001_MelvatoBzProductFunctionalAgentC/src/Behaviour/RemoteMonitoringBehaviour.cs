@@ -10,7 +10,6 @@ using Melvato.Net;
 using Melvato.Util;
 using Melvato.Util.IO;
 using Melvato.Util.Text;
-using Melvato.Util.VpLib;
 
 namespace Melvato.BzProduct.Functional.AgentController.Behaviour
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Melvato.Net;
 using Melvato.Gui.Dialog;
 using Melvato.Gui.Util;
-using Melvato.Util.VpLib;
 using Melvato.BzProduct.Common;
 
 namespace Melvato.BzProduct.Functional.AgentController.Behaviour

@@ -1,7 +1,7 @@
 using System;
 using Melvato.Net;
 
-namespace Melvato.LordaFen.Functional.AgentController.Behaviour
+namespace Melvato.BzProduct.Functional.AgentController.Behaviour
 {
     public abstract class AbstractBehaviour : IAgentBehaviour
     {

@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Collections.Generic;
 
-namespace Melvato.LordaFen.Functional.AgentController.Behaviour
+namespace Melvato.BzProduct.Functional.AgentController.Behaviour
 {
     public class AgentBehaviourManager
     {

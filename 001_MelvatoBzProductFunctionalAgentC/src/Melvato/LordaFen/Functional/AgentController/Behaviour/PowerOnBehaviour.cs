@@ -1,6 +1,6 @@
 using Melvato.Net;
 
-namespace Melvato.LordaFen.Functional.AgentController.Behaviour
+namespace Melvato.BzProduct.Functional.AgentController.Behaviour
 {
     public class PowerOnBehaviour : AbstractBehaviour
     {
