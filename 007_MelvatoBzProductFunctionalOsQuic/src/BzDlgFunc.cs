@@ -29,6 +29,19 @@ namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
         public const int UC_SUBUNINSTALL = 13;
 
         /// <summary>
+        /// 起動ポイント設定 (UControlExtME) の右側パネルの種類。値は右側パネル一覧の位置。
+        /// </summary>
+        public enum BzControlUserControlType : int
+        {
+            /// <summary>パーティション (UControlExtMEPartition)</summary>
+            UCE_EN = 0,
+            /// <summary>環境タブ (UControlExtMETab)</summary>
+            UCE_TAB = UC_ENVTAB,
+            /// <summary>オリジナルディスク選択時に表示するパネル (= パーティション)</summary>
+            UCE_ORIGINAL = UCE_EN,
+        }
+
+        /// <summary>
         /// コンストラクタ
         /// </summary>
         public BzDlgFunc()

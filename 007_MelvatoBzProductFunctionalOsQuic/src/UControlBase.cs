@@ -16,6 +16,25 @@ namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
     /// </summary>
     public class UControlBase : UserControl
     {
+        #region 定数
+        /// <summary>次回起動時設定</summary>
+        public const int UCONTROL_BZ_NEXTSETTING = BzDlgFunc.UC_SUBNEXTSETTING;
+        /// <summary>パスワード</summary>
+        public const int UCONTROL_BZ_PASSWORD = BzDlgFunc.UC_SUBPASSWORD;
+        /// <summary>ログオンパネル</summary>
+        public const int UCONTROL_BZ_LOGON = BzDlgFunc.UC_SUBLOGONPANEL;
+        /// <summary>電源ポリシー</summary>
+        public const int UCONTROL_BZ_POWER = BzDlgFunc.UC_SUBPOWERPOLICYLIST;
+        /// <summary>マルチブート</summary>
+        public const int UCONTROL_APPDLG_MULTIBOOT = BzDlgFunc.UC_SUBMBLIST;
+        /// <summary>ハイスピード</summary>
+        public const int UCONTROL_BZ_HISPEED = BzDlgFunc.UC_SUBHISPEED;
+        /// <summary>その他</summary>
+        public const int UCONTROL_BZ_EXTRA = BzDlgFunc.UC_SUBEXTRA;
+        /// <summary>アンインストール</summary>
+        public const int UCONTROL_BZ_UNINSTALL = BzDlgFunc.UC_SUBUNINSTALL;
+        #endregion 定数
+
         #region 変数
 
         /// <summary>クライアント設定用変数</summary>

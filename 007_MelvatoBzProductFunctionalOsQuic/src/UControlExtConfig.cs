@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
-using Melvato.BzProduct.Functional.OsQuickRecovery.BzClass;
 using Melvato.Common;
 
 namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg

@@ -3,10 +3,8 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Melvato.BzProduct.Process.Agent.BzConfig;
-using Melvato.BzProduct.Function;
 using Melvato.Common;
 using Melvato.Gui.Part;
-using Melvato.Resource;
 
 namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
 {

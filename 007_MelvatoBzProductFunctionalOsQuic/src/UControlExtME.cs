@@ -8,8 +8,6 @@ using System.Reflection;
 
 using Melvato.Gui.Dialog;
 using Melvato.Gui.Part;
-using Melvato.Gui.Generic;
-using Melvato.Gui.Type;
 using Melvato.Common;
 using Melvato.BzProduct.Process.Agent.BzConfig;
 

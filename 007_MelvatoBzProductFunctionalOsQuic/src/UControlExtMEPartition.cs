@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 
-using Melvato.BzProduct.Main.Functional.Difference.BzConfig;
 using Melvato.BzProduct.Process.Agent.BzConfig;
 using Melvato.Common;
 using Melvato.Gui.Part;

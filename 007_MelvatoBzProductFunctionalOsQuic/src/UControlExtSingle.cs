@@ -4,9 +4,6 @@ using System.Windows.Forms;
 using System.Text;
 
 using Melvato.Common;
-using Melvato.Status;
-using Melvato.BzProduct.Utility;
-using Melvato.BzProduct.Functional.OsQuickRecovery.BzDialog;
 using Melvato.BzProduct.Process.Agent.BzConfig;
 using Melvato.BzProduct.Process.Agent;
 
@@ -60,7 +57,7 @@ namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
             // The constructor calls this, so every new control starts in the non-silent layout
             // until IsSkSilentEditor is set.
             isSkSilentEditor = false;
-            userControlType = UserControlType.extSingle;
+            userControlType = BzDlgFunc.UC_EXTSINGLE;
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
             NcLogger.Trace(method: MethodBase.GetCurrentMethod());
 
             clientData = new BzClientData();
-            userControlType = UserControlType.Mb;
+            userControlType = BzDlgFunc.UC_SUBMBLIST;
             partNoList = new List<int>();
             uefiItemList = new List<string>();
         }
