@@ -14,7 +14,8 @@
  * driver or boot functions are rebuilt: those exports are absent and UseBzConfig returns -91.
  *
  * Strings are LPWStr (UTF-16 code units) as UseBzConfig marshals them.
- * Build: gcc -shared -fPIC -O2 -o libSKCONFIG.so skconfig.c -ldl
+ * Built by Directory.Build.targets (NativeStub item of the 006 project) into bin/ beside the assembly:
+ *   gcc -shared -fPIC -O2 -o bin/libSKCONFIG.so stubs/SKCONFIG/skconfig.c
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
