@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-using Melvato.BzProduct.Common.ReadOnly;
 using Melvato.Common;
 using Melvato.Util;
 using Melvato.Util.Security;
@@ -60,6 +59,7 @@ namespace Melvato.BzProduct.Common
             EXT_USB_REG = 1 << 12,
             /// <summary>資産ID無しテナント(資産ID無しで運用するテナント)</summary>
             ASSETID_NOUSE_OPT = 1 << 13,
+            NON_ASSIET_NO = ASSETID_NOUSE_OPT, // other spelling used by callers
             /// <summary>ライセンスの運用管理</summary>
             LITERACY_LMS_OPT = 1 << 14,
             /// <summary>Desktop Transfer Package</summary>
@@ -72,6 +72,12 @@ namespace Melvato.BzProduct.Common
             SECURITY_FILE_FILECON_OPT = 1 << 18,
             /// <summary>ファイル授受オプション(STORAGE)</summary>
             SECURITY_FILE_STORAGE_OPT = 1 << 19,
+            /// <summary>AD連携オプション</summary>
+            AD_LINK = 1 << 20,
+            /// <summary>運用機器情報の名称同期オプション</summary>
+            OpEqInfoNameSync = 1 << 21,
+            /// <summary>ワークステーション非同期収集オプション</summary>
+            WorkstationAsyncCollectOption = 1 << 22,
         };
 
         /// <summary>
