@@ -76,7 +76,7 @@ namespace Melvato.BzProduct.Functional.AgentController.Behaviour
                         response.SetResultCode(result.GetResultCode());
                         response.AddResultSet(new KeyValuePair<string, string>(
                               string.IsNullOrEmpty(agent.MachineName) ? agent.IpAddressV4 : agent.MachineName // キー
-                            , result.GetMessage()
+                            , result.GetMessage(" ")
                             ));
                     }
                 }
