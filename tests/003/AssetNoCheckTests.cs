@@ -9,12 +9,17 @@ using Xunit;
 
 namespace Melvato.BzProduct.Process.Agent.AgentInitConfig.Tests
 {
+    /// <summary>Starts the framework once from bin/ (its Env folder).</summary>
     public class FrameworkFixture
     {
         public FrameworkFixture()
         {
             string bin = Path.GetDirectoryName(new Uri(typeof(FrameworkFixture).Assembly.CodeBase).LocalPath);
             NcManager.Startup(NcComponent.Agent, NcManager.StartupModeType.Normal, bin);
+            // The dialog reaches the agent through the local-control client of 002, named in policy.
+            string policy = Path.Combine(Path.GetTempPath(), "agentinitconfig-test-policy.xml");
+            File.WriteAllText(policy, "<NcPolicy><BzProduct><AgentLocalController class=\"Melvato.BzProduct.Process.Agent.AgentLocalControl\">BzAgentLib.dll</AgentLocalController></BzProduct></NcPolicy>");
+            NcPolicy.AppendCustumPolicy(policy);
         }
     }
 
