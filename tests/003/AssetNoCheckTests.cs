@@ -16,9 +16,11 @@ namespace Melvato.BzProduct.Process.Agent.AgentInitConfig.Tests
         {
             string bin = Path.GetDirectoryName(new Uri(typeof(FrameworkFixture).Assembly.CodeBase).LocalPath);
             NcManager.Startup(NcComponent.Agent, NcManager.StartupModeType.Normal, bin);
-            // The dialog reaches the agent through the local-control client of 002, named in policy.
+            // No agent runs here: the policy's local-control entry names a class that is no
+            // IAgentLocalControl, so BzEnvironment hands the dialog none (and logs it); the input
+            // check under test does not talk to the agent.
             string policy = Path.Combine(Path.GetTempPath(), "agentinitconfig-test-policy.xml");
-            File.WriteAllText(policy, "<NcPolicy><BzProduct><AgentLocalController class=\"Melvato.BzProduct.Process.Agent.AgentLocalControl\">BzAgentLib.dll</AgentLocalController></BzProduct></NcPolicy>");
+            File.WriteAllText(policy, "<NcPolicy><BzProduct><AgentLocalController class=\"System.Object\">mscorlib.dll</AgentLocalController></BzProduct></NcPolicy>");
             NcPolicy.AppendCustumPolicy(policy);
         }
     }
