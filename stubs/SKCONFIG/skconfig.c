@@ -13,7 +13,9 @@
  * same process; nothing was stored yet -> the get reports an empty value. No disk protection,
  * driver or boot functions are rebuilt: those exports are absent and UseBzConfig returns -91.
  *
- * Strings are LPWStr (UTF-16 code units) as UseBzConfig marshals them.
+ * Strings are LPWStr (UTF-16 code units) as UseBzConfig marshals them. The path variants
+ * (SC_GetClientEnv(path), SC_SetLCMSetting(path), ...) write / read the text as a UTF-8 file, the
+ * form the host's INI functions (stubs/ProfileString) use.
  * Built by Directory.Build.targets (NativeStub item of the 006 project) into bin/ beside the assembly:
  *   gcc -shared -fPIC -O2 -o bin/libSKCONFIG.so stubs/SKCONFIG/skconfig.c
  */
@@ -85,41 +87,63 @@ static int wfetch(const wstr *src, wchar16 *dst, size_t size)
     return ret;
 }
 
-/* file variants: the text goes to / comes from the file as UTF-16LE with a BOM */
+/* file variants: the text goes to / comes from the file as UTF-8, the form the host's INI
+ * functions (stubs/ProfileString, used by IniConfigFile) read and write */
+static int wpath_to_utf8(const wchar16 *wpath, char *path, size_t cap)
+{
+    size_t i, n = wlen(wpath);
+    if (n == 0 || n >= cap) return -1;
+    for (i = 0; i < n; i++) {
+        if (wpath[i] > 0x7f) return -1;                    /* paths are plain ASCII here */
+        path[i] = (char)(wpath[i] == '\\' ? '/' : wpath[i]);
+    }
+    path[n] = 0;
+    return 0;
+}
+
 static int wtofile(const wstr *src, const wchar16 *wpath)
 {
-    char path[4096]; size_t i, n = wlen(wpath);
-    if (n == 0 || n >= sizeof(path)) return -1;
-    for (i = 0; i < n; i++) path[i] = (char)(wpath[i] == '\\' ? '/' : wpath[i]);
-    path[n] = 0;
+    char path[4096];
+    size_t i;
+    if (wpath_to_utf8(wpath, path, sizeof(path)) != 0) return -1;
     FILE *f = fopen(path, "wb");
     if (f == NULL) return -1;
-    unsigned char bom[2] = { 0xFF, 0xFE };
-    fwrite(bom, 1, 2, f);
-    if (src->len) fwrite(src->s, sizeof(wchar16), src->len, f);
+    for (i = 0; i < src->len; i++) {
+        uint32_t c = src->s[i];
+        if (c >= 0xD800 && c <= 0xDBFF && i + 1 < src->len && src->s[i + 1] >= 0xDC00 && src->s[i + 1] <= 0xDFFF) {
+            c = 0x10000 + ((c - 0xD800) << 10) + (src->s[i + 1] - 0xDC00);
+            i++;
+        }
+        if (c < 0x80) fputc((int)c, f);
+        else if (c < 0x800) { fputc(0xC0 | (c >> 6), f); fputc(0x80 | (c & 0x3F), f); }
+        else if (c < 0x10000) { fputc(0xE0 | (c >> 12), f); fputc(0x80 | ((c >> 6) & 0x3F), f); fputc(0x80 | (c & 0x3F), f); }
+        else { fputc(0xF0 | (c >> 18), f); fputc(0x80 | ((c >> 12) & 0x3F), f); fputc(0x80 | ((c >> 6) & 0x3F), f); fputc(0x80 | (c & 0x3F), f); }
+    }
     fclose(f);
     return 0;
 }
 
 static int wfromfile(wstr *dst, const wchar16 *wpath)
 {
-    char path[4096]; size_t i, n = wlen(wpath);
-    if (n == 0 || n >= sizeof(path)) return -1;
-    for (i = 0; i < n; i++) path[i] = (char)(wpath[i] == '\\' ? '/' : wpath[i]);
-    path[n] = 0;
+    char path[4096];
+    if (wpath_to_utf8(wpath, path, sizeof(path)) != 0) return -1;
     FILE *f = fopen(path, "rb");
     if (f == NULL) return -1;
     fseek(f, 0, SEEK_END); long sz = ftell(f); fseek(f, 0, SEEK_SET);
-    unsigned char *buf = (unsigned char *)malloc(sz + 2);
-    if (buf == NULL) { fclose(f); return -1; }
-    size_t rd = fread(buf, 1, sz, f);
+    unsigned char *buf = (unsigned char *)malloc(sz + 1);
+    wchar16 *w = (wchar16 *)malloc((sz + 1) * sizeof(wchar16));
+    if (buf == NULL || w == NULL) { free(buf); free(w); fclose(f); return -1; }
+    size_t rd = fread(buf, 1, sz, f), i = 0, k = 0;
     fclose(f);
-    wchar16 *w = (wchar16 *)malloc((rd + 1) * sizeof(wchar16));
-    size_t k = 0;
-    if (rd >= 2 && buf[0] == 0xFF && buf[1] == 0xFE) {
-        for (i = 2; i + 1 < rd; i += 2) w[k++] = (wchar16)(buf[i] | (buf[i + 1] << 8));
-    } else {
-        for (i = 0; i < rd; i++) w[k++] = buf[i];        /* plain 8-bit text */
+    if (rd >= 3 && buf[0] == 0xEF && buf[1] == 0xBB && buf[2] == 0xBF) i = 3;   /* UTF-8 BOM */
+    while (i < rd) {
+        uint32_t c = buf[i];
+        int more = c < 0x80 ? 0 : c < 0xE0 ? 1 : c < 0xF0 ? 2 : 3;
+        if (more) c &= (0x3F >> more);
+        i++;
+        while (more-- > 0 && i < rd) c = (c << 6) | (buf[i++] & 0x3F);
+        if (c >= 0x10000) { c -= 0x10000; w[k++] = (wchar16)(0xD800 + (c >> 10)); w[k++] = (wchar16)(0xDC00 + (c & 0x3FF)); }
+        else w[k++] = (wchar16)c;
     }
     w[k] = 0;
     wstore(dst, w);
