@@ -8,7 +8,7 @@
  * "SKCONFIG.DLL" resolves to this same library, whose SC_* exports follow.
  *
  * What it keeps: the client settings text (SC_Set/GetClientEnv[_Direct]), the LCM settings text,
- * the NFW data blocks, the ParmEx flags/counters and strings that UseBzConfig sets and gets. All
+ * the event (use information) buffer, the NFW data blocks, the ParmEx flags/counters and strings that UseBzConfig sets and gets. All
  * of it lives in this process's memory only, so a get returns what a set stored earlier in the
  * same process; nothing was stored yet -> the get reports an empty value. No disk protection,
  * driver or boot functions are rebuilt: those exports are absent and UseBzConfig returns -91.
@@ -301,6 +301,89 @@ int32_t SC_ParmExAllClear(void)
     SC_GetJobForceSchID_value = 0; SC_GetJobOfflineDrive_value = 0; SC_GetModeBackupData_value = 0;
     SC_GetResapplySequence_value = 0; SC_GetResapplyTestmode_value = 0; SC_GetUseinfoExecuteFlg_value = 0;
     SC_GetUninstallEx_value = 0; SC_GetPowerPolicyFlg_value = 0;
+    pthread_mutex_unlock(&lock);
+    return 0;
+}
+
+/* ---------------------------------------------------------------- event (use information) buffer */
+
+#define EVENT_MAX 1024
+#define EVENT_TIME_UNITS 14      /* USEINFO.wcTime: 13 units and a NUL */
+#define EVENT_TEXT_UNITS 32      /* USEINFO.wcEvent: 31 units and a NUL */
+
+typedef struct { int32_t nFlg; wchar16 wcTime[EVENT_TIME_UNITS]; wchar16 wcEvent[EVENT_TEXT_UNITS]; } USEINFO;
+
+static USEINFO events[EVENT_MAX];
+static int32_t eventCount, eventOverflow, eventLocked;
+
+static void wcopyn(wchar16 *dst, const wchar16 *src, size_t units)
+{
+    size_t n = wlen(src);
+    if (n > units - 1) n = units - 1;
+    if (n) memcpy(dst, src, n * sizeof(wchar16));
+    dst[n] = 0;
+}
+
+/* adds one event; when the buffer is full the event is dropped and counted as overflow */
+int32_t SC_AddNewEvent(int32_t type, const wchar16 *time, const wchar16 *text)
+{
+    pthread_mutex_lock(&lock);
+    if (eventCount >= EVENT_MAX) {
+        eventOverflow++;
+        pthread_mutex_unlock(&lock);
+        return -1;
+    }
+    USEINFO *e = &events[eventCount++];
+    e->nFlg = type;
+    wcopyn(e->wcTime, time, EVENT_TIME_UNITS);
+    wcopyn(e->wcEvent, text, EVENT_TEXT_UNITS);
+    pthread_mutex_unlock(&lock);
+    return 0;
+}
+
+int32_t SC_GetEventSize(int32_t *size, int32_t *overflow)
+{
+    pthread_mutex_lock(&lock);
+    *size = eventCount;
+    *overflow = eventOverflow;
+    pthread_mutex_unlock(&lock);
+    return 0;
+}
+
+int32_t SC_GetEventAt(int32_t index, USEINFO *info)
+{
+    int32_t r = 0;
+    pthread_mutex_lock(&lock);
+    if (index < 0 || index >= eventCount || info == NULL) r = -1;
+    else *info = events[index];
+    pthread_mutex_unlock(&lock);
+    return r;
+}
+
+int32_t SC_ClearEvent(void)
+{
+    pthread_mutex_lock(&lock);
+    eventCount = 0;
+    eventOverflow = 0;
+    pthread_mutex_unlock(&lock);
+    return 0;
+}
+
+/* the buffer's lock for a reader: a second lock before the unlock is refused */
+int32_t SC_EventLock(void)
+{
+    int32_t r;
+    pthread_mutex_lock(&lock);
+    r = eventLocked ? -1 : 0;
+    eventLocked = 1;
+    pthread_mutex_unlock(&lock);
+    return r;
+}
+
+int32_t SC_EventUnlock(void)
+{
+    pthread_mutex_lock(&lock);
+    eventLocked = 0;
     pthread_mutex_unlock(&lock);
     return 0;
 }
