@@ -292,6 +292,22 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
         }
 
         /// <summary>
+        /// 既定のメールソフト(MailerSetting.DefaultMailSoft の値)
+        /// </summary>
+        public enum MailInfo
+        {
+            /// <summary>メールソフトなし</summary>
+            NotBeing = 0,
+            OutlookExpress = 1,
+            WindowsMail = 2,
+            WindowsLiveMail = 3,
+            Thunderbird = 4,
+            Outlook = 5,
+            /// <summary>それ以外</summary>
+            Other = 99
+        }
+
+        /// <summary>
         /// 判定結果コード
         /// </summary>
         public enum ResultCode
@@ -319,7 +335,12 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
             /// <summary>
             /// NotFound
             /// </summary>
-            NotFound = 100
+            NotFound = 100,
+            WARN = Warning,
+            /// <summary>
+            /// 診断できなかった(エラー)
+            /// </summary>
+            NOCHECK = Ex
         }
 
         /// <summary>
@@ -379,7 +400,25 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
             /// <summary>
             /// ファイル更新日時
             /// </summary>
-            UD
+            UD,
+            /// <summary>
+            /// 外部プログラム連携(Renkei.xml の取り込み結果)
+            /// </summary>
+            EXTERNAL_PROGRAM_RENKEI,
+            AntiVirus = AV,
+            Password = PW,
+            /// <summary>
+            /// Windows パスワード(SEC-6175)の結果を持つカテゴリ
+            /// </summary>
+            Other = PW,
+            Software = SW,
+            Encryption = EN,
+            WEBBROWSER = WB,
+            mailer = ML,
+            Elearning = EL,
+            eLearning = EL,
+            e_learning = EL,
+            UniversalDiagnosis = UD
         }
 
     }
