@@ -2,17 +2,10 @@ using System;
 using Melvato.Net;
 using Melvato.Common;
 using Melvato.BzProduct.Common;
-using Melvato.BzAgent.B_AGT;
-using BzProductData;
-using Melvato.BzAgentAPI;
-using Melvato.BzProduct.Process.Agent.AgentCleanup;
-using Melvato.BzAgent.Module;
 using System.Reflection;
 using Melvato.Util;
 using Melvato.BzProduct.Functional.ServerInterface.Auth;
 
-using static Melvato.BzProduct.Process.Agent.BzConfig.BzAgOption;
-using Melvato.BzProduct.Process.Agent.DTR;
 
 namespace Melvato.BzProduct.Process.Agent
 {
@@ -323,6 +316,113 @@ namespace Melvato.BzProduct.Process.Agent
         }
 
         /// <summary>
+        /// 命令コードのリスト（AgentLocalControl が送信する名前）。値は OrderCode と同じです。
+        /// </summary>
+        public enum BzMsgIdAgentControl
+        {
+            AddNewEvent = OrderCode.AddNewEvent,
+            AlertDetection = OrderCode.AlertDetection,
+            AlertUSBDetection = OrderCode.AlertUSBDetection,
+            ApplyJobSetting = OrderCode.UpdateJobSetting,
+            ClearEvent = OrderCode.EventCrear,
+            CloseGlobalObject = OrderCode.CloseGlobalObject,
+            CloseUnlockMessage = OrderCode.CloseDispMsg,
+            CreateGlobalMutex = OrderCode.CreateGlobalObject,
+            DeleteFile = OrderCode.DeleteFile,
+            DownloadModuleAndUpdateMethod = OrderCode.DownloadModuleAndUpdate,
+            EraseWaitCursor = OrderCode.EraseWaitCursor,
+            EventLock = OrderCode.EventLock,
+            EventUnLock = OrderCode.EventUnLock,
+            ExecAegisRegistClient = OrderCode.ExecAegisRegistClient,
+            ExecDTRBackup = OrderCode.ExecDtrBackup,
+            ExecDTRClientSetting = OrderCode.ExecDtrClientSetting,
+            ExecLCMRestore = OrderCode.ExecLCMRestore,
+            ExecProcess = OrderCode.ExecProcess,
+            ExecQupCmd = OrderCode.ExecQupCmd,
+            ExecResApply = OrderCode.ExecResApply,
+            ExecSecClientNoWaitParent = OrderCode.ExecSecClientNoWaitParent,
+            ExecUninstallAlert = OrderCode.ExecUninstallAlert,
+            ExecUpdateSecModule = OrderCode.ExecUpdateSecModule,
+            ExecuteAgentUpdate = OrderCode.ExecAgentUpdate,
+            ExecuteUpdater = OrderCode.ExecuteSoftwareUpdater,
+            GetBootHddSerial = OrderCode.GetBootHddSerial,
+            GetEnableDriverErrorIconFlag = OrderCode.GetEnableDriverErrorIconFlag,
+            GetEnableLLOption = OrderCode.IsEnableLLOption,
+            GetEventAt = OrderCode.GetEventAt,
+            GetEventSize = OrderCode.GetEventSize,
+            GetHotFixID = OrderCode.GetHotFixID,
+            GetLCMBackupState = OrderCode.GetLCMBackupState,
+            GetLLCode = OrderCode.GetLLCode,
+            GetManagePolicyID = OrderCode.GetManagePolicyID,
+            GetManagePolicyInfo = OrderCode.GetManagePolicyInfo,
+            GetOptionInfo = OrderCode.GetOptionInfo,
+            GetPcInfo = OrderCode.GetPcInfo,
+            GetSoftwareInfoFromParmEx = OrderCode.GetOptionInfoFromParmEx,
+            GetUrlModifyinformation = OrderCode.GetLastURLInfo,
+            GetUsbListFromCsv = OrderCode.ExecGetUsbListFromCsv,
+            IsEnableFlag = OrderCode.IsEnableFlag,
+            MakeDTKPolicyDarForForceEnableMtp = OrderCode.ExecMakeDTKPolicyDatForForceEnableMtp,
+            MakeDTKPolicyDat = OrderCode.ExecMakeDTKPolicyDat,
+            MoveFile = OrderCode.MoveFile,
+            NotifyCheckRegKey = OrderCode.HasRegistryKey,
+            NotifyGetRegistryData = OrderCode.GetRegistryData,
+            NotifyGetValueStr = OrderCode.GetRegStringData,
+            NotifyProxy = OrderCode.SetProxyInfo,
+            NotifyRegDelete = OrderCode.DeleteReg,
+            NotifySaveOption = OrderCode.SaveTenantOption,
+            NotifySecurityError = OrderCode.NotifySecurityError,
+            NotifySeqNo = OrderCode.SetAssetNo,
+            NotifySetValueDword = OrderCode.SetRegSDwordData,
+            NotifySetValueStr = OrderCode.SetRegStringData,
+            NotifyUrlModifyinformation = OrderCode.SaveLastURLInfo,
+            OSUpdate = OrderCode.ExecuteOSUpdater,
+            PARAMEX_ACT_SETTOBYTE = OrderCode.ParmExActSetToByte,
+            PARAMEX_ACT_SETTOCHAR = OrderCode.ParmExActSetToChar,
+            PARAMEX_ACT_SETTOINT = OrderCode.ParmExActSetToInt,
+            PARMEX_ACT_GETTOBYTE = OrderCode.ParmExActGetToByte,
+            PARMEX_ACT_GETTOCHAR = OrderCode.ParmExActGetToChar,
+            PARMEX_ACT_GETTOINT = OrderCode.ParmExActGetToInt,
+            PermitCurrentUsbDevice = OrderCode.ExecPermitCurrentUsbDevice,
+            RL_ApplyDistributionManagePolicy = OrderCode.ApplyDistributionManagePolicy,
+            RL_CHMODE = OrderCode.ChangeRepairMode,
+            RL_ChangeBootEnv = OrderCode.ChangeBootEnv,
+            RL_ChangeOS = OrderCode.ChangeOS,
+            RL_ChangeOsQuickRecoveryMode = OrderCode.ChangeRepairMode_CHMODE,
+            RL_CheckUserAddedLCM = OrderCode.CheckUserAddedLCM,
+            RL_ExecuteGetAssetInfo = OrderCode.ExecuteGetAssetReserveInfo,
+            RL_GetAssetInfo = OrderCode.GetAssetReserveInfo,
+            RL_GetLCMSetting = OrderCode.GetLCMSetting,
+            RL_GetLCMSetting_BackupDate = OrderCode.GetLCMBackupDate,
+            RL_GetVdiRegistry = OrderCode.SaveVdiRegistry,
+            RL_IsMBDefaultBootOS = OrderCode.IsMBDefaultBootOS,
+            RL_NotifyLogonuserdocPath = OrderCode.NotifyLogonUserDocPath,
+            RL_NotifyLogonuserprofile = OrderCode.NotifyLogonUserProfile,
+            RL_ReserveBootSimpleEnvDlg = OrderCode.ReserveBootSimpleEnvDlg,
+            RL_SetAppMngpl = OrderCode.ForceApplyManagePolicy,
+            RL_SetAssetInfoExData = OrderCode.SetAssetInfoExData,
+            RL_SetLCMSetting = OrderCode.SetLCMSetting,
+            RL_SetLCMSetting_BackupDate = OrderCode.SetLCMBackupDate,
+            RL_SetVdiData = OrderCode.RestoreVdiData,
+            RL_UpdateOsState = OrderCode.UpdateOsState,
+            RL_UpdateSecResult = OrderCode.UpdateSecResult,
+            RL_UploadInventryAndSoftware = OrderCode.UploadInventryAndSoftware,
+            ReloadSecuritySchedule = OrderCode.ReloadSecuritySchedule,
+            RequestReloadDTRSchedule = OrderCode.ReloadDTRSchedule,
+            RunCooperationMelriraInfoAsAdmin = OrderCode.RunCooperationMelriraInfoAsAdmin,
+            SendLogonEvent = OrderCode.NotifyLogonEvent,
+            SendNotify = OrderCode.NotifyServerAllInfo,
+            SetBeforeMode = OrderCode.SetBeforeMode,
+            SetLCMBackupState = OrderCode.SetLCMBackupState,
+            SetRegValueQW = OrderCode.SetRegQwordData,
+            SetSoftwareInfoToParmEx = OrderCode.SaveOptionInfoToParmEx,
+            SetUsbListToCsv = OrderCode.ExecSetUsbListToCsv,
+            ShowWaitCursor = OrderCode.ShowWaitCursor,
+            TrayEnd = OrderCode.TrayEnd,
+            Uninstall = OrderCode.Uninstall,
+            WuRunAgent = OrderCode.ExecWuAgent,
+        }
+
+        /// <summary>
         /// パラメータエクスチェンジコードのリスト（デュアルコードパターン)
         /// </summary>
         public enum PARAMEX_ACT_SETTOBYTE
@@ -334,6 +434,19 @@ namespace Melvato.BzProduct.Process.Agent
             SetJobForceFlg = 4,    		// 強制実行フラグ
             SetJobForceSchIDFlg = 5,   	// スケジュールIDActiveフラグ
             SetJobForceInvisibleFlg = 6,   	// 強制時に通常メッセージ表示を止すかどうか
+            ACT_ERRFLG = SetUseInfoExecuteFlg,	// 利用情報収集実行フラグ
+        }
+
+        /// <summary>エージェント処理結果コード</summary>
+        public enum AGENT_RESULT_CODE
+        {
+            SUCCESS = 0,
+        }
+
+        /// <summary>イベント保存結果（超過フラグ）</summary>
+        public enum EVENT_SAVED_RESULT
+        {
+            SUCCESS = 0,
         }
 
 

@@ -1,15 +1,9 @@
 using Melvato.Common;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.Functional.Agent.Control;
-using Melvato.BzProduct.Functional.ProcessLogic;
 using Melvato.BzProduct.Functional.ServerInterface.Auth;
 using Melvato.BzProduct.Functional.ServerInterface.Interface;
-using Melvato.BzProduct.Functional.WindowsUpdate.Control;
-using Melvato.BzProduct.Functional.WindowsUpdate.Logic;
-using Melvato.Driver;
 using Melvato.Net;
 using Melvato.Util;
-using nclib;
 using System;
 using System.Collections.Generic;
 using System.IO;

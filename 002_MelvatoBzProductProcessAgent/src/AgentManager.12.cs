@@ -2,7 +2,6 @@ using Melvato.BzProduct.Process.Agent.BzConfig;
 using Melvato.BzProduct.Common;
 using Melvato.Common;
 using Melvato.BzProduct.Functional.ManagePolicy;
-using Melvato.BzProduct.ServerIF.Response;
 using Melvato.Net;
 using System;
 using System.Collections.Generic;
@@ -11,7 +10,6 @@ using System.Text;
 using System.Reflection;
 using System.Globalization;
 using System.Management;
-using WUApiLib;
 
 namespace Melvato.BzProduct.Process.Agent
 {

@@ -1,14 +1,7 @@
 using Microsoft.Win32;
-using Melvato.Agent;
-using Melvato.AgentUtil;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.Process.Common;
-using Melvato.BzProduct.Process.Communication;
-using Melvato.Client;
-using Melvato.Client.Entity;
 using Melvato.Common;
 using Melvato.Net;
-using Melvato.Security.Common;
 using Melvato.Util;
 using System;
 using System.Collections.Generic;
@@ -24,7 +17,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Management;
 using System.Xml.XPath;
-using Melvato.BzProduct.Process.Agent.Extension;
 
 namespace Melvato.BzProduct.Process.Agent
 {

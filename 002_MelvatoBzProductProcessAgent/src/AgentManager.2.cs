@@ -5,10 +5,7 @@ using System.Text;
 
 using Melvato.Common;
 using Melvato.Net;
-using Melvato.BzCommon.Utilities;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.CommObject.Agent;
-using Melvato.BzProduct.Entity.Agent;
 using Melvato.BzProduct.Process.Agent.BzConfig;
 
 namespace Melvato.BzProduct.Process.Agent

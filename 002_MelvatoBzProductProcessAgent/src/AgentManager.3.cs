@@ -7,11 +7,8 @@ using System.Reflection;
 using Melvato.Common;
 using Melvato.Net;
 using Melvato.BzProduct.Common;
-using SERVERCOM_CLIENT;
 using Melvato.Util;
 using Melvato.Gui;
-using Melvato.BzAgentCtrl;
-using Melvato.BzAgentCtrl.BzProduct;
 
 namespace Melvato.BzProduct.Process.Agent
 {

@@ -12,13 +12,11 @@ using System.Reflection;
 using Melvato.Common;
 using Melvato.Util;
 using Melvato.Net;
-using Melvato.Asm;
-using Melvato.Asm.Agctrl;
 using Melvato.BzProduct.Functional.ManagePolicy;
 using Melvato.BzProduct.Functional.ManagePolicy.Common;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.Common.Alert;
-using Melvato.BzProduct.Process.ManagePolicy;
+using static Melvato.BzProduct.Common.Alert;
+using Kind = Melvato.BzProduct.Common.Alert.Kind;
 
 namespace Melvato.BzProduct.Process.Agent
 {

@@ -10,27 +10,16 @@ using System.Threading;
 using Microsoft.Win32;
 
 using Melvato.Common;
-using Melvato.Server;
 using Melvato.Util;
 
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.Policy;
-using Melvato.BzProduct.Policy.Line;
-using Melvato.BzProduct.Policy.Line.Definition;
-using Melvato.BzProduct.Policy.Util;
 
-using Melvato.BzProduct.Process.OperateLog;
 
-using Melvato.BzProduct.Server.IF.AdminIF.Session;
 
-using Melvato.BzProduct.Common.Alert;
+using static Melvato.BzProduct.Common.Alert;
 using Melvato.BzProduct.Functional.ManagePolicy;
 using System.Linq;
 using Melvato.BzProduct.Functional.ManagePolicy.Common;
-using Melvato.BzProduct.VS.Telework;
-using Melvato.BzProduct.Functional.ManagePolicy.Entity;
-using Melvato.BzProduct.VS.Telework.Definition;
-using Melvato.BzProduct.Server.BL;
 
 namespace Melvato.BzProduct.Process.Agent
 {

@@ -1,8 +1,6 @@
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.ManagePolicy;
-using Melvato.BzProduct.Layer.BL.Agent;
 using Melvato.BzProduct.Process.Agent.BzConfig;
-using Melvato.BzProduct.Tool;
 using Melvato.Common;
 using Melvato.Net;
 using Melvato.Util;

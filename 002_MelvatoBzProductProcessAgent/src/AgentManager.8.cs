@@ -7,7 +7,6 @@ using Microsoft.Win32;
 
 using Melvato.Common;
 using Melvato.Net;
-using Melvato.Server;
 using Melvato.Util;
 
 using Melvato.BzProduct.Common;
@@ -959,7 +958,7 @@ namespace Melvato.BzProduct.Process.Agent
         }
 
         // 復元方法の取得
-        ushort repairType = clientData.Information.RepairType;
+        ushort repairType = (ushort)clientData.Information.RepairType;
         if (repairType == 0)
         {
           szType = NcMessage.GetMessage(culture, "RUA-0116");

@@ -12,19 +12,9 @@ using System.Windows.Forms;
 using Melvato.Common;
 using Melvato.Util;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.Process.Agent.Lib;
-using Melvato.BzProduct.Process.Agent.Lib.AgCtrlIF;
-using Melvato.BzProduct.Functional.AgCtrl;
 using Melvato.BzProduct.Functional.ServerInterface.Interface;
-using Melvato.BzProduct.Functional.ServerInterface.Parameter;
 
-using CommonUtil = Melvato.BzProduct.Process.Agent.Lib.CommonUtil;
 using System.IO.Compression;
-using static Melvato.BzProduct.Process.Agent.Lib.IniFileManager;
-using Melvato.BzProduct.Common.SelfProtect;
-using Melvato.BzProduct.Common.Exceptions;
-using Melvato.BzProduct.Common.WindowsEventLog;
-using Melvato.BzProduct.Functional.AgCtrl.from.BzAgCtrl;
 using System.Security.Cryptography;
 using Microsoft.Win32;
 

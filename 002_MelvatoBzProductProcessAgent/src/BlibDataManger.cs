@@ -2,7 +2,7 @@ using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.SmartOperationManager.Xml;
 using Melvato.Common;
 using Melvato.Net;
-using Melvato.Util.NicInformation;
+using static Melvato.Util.NicInformation;
 using System;
 using System.Security;
 

@@ -5,7 +5,7 @@ using Melvato.Util;
 using Melvato.BzProduct.Functional.ServerInterface.Machine;
 using Melvato.BzProduct.Functional.ServerInterface.Interface;
 using Melvato.BzProduct.Common;
-using Melvato.BzProduct.Common.Alert;
+using static Melvato.BzProduct.Common.Alert;
 using Melvato.BzProduct.Functional.ManagePolicy;
 using Melvato.BzProduct.Functional.ServerInterface.Environment;
 

@@ -6,16 +6,11 @@ using Melvato.Common;
 using Melvato.Util;
 using Melvato.BzProduct.Functional.ServerInterface.Interface;
 using Melvato.BzProduct.Functional.ServerInterface.Environment;
-using Melvato.BzProduct.Functional.ServerInterface.SoftInv;
 using Melvato.BzProduct.Functional.ServerInterface.Restriction;
 using Melvato.BzProduct.Functional.ServerInterface.Inventory;
 using Melvato.BzProduct.Functional.ServerInterface.Security;
 using Melvato.BzProduct.Functional.ServerInterface.ManagePolicy;
-using Melvato.BzProduct.Functional.ServerInterface.Event;
-using Melvato.BzProduct.Functional.ServerInterface.LinkageA1;
-using Melvato.BzProduct.Functional.ServerInterface.WinUpdCtrl;
 using Melvato.BzProduct.Property;
-using Melvato.BzProduct.Hope;
 using Melvato.BzProduct.Functional.ServerInterface.Elearning;
 
 namespace Melvato.BzProduct.Process.Agent

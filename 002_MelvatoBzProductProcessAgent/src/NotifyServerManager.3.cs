@@ -9,30 +9,11 @@ using System.Diagnostics;
 
 using Melvato.Common;
 using Melvato.Util;
-using Melvato.BzProduct.Util;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.ServerInterface;
-using Melvato.BzProduct.Functional.ServerInterface.Process;
-using Melvato.BzProduct.Functional.ServerInterface.Product.Access;
-using Melvato.BzProduct.Functional.ServerInterface.OpeLog;
 using Melvato.BzProduct.Functional.ServerInterface.Environment;
-using Melvato.BzProduct.Functional.ServerInterface.Assist;
-using Melvato.BzProduct.Functional.ServerInterface.Monitoring;
-using Melvato.BzProduct.Functional.ServerInterface.Info;
 using Melvato.BzProduct.Functional.ServerInterface.Restriction;
 using Melvato.BzProduct.Process.Agent.BzConfig;
-using Melvato.BzProduct.Process.Agent.OpeLog;
-using Melvato.BzProduct.Process.Agent.Monitoring;
-using Melvato.BzProduct.Process.Agent.Information;
-using Melvato.BzProduct.Process.Agent.OpeApply;
-using Melvato.BzProduct.Process.Agent.OpeApply.ScreenCapture;
-using Melvato.BzProduct.Process.Agent.OpeApply.FolderMonitor;
-using Melvato.BzProduct.Process.Agent.OpeApply.Print;
-using Melvato.BzProduct.Process.Agent.OpeApply.FileCopyGuard;
-using Melvato.BzProduct.Process.Agent.Registory;
-using Melvato.BzProduct.Process.Agent.HopeOption;
-using Melvato.BzProduct.Process.Agent.Cancel;
-using Melvato.BzProduct.Process.Agent.Environment.PortControl;
 using Melvato.Util.Wmi;
 using Melvato.Util.Net;
 
@@ -635,10 +616,10 @@ namespace Melvato.BzProduct.Process.Agent
                 {
                     // Failures in the lock state report are logged and swallowed so they never
                     // turn a collected state into a failed result.
-                    RestrictionResultRequestData result = ReportLockState("REPORT");
-                    if (result != null)
+                    RestrictionResultRequestData lockResult = ReportLockState("REPORT");
+                    if (lockResult != null)
                     {
-                        RestrictionUpdate(result);
+                        RestrictionUpdate(lockResult);
                     }
                 }
                 catch (Exception ex)

@@ -9,18 +9,10 @@ namespace Melvato.BzProduct.Process.Agent
     using Melvato.Util;
     using Melvato.BzProduct.Common;
     using Melvato.BzProduct.Functional.ServerInterface.Environment;
-    using Melvato.BzProduct.Functional.ServerInterface.ESS;
     using Melvato.BzProduct.Functional.ServerInterface.Interface;
     using Melvato.BzProduct.Functional.ServerInterface.Inventory;
-    using Melvato.BzProduct.Functional.ServerInterface.Retrieval;
-    using Melvato.BzProduct.Functional.ServerInterface.Version;
-    using Melvato.BzProduct.Functional.ServerInterface.Notification;
     using Melvato.BzProduct.Functional.ManagePolicy;
     using Melvato.BzProduct.Functional.ServerInterface.ManagePolicy;
-    using Melvato.BzCommon;
-    using Melvato.Security.Common;
-    using Melvato.Util.FileSystem;
-    using Melvato.Util.Version;
 
     /// <summary>
     /// 管理サーバ通知処理を司るマネージャクラス

@@ -1,6 +1,4 @@
-using Melvato.Util.UrgentCritical;
 using Melvato.Util.ExtensionAttributes;
-using Melvato.Dbo.Entity;
 
 namespace Melvato.BzProduct.Functional.QuickUpdate
 {
