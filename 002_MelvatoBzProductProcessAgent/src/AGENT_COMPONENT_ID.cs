@@ -1,8 +1,9 @@
 namespace Melvato.BzProduct.Process.Agent
 {
-    /// <summary>管理方針辞書のコンポーネントID</summary>
-    public enum AGENT_COMPONENT_ID
+    /// <summary>管理方針辞書を読み込むコンポーネント</summary>
+    public static class AGENT_COMPONENT_ID
     {
-        COMPONENT_ID_AGENT = 1,
+        /// <summary>エージェント</summary>
+        public const Melvato.Common.NcComponent COMPONENT_ID_AGENT = Melvato.Common.NcComponent.Agent;
     }
 }

@@ -6,6 +6,7 @@ using System.Text;
 using Melvato.Common;
 using Melvato.Net;
 using Melvato.BzProduct.Functional;
+using AgentController = Melvato.BzProduct.Functional.AgentController;
 using Melvato.BzProduct.Common;
 using Melvato.Util.Security;
 using Melvato.BzProduct.Functional.ServerInterface;

@@ -1127,7 +1127,7 @@ namespace Melvato.BzProduct.Process.Agent
         private const string HIBERBOOT_BACKUP_VALUE = "HiberbootEnabledBackup";
 
         /// <summary>高速スタートアップの設定値が存在するかを返します。</summary>
-        public static bool ExistsHiberbootEnabledServer(out int value)
+        public static bool ExistsHiberbootEnabledServer(out uint value)
         {
             value = 0;
             try
@@ -1136,7 +1136,7 @@ namespace Melvato.BzProduct.Process.Agent
                 {
                     return false;
                 }
-                value = (int)RegistryUtil.GetDword(RegistryUtil.Hkey.LOCAL_MACHINE, HIBERBOOT_KEY, HIBERBOOT_VALUE);
+                value = RegistryUtil.GetDword(RegistryUtil.Hkey.LOCAL_MACHINE, HIBERBOOT_KEY, HIBERBOOT_VALUE);
                 return true;
             }
             catch (Exception ex)
@@ -1149,7 +1149,7 @@ namespace Melvato.BzProduct.Process.Agent
         /// <summary>高速スタートアップの設定値を退避します。</summary>
         public static void BackupHiberbootSetting()
         {
-            int value;
+            uint value;
             if (ExistsHiberbootEnabledServer(out value))
             {
                 RegistryUtil.SetValue(RegistryUtil.Hkey.LOCAL_MACHINE, NcEnvironment.AppBaseRegistryKey, HIBERBOOT_BACKUP_VALUE, (int)value, RegistryUtil.ValueKind.DWord);

@@ -224,6 +224,11 @@ namespace Melvato.BzProduct.Process.Agent
       /// </summary>
       InvRemindCheck = 12,
 
+      // 棚卸し通知を送る側(NotifyServerManager)が使う名前
+      BzAgentInventoryMessage = InvCheck,
+      BzAgentOnlyMessage = InvDialogCheck,
+      BzAgentTimeoutMessage = InvRemindCheck,
+
       /// <summary>
       /// Event.APINAME_01180
       /// </summary>
@@ -1061,6 +1066,30 @@ namespace Melvato.BzProduct.Process.Agent
       AdobeReaderClassic15,
       AdobeReaderClassic17,
       AdobeReaderClassic20,
+
+      // 別の版の呼び出し元(セキュリティ診断)が使う名前
+      JAVA6UPDATE = Java16,
+      JAVA7UPDATE = Java17,
+      JAVA8UPDATE = Java18,
+      JAVA6UPDATE_64 = Java16_x64,
+      JAVA7UPDATE_64 = Java17_x64,
+      JAVA8UPDATE_64 = Java18_x64,
+      JAVA9UPDATE_64 = Java9_x64,
+      ADOBE_READER9 = AdobeReader9,
+      ADOBE_READER10 = AdobeReader10,
+      ADOBE_READER11 = AdobeReader11,
+      ADOBE_READER_DC = AdobeReaderDC,
+      ADOBE_READER_DC_64BIT = AdobeReaderDC64,
+      ADOBE_READER_DC_CONTINUOUS = AdobeReaderDCContinuous,
+      ADOBE_READER_CLASSIC_15 = AdobeReaderClassic15,
+      ADOBE_READER_CLASSIC_17 = AdobeReaderClassic17,
+      ADOBE_READER_CLASSIC_20 = AdobeReaderClassic20,
+      ADOBE_FLASH_PLAYER_ACTIVEX = AdobeFlashPlayer_ActiveX,
+      ADOBE_FLASH_PLAYER_PLUGIN_NPAPI = AdobeFlashPlayer_PluginNpapi,
+      ADOBE_FLASH_PLAYER_PLUGIN_PPAPI = AdobeFlashPlayer_PluginPpapi,
+      WIN_ANTI_VIRUS_SOFT = AntiVirusPatternUpdate,
+      WIN_OS_UPDATE = OS,
+      WINDOWSUPDATESYSTEM = OS,
     }
 
     /// <summary>
@@ -1226,6 +1255,18 @@ namespace Melvato.BzProduct.Process.Agent
 
       /// <summary>USB登録</summary>
       UsbReg,
+
+      /// <summary>自己署名証明書のインストール</summary>
+      InstallSelfSignedCertificate,
+    }
+
+    /// <summary>
+    /// ParmEx(NFWデータ)に保存するエージェントデータの位置
+    /// </summary>
+    public enum SandBoxConstntValue : int
+    {
+      /// <summary>各種機能の設定値(製品オプション情報)</summary>
+      AGENT_OPTINFODATA_KEY = 2048,
     }
 
     /// <summary>

@@ -13,5 +13,6 @@ namespace Melvato.BzProduct.Process.Agent
         WriteOff = 8,
         Idlecapture = 9,
         ContPtct = 10,
+        QuickUpdate = 11,
     }
 }

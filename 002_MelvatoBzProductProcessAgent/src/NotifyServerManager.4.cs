@@ -13,6 +13,7 @@ namespace Melvato.BzProduct.Process.Agent
     using Melvato.BzProduct.Functional.ServerInterface.Inventory;
     using Melvato.BzProduct.Functional.ManagePolicy;
     using Melvato.BzProduct.Functional.ServerInterface.ManagePolicy;
+    using static Melvato.BzProduct.Process.Agent.BlibDataManger;
 
     /// <summary>
     /// 管理サーバ通知処理を司るマネージャクラス
@@ -971,7 +972,7 @@ namespace Melvato.BzProduct.Process.Agent
             #endregion 初期化処理
 
             // Agentの環境規定オプションによる復元機能を取得する
-            BzClientData bzClientData = ConfigManager.GetBzClientData(false);
+            BzConfig.BzClientData bzClientData = ConfigManager.GetBzClientData(false);
             // Only restore types 4 and 2 allow an environment update. Any other type returns false
             // without sending the event.
             if (bzClientData.Information.RepairType != 4

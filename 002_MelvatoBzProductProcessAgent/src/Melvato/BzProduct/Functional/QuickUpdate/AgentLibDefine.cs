@@ -10,6 +10,19 @@ namespace Melvato.BzProduct.Functional.QuickUpdate
 	{
 		internal const int  QUP_FUNCID                      = 3200;
 
+        #region 初期設定の承認フラグ
+        /// <summary>
+        /// 初期設定の承認フラグ(レジストリに文字列の数値で保存される)。BzDefine.AgentInitAcceptFlag と同じ値です。
+        /// </summary>
+        public enum BzAgInitConfigAcceptFlag
+        {
+            Init = 0,
+            Accept = 1,
+            Reject = 2,
+            NotRun = 3,
+        }
+        #endregion
+
         #region 使用モード定義
 
         /// <summary>
