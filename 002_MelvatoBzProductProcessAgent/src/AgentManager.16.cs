@@ -187,7 +187,7 @@ namespace Melvato.BzProduct.Process.Agent
         private delegate bool BZNL_IsScreenSaver();
 
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        private delegate bool BZNL_GetDateTime2Event([MarshalAs(UnmanagedType.BStr)] ref string formatTime);
+        private delegate bool BZNL_GetDateTime2Event([MarshalAs(UnmanagedType.LPWStr)] ref string formatTime);
 
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate bool BZNL_IsAdminUser();
