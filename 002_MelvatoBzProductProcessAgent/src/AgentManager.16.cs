@@ -251,7 +251,7 @@ namespace Melvato.BzProduct.Process.Agent
         {
             try
             {
-                return ProcessUtil.IsExists("ResApply");
+                return ProcessUtil.IsExists("ResApply", StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception)
             {
@@ -1197,7 +1197,7 @@ namespace Melvato.BzProduct.Process.Agent
         {
             try
             {
-                EventLogUtil.WriteEventLog(ProcessUtil.GetProgramName(), NcMessage.GetMessage(messageId), System.Diagnostics.EventLogEntryType.Information, eventId);
+                EventLogUtil.WriteEventLog(ProcessUtil.GetProgramName(), string.Format("[{0}] {1}", eventId, NcMessage.GetMessage(messageId)), System.Diagnostics.EventLogEntryType.Information);
             }
             catch (Exception ex)
             {
