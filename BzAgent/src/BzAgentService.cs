@@ -75,6 +75,7 @@ namespace Melvato.BzProduct.Process.Agent
                 serverProcesser.AddDispatcher(new AgentLocalControlModule());
                 serverProcesser.AddDispatcher(new AgentRemoteControlModule());
                 communicationServer.StartService();
+                communicationServer.IsOperational = true;
                 NcLogger.Information(mb, "StartProcess() ポート {0} で受信を開始しました。", port);
 
                 AgentManager.SetRunning(true);
@@ -128,6 +129,7 @@ namespace Melvato.BzProduct.Process.Agent
 
                 if (communicationServer != null)
                 {
+                    communicationServer.IsOperational = false;
                     communicationServer.StopService();
                     communicationServer = null;
                 }

@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using Melvato.BzProduct.Common;
+using Melvato.BzProduct.Functional.AgentController;
+using Melvato.BzProduct.Process.Agent.BzConfig;
+using Melvato.Common;
+using Melvato.Net;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Melvato.BzProduct.Process.Agent.Tests
+{
+    /// <summary>The agent service started in this process on the framework from bin/ (Env/ beside the assemblies).</summary>
+    public class RunningAgent : BzAgentService, IDisposable
+    {
+        // CodeBase, not Location: the runner may run a shadow copy of this assembly; Env/ lies in bin/.
+        static readonly string Bin = Path.GetDirectoryName(new Uri(typeof(RunningAgent).Assembly.CodeBase).LocalPath);
+
+        public RunningAgent()
+        {
+            NcManager.Startup(NcComponent.Agent, NcManager.StartupModeType.Normal, Bin);
+            StartProcess();
+        }
+
+        public void Dispose()
+        {
+            StopProcess();
+        }
+    }
+
+    public class AgentTests : IClassFixture<RunningAgent>
+    {
+        /// <summary>A local program's request (process code 5000) through AgentLocalControl to the agent's port.</summary>
+        [Fact]
+        public void LocalControlSetsThenGetsParmExFlagAndAddsThenReadsEvent()
+        {
+            AgentLocalControl control = new AgentLocalControl(BzCommunication.ConnectLocalAgent());
+            try
+            {
+                Assert.Equal(0, control.RL_SetParmEx(AgentLocalControlModule.PARAMEX_ACT_SETTOBYTE.SetResApplyTestMode, (byte)1));
+                NcResponse get = control.RL_GetParmEx(AgentLocalControlModule.PARMEX_ACT_GETTOBYTE.GetResApplyTestMode);
+                Assert.True(get.IsSuccess());
+                Assert.Equal(1, ((BdIntData)get.GetData()).IntValue);
+
+                Assert.Equal(0, control.RL_ClearEvent());
+                Assert.Equal(0, control.RL_AddNewEvent(1002, "202612131400", "user01"));
+                int size = 0, overflow = 0;
+                Assert.Equal(0, control.RL_GetEventSize(ref size, ref overflow));
+                Assert.Equal(1, size);
+                int flag = 0;
+                string text = null, time = null;
+                Assert.Equal(0, control.RL_GetEventAt(0, ref flag, ref text, ref time));
+                Assert.Equal(1002, flag);
+                Assert.Equal("user01", text);
+                Assert.Equal("202612131400", time);
+            }
+            finally
+            {
+                control.Disconnect();
+            }
+        }
+
+        static NcResponse SendRemote(AgentControlCode code, params string[] attributes)
+        {
+            AgentRequest request = new AgentRequest(code);
+            for (int i = 0; i + 1 < attributes.Length; i += 2)
+            {
+                request.AddAttribute(attributes[i], attributes[i + 1]);
+            }
+            BzAgentSession session = BzCommunication.ConnectLocalAgent();
+            try
+            {
+                return session.SendRequest(new NcRequest(AgentRemoteControlModule.ProcessCode, (int)code, request));
+            }
+            finally
+            {
+                session.Disconnect();
+            }
+        }
+
+        /// <summary>A server's boot-environment order (process code 5001) is refused unless the client runs multi-environment.</summary>
+        [Fact]
+        public void RemoteChangeBootEnvIsRefusedWhenNotMultiEnvironment()
+        {
+            BzClientData data = new BzClientData();
+            data.Information.RepairType = BzClientData.SKCL_REPAIRTYPE_PARTITION;
+            Assert.Equal(0, ConfigManager.GetBzConfig().SC_SetClientEnv_Direct(data));
+
+            NcResponse response = SendRemote(AgentControlCode.ChangeBootEnv, "ID", "2");
+
+            Assert.True(response.IsError());
+            Assert.Equal(41, response.GetResultCode());
+        }
+
+        /// <summary>Order codes that neither dispatcher knows are refused.</summary>
+        [Fact]
+        public void UnknownOrderCodesAreRefused()
+        {
+            BzAgentSession session = BzCommunication.ConnectLocalAgent();
+            try
+            {
+                NcResponse local = session.SendRequest(new NcRequest(AgentLocalControlModule.ProcessCode, 99999, new BdIntData(0)));
+                Assert.True(local.IsError());
+            }
+            finally
+            {
+                session.Disconnect();
+            }
+            Assert.True(SendRemote((AgentControlCode)99999).IsError());
+        }
+    }
+}
