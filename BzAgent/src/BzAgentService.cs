@@ -36,7 +36,35 @@ namespace Melvato.BzProduct.Process.Agent
                 Environment.Exit(0);
             };
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => service.StopFromConsole();
+            WatchUnixSignals(service);
             service.RunProcess(args);
+        }
+
+        /// <summary>
+        /// Mono では SIGTERM/SIGINT を Mono.Unix.UnixSignal で待ち、受けたら停止して終了します
+        /// (コンソール実行の停止)。Mono.Posix が無い環境(Windows の .NET)では何もしません。
+        /// </summary>
+        private static void WatchUnixSignals(BzAgentService service)
+        {
+            Type signalType = Type.GetType("Mono.Unix.UnixSignal, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
+            Type signumType = Type.GetType("Mono.Unix.Native.Signum, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
+            if (signalType == null || signumType == null)
+            {
+                return;
+            }
+            Array signals = Array.CreateInstance(signalType, 2);
+            signals.SetValue(Activator.CreateInstance(signalType, Enum.Parse(signumType, "SIGTERM")), 0);
+            signals.SetValue(Activator.CreateInstance(signalType, Enum.Parse(signumType, "SIGINT")), 1);
+            MethodInfo waitAny = signalType.GetMethod("WaitAny", new Type[] { signals.GetType() });
+            Thread watcher = new Thread(() =>
+            {
+                waitAny.Invoke(null, new object[] { signals });
+                service.StopFromConsole();
+                Environment.Exit(0);
+            });
+            watcher.IsBackground = true;
+            watcher.Name = "UnixSignalWatcher";
+            watcher.Start();
         }
 
         protected override NcComponent GetNcComponent()
