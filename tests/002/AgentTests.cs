@@ -93,7 +93,7 @@ namespace Melvato.BzProduct.Process.Agent.Tests
             Assert.Equal(41, response.GetResultCode());
         }
 
-        /// <summary>Order codes that neither dispatcher knows are refused.</summary>
+        /// <summary>Order codes that neither dispatcher knows, and unknown ParmEx actions, are refused.</summary>
         [Fact]
         public void UnknownOrderCodesAreRefused()
         {
@@ -102,6 +102,7 @@ namespace Melvato.BzProduct.Process.Agent.Tests
             {
                 NcResponse local = session.SendRequest(new NcRequest(AgentLocalControlModule.ProcessCode, 99999, new BdIntData(0)));
                 Assert.True(local.IsError());
+                Assert.Equal(-300, new AgentLocalControl(session).RL_SetParmEx((AgentLocalControlModule.PARAMEX_ACT_SETTOBYTE)99, (byte)1));
             }
             finally
             {
