@@ -31,9 +31,9 @@ namespace Melvato.BzProduct.Process.Agent.Tests
 
     public class AgentTests : IClassFixture<RunningAgent>
     {
-        /// <summary>A local program's request (process code 5000) through AgentLocalControl to the agent's port.</summary>
+        /// <summary>A local program's ParmEx flag set then read back (process code 5000) through AgentLocalControl.</summary>
         [Fact]
-        public void LocalControlSetsThenGetsParmExFlagAndAddsThenReadsEvent()
+        public void LocalControlSetsThenGetsParmExFlag()
         {
             AgentLocalControl control = new AgentLocalControl(BzCommunication.ConnectLocalAgent());
             try
@@ -42,7 +42,20 @@ namespace Melvato.BzProduct.Process.Agent.Tests
                 NcResponse get = control.RL_GetParmEx(AgentLocalControlModule.PARMEX_ACT_GETTOBYTE.GetResApplyTestMode);
                 Assert.True(get.IsSuccess());
                 Assert.Equal(1, ((BdIntData)get.GetData()).IntValue);
+            }
+            finally
+            {
+                control.Disconnect();
+            }
+        }
 
+        /// <summary>A local program's event added then read back through AgentLocalControl.</summary>
+        [Fact]
+        public void LocalControlAddsThenReadsEvent()
+        {
+            AgentLocalControl control = new AgentLocalControl(BzCommunication.ConnectLocalAgent());
+            try
+            {
                 Assert.Equal(0, control.RL_ClearEvent());
                 Assert.Equal(0, control.RL_AddNewEvent(1002, "202612131400", "user01"));
                 int size = 0, overflow = 0;
