@@ -2493,7 +2493,7 @@ namespace Melvato.BzProduct.Process.Agent
                 }
                 else
                 {
-                    NcLogger.Error(MethodBase.GetCurrentMethod(), "RL_DeleteFile() 処理の実行に失敗。結果：{0}、内容：{1}", response.GetResultCode(), response.GetMessage());
+                    NcLogger.Error(MethodBase.GetCurrentMethod(), "RL_DeleteFile() 処理の実行に失敗。結果：{0}、内容：{1}", response.GetResultCode(), response.GetMessage(" "));
                 }
             }
             catch (NcNetworkDisconnectedException ex)
@@ -2610,7 +2610,7 @@ namespace Melvato.BzProduct.Process.Agent
                 }
                 else
                 {
-                    NcLogger.Error(methodBase, "RL_ExecUninstallAlert() アンインストール時の処理依頼に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage());
+                    NcLogger.Error(methodBase, "RL_ExecUninstallAlert() アンインストール時の処理依頼に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage(" "));
                 }
             }
             catch (NcNetworkDisconnectedException ex)
@@ -2666,7 +2666,7 @@ namespace Melvato.BzProduct.Process.Agent
                 }
                 else
                 {
-                    NcLogger.Error(methodBase, "RL_AlertUSBDetection() USB検知のアラート発行に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage());
+                    NcLogger.Error(methodBase, "RL_AlertUSBDetection() USB検知のアラート発行に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage(" "));
                 }
             }
             catch (NcNetworkDisconnectedException ex)
@@ -2723,7 +2723,7 @@ namespace Melvato.BzProduct.Process.Agent
                 }
                 else
                 {
-                    NcLogger.Error(methodBase, "RL_AlertDetection() アラート発行に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage());
+                    NcLogger.Error(methodBase, "RL_AlertDetection() アラート発行に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage(" "));
                 }
             }
             catch (NcNetworkDisconnectedException ex)
@@ -3082,7 +3082,7 @@ namespace Melvato.BzProduct.Process.Agent
                     // failures leave errorMessage empty.
                     if (res.GetResultCode() == -600)
                     {
-                        errorMessage = res.GetMessage();
+                        errorMessage = res.GetMessage(" ");
                     }
                 }
             }
@@ -3173,7 +3173,7 @@ namespace Melvato.BzProduct.Process.Agent
                 }
                 else
                 {
-                    NcLogger.Error(baseMethod, "RL_ExecuteGetAssetReserveInfo() 拡張情報の取得を依頼する処理に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage());
+                    NcLogger.Error(baseMethod, "RL_ExecuteGetAssetReserveInfo() 拡張情報の取得を依頼する処理に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage(" "));
                 }
             }
             catch (NcNetworkDisconnectedException ex)
@@ -3214,7 +3214,7 @@ namespace Melvato.BzProduct.Process.Agent
 
                 if (res.IsError())
                 {
-                    NcLogger.Error(baseMethod, "RL_GetAssetReserveInfo() 拡張情報の取得に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage());
+                    NcLogger.Error(baseMethod, "RL_GetAssetReserveInfo() 拡張情報の取得に失敗。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage(" "));
                     return isSuccess;
                 }
 
@@ -3226,7 +3226,7 @@ namespace Melvato.BzProduct.Process.Agent
                 }
                 else
                 {
-                    NcLogger.Information(baseMethod, "RL_GetAssetReserveInfo() 拡張情報が存在しない。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage());
+                    NcLogger.Information(baseMethod, "RL_GetAssetReserveInfo() 拡張情報が存在しない。結果：{0}、内容：{1}", res.GetResultCode(), res.GetMessage(" "));
                 }
 
                 isSuccess = true;
@@ -4108,7 +4108,7 @@ namespace Melvato.BzProduct.Process.Agent
                 NcResponse response = SendRequest((int)AgentLocalControlModule.BzMsgIdAgentControl.ExecQupCmd);
                 // The message is copied before the error check, so resultMsg is filled on failure
                 // as well.
-                resultMsg = response.GetMessage();
+                resultMsg = response.GetMessage(" ");
 
                 if (response.IsError())
                 {
