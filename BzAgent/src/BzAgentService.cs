@@ -102,6 +102,11 @@ namespace Melvato.BzProduct.Process.Agent
                 communicationServer = new NcCommunicationServer(port, serverProcesser);
                 serverProcesser.AddDispatcher(new AgentLocalControlModule());
                 serverProcesser.AddDispatcher(new AgentRemoteControlModule());
+                // 受信データは名前からクラスを作るので(NcBaseData)、ディスパッチャが受け取る
+                // データクラスのアセンブリ(AgentRequest, PeriodicActivationResponse)を読み込んでおく
+                NcLogger.Trace(mb, "StartProcess() 受信データのアセンブリ：{0}, {1}",
+                    typeof(Melvato.BzProduct.Functional.AgentController.AgentRequest).Assembly.GetName().Name,
+                    typeof(Melvato.BzProduct.Functional.ServerInterface.Auth.PeriodicActivationResponse).Assembly.GetName().Name);
                 communicationServer.StartService();
                 communicationServer.IsOperational = true;
                 NcLogger.Information(mb, "StartProcess() ポート {0} で受信を開始しました。", port);
