@@ -6,10 +6,13 @@
 //   - auth: issues tokens and remembers them (AUTH_DEVICE, AUTH_APP, PERIODIC_ACTIVATION per activation key,
 //     IS_INIT_ACTIVATION_TOKEN / IS_INIT_ACTIVATION accept only a token it issued).
 //   - machine: issues and remembers device ids per asset number (GET_DEVICEID, UPD_ASSET_ID, ADD_MC_WITHOUT_AUTH).
-//   - every request with form files (uploads): the files are kept in <folder>/uploads.
+//   - every request with form files (uploads): the files are kept in <folder>/uploads, and the request XML of an
+//     upload beside them as <COMMAND>-<n>.xml.
+//   - general/RESET (the client's connection reset) is answered with success.
 //   - a file <folder>/files/<COMMAND> is served as the download of that command (e.g. the managed policy).
 //   - a tenant listed with --ended-tenant N gets status 400 / detail 115 (tenant ended).
 //   - any other command: status 400 with a message, the error reply the client code handles.
+// Each request is written to the console as <function>/<command>: <status> <n> file(s).
 // Usage: mono ManagementServer.exe <port> [folder] [--ended-tenant N]...
 using System;
 using System.Collections.Generic;
@@ -107,6 +110,7 @@ namespace Melvato.Stubs.ManagementServer
                 }
                 var result = new StringBuilder();
                 int status = Answer(command, request, files, result, out int detail);
+                Console.WriteLine("{0}/{1}: {2} {3} file(s)", function, command, status, files.Count);
                 Reply(context.Response, command, status, detail, result.ToString());
             }
         }
@@ -155,6 +159,8 @@ namespace Melvato.Stubs.ManagementServer
                     {
                         Field(result, "device_id", DeviceId(asset));
                     }
+                    return 200;
+                case "RESET":
                     return 200;
                 case "UPD_ASSET_ID":
                 case "ADD_MC_WITHOUT_AUTH":
