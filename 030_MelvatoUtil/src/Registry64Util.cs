@@ -139,6 +139,9 @@ namespace Melvato.Util
                 // RegistryKey.GetValueKind throws IOException for a missing value name, and the
                 // catch below turns that into Non.
                 var rvk = objRegLocalKey.GetValueKind(regName);
+                // Mono answers Unknown for a missing value where Windows throws IOException.
+                if (rvk == RegistryValueKind.Unknown && objRegLocalKey.GetValue(regName) == null)
+                    return ValueKind.Non;
 
                 if (rvk == RegistryValueKind.Binary)
                     return ValueKind.Binary;
@@ -210,6 +213,13 @@ namespace Melvato.Util
         {
             // Same guard as OpenRegObj: a null or closed parent gives false without calling the
             // API.
+            if (hKey != null && !HasNativeHandle)
+            {
+                using (RegistryKey created = hKey.CreateSubKey(keyName))
+                {
+                    return created != null;
+                }
+            }
             if (hKey == null || GetRegistryKeyHandle(hKey) == IntPtr.Zero) return false;
 
             var rights = (int)RegistryRights.ReadKey;
@@ -270,6 +280,11 @@ namespace Melvato.Util
             MethodBase mi = MethodBase.GetCurrentMethod();
             NcUtilLogger.Debug(mi, "GetString() 開始", null);
 
+            // Opens the same key again through GetRegistryValueKind, so the value's kind is read
+            // in a separate open from keyReg. It is read first: on Mono, closing another handle
+            // of the same key empties a handle still open.
+            var rvk = GetRegistryValueKind(hKey, keyName, regName);
+
             var keyReg = OpenRegObj(hKey, keyName, RegWow64Options.KEY_WOW64_64KEY);
 
             NcUtilLogger.Trace(mi, "次のレジストリキー名内のレジストリ値名の値を取得:{0}\\{1}", keyName, regName);
@@ -279,10 +294,6 @@ namespace Melvato.Util
                 NcUtilLogger.Trace(mi, "存在しないキー名が指定されました。", null);
                 throw new NcRegistryKeyNotFoundException("Nonexistent key name was specified. ");
             }
-
-            // Opens the same key again through GetRegistryValueKind, so the value's kind is read
-            // in a separate open from keyReg.
-            var rvk = GetRegistryValueKind(hKey, keyName, regName);
 
             string regVal = null;
 
@@ -920,6 +931,7 @@ namespace Melvato.Util
         {
             // A null parent key or a zero handle yields null, which callers treat the same as a
             // key that does not exist.
+            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(subKeyName);
             if (hKey == null || GetRegistryKeyHandle(hKey) == IntPtr.Zero) return null;
 
             var rights = (int)RegistryRights.ReadKey;
@@ -946,6 +958,7 @@ namespace Melvato.Util
 
         private static RegistryKey CreateRegObj(RegistryKey hKey, string subKeyName, RegWow64Options options)
         {
+            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(subKeyName, true);
             if (hKey == null || GetRegistryKeyHandle(hKey) == IntPtr.Zero) return null;
 
             // The read rights are overwritten right away, so the key is opened with KEY_WRITE
@@ -972,6 +985,7 @@ namespace Melvato.Util
 
         private static RegistryKey DeleteRegObj(RegistryKey hKey, string subKeyName, RegWow64Options options)
         {
+            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(subKeyName, true);
             if (hKey == null || GetRegistryKeyHandle(hKey) == IntPtr.Zero) return null;
 
             // As in CreateRegObj, only KEY_WRITE is requested, which is enough for deleting values
@@ -991,6 +1005,13 @@ namespace Melvato.Util
 
             return PointerToRegistryKey((IntPtr)handle, true, false);
         }
+
+        /// <summary>
+        /// False where RegistryKey has no native handle (Mono keeps the registry in files and has one
+        /// view): the keys are then opened through RegistryKey itself.
+        /// </summary>
+        private static readonly bool HasNativeHandle = typeof(RegistryKey).GetField("hkey",
+            BindingFlags.NonPublic | BindingFlags.Instance) != null;
 
         private static IntPtr GetRegistryKeyHandle(RegistryKey registryKey)
         {

@@ -186,6 +186,9 @@ namespace Melvato.Util
 
                 // 値名のValueKindを取得する
                 RegistryValueKind regkind = key.GetValueKind(regName);
+                // Mono answers Unknown for a missing value where Windows throws IOException.
+                if (regkind == RegistryValueKind.Unknown && key.GetValue(regName) == null)
+                    return ValueKind.Non;
 
                 // ValueKindに変換して返す
                 if (regkind == RegistryValueKind.Binary)

@@ -32,6 +32,8 @@ namespace Melvato.Util.Tests
         {
             Assert.Throws<NcRegistryKeyNotFoundException>(() => RegistryUtil.GetString(RegistryUtil.Hkey.CURRENT_USER, key, "X"));
             Assert.Equal(RegistryUtil.ValueKind.Non, RegistryUtil.GetRegistryValueKind(RegistryUtil.Hkey.CURRENT_USER, key, "X"));
+            RegistryUtil.SetString(RegistryUtil.Hkey.CURRENT_USER, key, "Other", "1");
+            Assert.Equal(RegistryUtil.ValueKind.Non, RegistryUtil.GetRegistryValueKind(RegistryUtil.Hkey.CURRENT_USER, key, "X"));
 
             Assert.Equal("dflt", RegistryUtil.GetString(RegistryUtil.Hkey.CURRENT_USER, key, "X", "dflt"));
             Assert.Equal("dflt", RegistryUtil.GetString(RegistryUtil.Hkey.CURRENT_USER, key, "X"));
@@ -50,6 +52,19 @@ namespace Melvato.Util.Tests
 
             RegistryUtil.DeleteSubKeyTree(RegistryUtil.Hkey.CURRENT_USER, key + "\\Sub");
             Assert.False(RegistryUtil.HasRegistryKey(RegistryUtil.Hkey.CURRENT_USER, key + "\\Sub"));
+        }
+        [Fact]
+        public void SixtyFourBitViewReadsAndWritesTheSameKeys()
+        {
+            Microsoft.Win32.RegistryKey hive = Microsoft.Win32.Registry.CurrentUser;
+            Assert.True(Registry64Util.CreateSubKey(hive, key + "\\View"));
+            Registry64Util.SetString(hive, key + "\\View", "Name", "value");
+
+            Assert.True(Registry64Util.HasRegistryKey(hive, key));
+            Assert.Equal("value", Registry64Util.GetString(hive, key + "\\View", "Name"));
+            Assert.Equal("value", RegistryUtil.GetString(RegistryUtil.Hkey.CURRENT_USER, key + "\\View", "Name"));
+            Assert.Single(Registry64Util.GetSubKeyNames(hive, key));
+            Assert.Equal(Registry64Util.ValueKind.Non, Registry64Util.GetRegistryValueKind(hive, key + "\\View", "Missing"));
         }
     }
 }
