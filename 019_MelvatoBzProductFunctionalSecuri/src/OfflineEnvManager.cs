@@ -620,7 +620,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             // Files\LansaTraSupport.exe the root is X:\Offline. Env, ProgramData, Trace and
             // the InstallPath value all hang off it, so the exe must stay one level below the
             // root.
-            string strBasePath = Path.GetDirectoryName(ProcessUtil.GetCurrentProsess().MainModule.FileName);
+            string strBasePath = Path.GetDirectoryName(ProcessUtil.GetProgramFullPathName());
             return Directory.GetParent(strBasePath).FullName;
         }
 
