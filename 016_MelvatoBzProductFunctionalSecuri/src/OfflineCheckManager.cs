@@ -243,7 +243,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
 			MethodBase methodBase = MethodInfo.GetCurrentMethod();
 			string text = FileUtil.JoinPathName(this.GetCurrentProcessPath(), "SecCheckConfirmOffline.exe");
 			int num = 1;
-			string value = WindowsIdentity.GetCurrent().User.Value;
+			string value = UserInformation.CurrentUserSid().Value;
 			// Result file name is "<mcid>_1_<user SID>", so each Windows user gets a separate
 			// result file under the asset's result folder.
 			string fileName = string.Format("{0}_{1}_{2}", mcid, num, value);

@@ -110,7 +110,7 @@ namespace Melvato.BzProduct.Functional.UseInformationCollector
             }
 
             // ログオンユーザーの SID を付加して保存します
-            String sUserName = WindowsIdentity.GetCurrent().User.Value;
+            String sUserName = UserInformation.CurrentUserSid().Value;
             String fileNmae = "INVENTORY_" + MCID + "_" + sUserName + ".csv";
 
             String csvFilePath = targetPath + "\\" + fileNmae;

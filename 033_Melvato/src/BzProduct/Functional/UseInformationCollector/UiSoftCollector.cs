@@ -6,10 +6,7 @@ using Melvato.Util;
 using Melvato.Common;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.ServerInterface.Upload;
-using Melvato.BzProduct.Functional.UseInformationCollector.SoftInfoEventArgs;
 using System.Reflection;
-using Melvato.BzProduct.Functional.UseInformationCollector.Interface;
-using Melvato.BzProduct.Functional.UseInformationCollector.Operation;
 using System.Xml.Serialization;
 using System.Xml;
 

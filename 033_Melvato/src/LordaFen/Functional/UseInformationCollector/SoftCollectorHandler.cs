@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Security.Principal;
-using Melvato.LordaFen.Common;
-using Melvato.LordaFen.Functional.ServerInterface.Upload;
+using Melvato.BzProduct.Common;
+using Melvato.BzProduct.Functional.ServerInterface.Upload;
 using Melvato.Common;
 using Melvato.Util;
 
-namespace Melvato.LordaFen.Functional.UseInformationCollector
+namespace Melvato.BzProduct.Functional.UseInformationCollector
 {
     static class SoftCollectorHandler
     {
