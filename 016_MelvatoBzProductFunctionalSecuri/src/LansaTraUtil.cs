@@ -486,7 +486,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline {
 		/// オフライン検査 プロセスパス
 		/// </summary>
 		public static string GetCurrentProcessPath() {
-			string path = Path.GetDirectoryName(ProcessUtil.GetCurrentProsess().MainModule.FileName);
+			string path = Path.GetDirectoryName(ProcessUtil.GetProgramFullPathName());
 			return path;
 		}
 

@@ -81,7 +81,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             dataGridView.MultiSelect = false;
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             bool isVirtualize = configXml.UseFunctional.Virtual;
-            LansaTraUtil.InitializeDataGridView(dataGridView, isReCheck: false, configXml.OfflineTarget, isVirtualize);
+            LansaTraUtil.InitializeDataGridView(dataGridView, addCheckbox: false, configXml.OfflineTarget, isVirtualize);
             this.configXml = configXml;
             if (configXml.OfflineTarget == 2)
             {

@@ -292,7 +292,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
 
 		private string GetCurrentProcessPath()
 		{
-			return Path.GetDirectoryName(ProcessUtil.GetCurrentProsess().MainModule.FileName);
+			return Path.GetDirectoryName(ProcessUtil.GetProgramFullPathName());
 		}
 
 		public void QuitOfflineExecuter()

@@ -10,15 +10,9 @@ using System.Threading;
 using System.Windows.Forms;
 using Melvato.BzProduct.Functional.SecurityCheck.Offline.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Offline.Xml;
-using Melvato.BzProduct.Functional.SecurityCheck.Agent;
 using Melvato.BzProduct.Functional.SecurityCheck.Common;
-using Melvato.BzProduct.Functional.SecurityCheck.Data;
-using Melvato.BzProduct.Functional.SecurityCheck.Gpl;
-using Melvato.BzProduct.Functional.SecurityCheck.Log;
 using Melvato.BzProduct.Functional.SecurityCheck.Offline;
-using Melvato.Client.Services;
 using Melvato.Common;
-using Melvato.Common.Util;
 using Melvato.Gui;
 using Melvato.Gui.Dialog;
 using Melvato.Gui.Util;
@@ -447,7 +441,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
         string GetCurrentPath()
         {
             // Resolves to the folder of the running executable, not the working directory.
-            return FileUtil.GetParentDirectoryOfFilePath(ProcessUtil.GetCurrentProsess().MainModule.FileName);
+            return FileUtil.GetParentDirectoryOfFilePath(ProcessUtil.GetProgramFullPathName());
         }
 
         /// <summary>
@@ -697,7 +691,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
 
         private string GetCurrentProcessPath()
         {
-            return Path.GetDirectoryName(ProcessUtil.GetCurrentProsess().MainModule.FileName);
+            return Path.GetDirectoryName(ProcessUtil.GetProgramFullPathName());
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-namespace Melvato.LordaFen.Functional.SecurityCheck.Offline
+namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
 {
     /// <summary>
     /// Plain holder for one inspected machine; both values are stored unvalidated, so null passes
