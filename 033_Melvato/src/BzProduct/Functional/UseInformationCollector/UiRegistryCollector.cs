@@ -30,7 +30,7 @@ namespace Melvato.BzProduct.Functional.UseInformationCollector {
     #region レジストリ監視
     public static void CollectRegistryInfo(List<UiRegistryInfoData> arrayRegistryInfoList) {
       var method = System.Reflection.MethodInfo.GetCurrentMethod();
-      Common.NcLogger.Trace(method, "レジストリ情報取得処理開始");
+      Melvato.Common.NcLogger.Trace(method, "レジストリ情報取得処理開始");
       // Default flag for the check row; an "Exist" rule in the file replaces it with that rule's
       // RegKey.
       string checkFlag = "1";

@@ -120,14 +120,14 @@ namespace Melvato.BzProduct.Functional.UseInformationCollector
             // the next free value. For example, if the installer pass returns 41, the next source
             // numbers its first entry 41. This keeps SoftID unique across sources, so changing the
             // order of these steps changes the numbering.
-            iSid = SoftCollectorHandler.CollectInstallSoftData(is64BitOs: true, "", arrayListSoftInfo, iSid);
+            iSid = SoftCollectorHandler.CollectInstallSoftData(isLocalMachine: true, "", arrayListSoftInfo, iSid);
 
             // 64bit OS で、32bitの アプリによるインストールソフト一覧
             foreach (var name in SoftCollectorHandler.GetSubKeyNames(RegistryUtil.Hkey.LOCAL_MACHINE, SoftInfoConstant.UNINSTALL_KEY + SoftInfoConstant.WOW6432NODE))
             {
                 NcLogger.Trace(mb, "subKey:{0}",name);
                 // Called once for each subkey name found under the WOW6432Node uninstall key.
-                iSid = SoftCollectorHandler.CollectInstallSoftData(is64BitOs: false, name, arrayListSoftInfo, iSid);
+                iSid = SoftCollectorHandler.CollectInstallSoftData(isLocalMachine: false, name, arrayListSoftInfo, iSid);
             }
 
             // 32-64bit混在で、64bit OS で、32bitアラプリによるインストールされたソフト
