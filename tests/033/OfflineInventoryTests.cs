@@ -72,7 +72,8 @@ public class OfflineInventoryTests : IDisposable
     {
         Assert.NotEqual(0, Run("-i /offline \"" + Path.Combine(root, "none") + "\""));
         File.Delete(Path.Combine(prog, "offline.dat"));
-        Assert.NotEqual(0, Run("-i /offline \"" + output + "\""));
+        // (/noservice: no session to the local agent is opened for the run's end)
+        Assert.NotEqual(0, Run("-i /noservice /offline \"" + output + "\""));
         Assert.Empty(Directory.GetFiles(output));
     }
 }
