@@ -97,12 +97,13 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline {
 			DataGridViewTextBoxColumn textBoxColumn = new DataGridViewTextBoxColumn();
 			textBoxColumn.Name = name;
 			textBoxColumn.HeaderText = headerText;
-			// A weight of 0 marks a hidden helper column, which gets width 0 instead of a
-			// FillWeight. DataGridView rejects a FillWeight that is not positive.
+			// A weight of 0 marks a hidden helper column, which gets the narrowest width a column
+			// can have instead of a FillWeight. DataGridView rejects a FillWeight that is not
+			// positive, and a Width below MinimumWidth.
 			if(weight != 0.0F) {
 				textBoxColumn.FillWeight = weight;
 			} else {
-				textBoxColumn.Width = 0;
+				textBoxColumn.Width = textBoxColumn.MinimumWidth;
 			}
 			textBoxColumn.Visible = visible;
 			textBoxColumn.ReadOnly = true;
