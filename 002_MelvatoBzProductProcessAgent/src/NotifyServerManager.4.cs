@@ -9,18 +9,11 @@ namespace Melvato.BzProduct.Process.Agent
     using Melvato.Util;
     using Melvato.BzProduct.Common;
     using Melvato.BzProduct.Functional.ServerInterface.Environment;
-    using Melvato.BzProduct.Functional.ServerInterface.ESS;
     using Melvato.BzProduct.Functional.ServerInterface.Interface;
     using Melvato.BzProduct.Functional.ServerInterface.Inventory;
-    using Melvato.BzProduct.Functional.ServerInterface.Retrieval;
-    using Melvato.BzProduct.Functional.ServerInterface.Version;
-    using Melvato.BzProduct.Functional.ServerInterface.Notification;
     using Melvato.BzProduct.Functional.ManagePolicy;
     using Melvato.BzProduct.Functional.ServerInterface.ManagePolicy;
-    using Melvato.BzCommon;
-    using Melvato.Security.Common;
-    using Melvato.Util.FileSystem;
-    using Melvato.Util.Version;
+    using static Melvato.BzProduct.Process.Agent.BlibDataManger;
 
     /// <summary>
     /// 管理サーバ通知処理を司るマネージャクラス
@@ -979,7 +972,7 @@ namespace Melvato.BzProduct.Process.Agent
             #endregion 初期化処理
 
             // Agentの環境規定オプションによる復元機能を取得する
-            BzClientData bzClientData = ConfigManager.GetBzClientData(false);
+            BzConfig.BzClientData bzClientData = ConfigManager.GetBzClientData(false);
             // Only restore types 4 and 2 allow an environment update. Any other type returns false
             // without sending the event.
             if (bzClientData.Information.RepairType != 4

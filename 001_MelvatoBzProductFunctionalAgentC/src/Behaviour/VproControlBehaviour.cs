@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Melvato.Net;
 using Melvato.Gui.Dialog;
 using Melvato.Gui.Util;
-using Melvato.Util.VpLib;
 using Melvato.BzProduct.Common;
 
 namespace Melvato.BzProduct.Functional.AgentController.Behaviour
@@ -77,7 +76,7 @@ namespace Melvato.BzProduct.Functional.AgentController.Behaviour
                         response.SetResultCode(result.GetResultCode());
                         response.AddResultSet(new KeyValuePair<string, string>(
                               string.IsNullOrEmpty(agent.MachineName) ? agent.IpAddressV4 : agent.MachineName // キー
-                            , result.GetMessage()
+                            , result.GetMessage(" ")
                             ));
                     }
                 }
