@@ -123,7 +123,7 @@ namespace Melvato.BzProduct.Functional.UseInformationCollector
             iSid = SoftCollectorHandler.CollectInstallSoftData(isLocalMachine: true, "", arrayListSoftInfo, iSid);
 
             // 64bit OS で、32bitの アプリによるインストールソフト一覧
-            foreach (var name in SoftCollectorHandler.GetSubKeyNames(RegistryUtil.Hkey.LOCAL_MACHINE, SoftInfoConstant.UNINSTALL_KEY + SoftInfoConstant.WOW6432NODE))
+            foreach (var name in SoftCollectorHandler.GetSubKeyNames(RegistryUtil.Hkey.LOCAL_MACHINE, SoftInfoConstant.UNINSTALL_KEY + SoftInfoConstant.WOW6432NODE) ?? new string[0])
             {
                 NcLogger.Trace(mb, "subKey:{0}",name);
                 // Called once for each subkey name found under the WOW6432Node uninstall key.
