@@ -23,7 +23,7 @@ using Melvato.BzProduct.Functional.SecurityCheck.Xml.Inventry;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml.Result;
 using Melvato.BzProduct.Functional.SecurityCheck.Exceptions;
 using Melvato.BzProduct.Process.Agent;
-using Melvato.BzProduct.Process.Agent.BlibDataManger;
+using static Melvato.BzProduct.Process.Agent.BlibDataManger;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.ServerInterface.Interface;
 using Microsoft.Win32;
