@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Melvato.Common;
 using Melvato.Gui;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml.Result;
-using Melvato.BzProduct.Functional.SecurityCheck.Xml.Config;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml.Inventry;
 using Melvato.BzProduct.Functional.SecurityCheck.Common;
 

@@ -690,7 +690,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
             try
             {
                 NcLogger.Trace(currentMethod, "helpFileFullName={0}", text2);
-                Process.Start(text2);
+                System.Diagnostics.Process.Start(text2);
             }
             catch
             {
@@ -929,7 +929,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
             ngLinkLabel.LinkVisited = true;
             try
             {
-                Process.Start(e.Link.LinkData as string);
+                System.Diagnostics.Process.Start(e.Link.LinkData as string);
             }
             catch (Exception exception)
             {

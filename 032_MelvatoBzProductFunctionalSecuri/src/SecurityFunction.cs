@@ -501,7 +501,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck {
             // Only an instance in the same Windows session counts as already running. Another
             // user's session may run its own copy. The existing window is brought to the front and
             // this instance ends NORMAL.
-            Process process = ProcessUtilEx.GetProcessByNameAndSessionId(ProcessUtil.GetCurrentProsessName() + ".exe", ProcessUtil.GetCurrentProsess().SessionId);
+            System.Diagnostics.Process process = ProcessUtilEx.GetProcessByNameAndSessionId(ProcessUtil.GetCurrentProsessName() + ".exe", ProcessUtil.GetCurrentProsess().SessionId);
             if (process != null) {
                 WindowControl.SetActiveWindow(process.MainWindowHandle);
 
@@ -519,7 +519,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck {
 
             // Only the warning screen in this session is killed, so the warning of another
             // logged-on user is left alone.
-            Process process = ProcessUtilEx.GetProcessByNameAndSessionId(EXE_WARNING_FORM, ProcessUtil.GetCurrentProsess().SessionId);
+            System.Diagnostics.Process process = ProcessUtilEx.GetProcessByNameAndSessionId(EXE_WARNING_FORM, ProcessUtil.GetCurrentProsess().SessionId);
             if (process != null) {
                 ProcessUtilEx.KillProcessSafely(process);
                 NcLogger.Trace(mb, "CloseWarningForm");
