@@ -1,0 +1,52 @@
+using System.Linq;
+using System.Windows.Forms;
+using Melvato.Common;
+using Xunit;
+
+namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
+{
+    /// <summary>
+    /// The warning window (run under xvfb-run -a): nScale 2 or 3 widens it to 300 or 350 and scales the
+    /// warning picture, centred, with the message below it; other values keep the designer width.
+    /// </summary>
+    public class BzSecWarningFormTests
+    {
+        public BzSecWarningFormTests()
+        {
+            NcManager.Startup(NcComponent.Agent, NcManager.StartupModeType.MinimumFunction, null);
+        }
+
+        private static Control Find(Form form, string name)
+        {
+            return form.Controls.Find(name, true).Single();
+        }
+
+        [Fact]
+        public void ScaleWidensTheWindowAndCentresTheScaledPicture()
+        {
+            int pictureWidth, designerWidth;
+            using (var plain = new BzSecWarningForm(1))
+            {
+                pictureWidth = Find(plain, "pictNG").Width;
+                designerWidth = plain.Width;
+            }
+
+            foreach (var scale in new[] { 2, 3 })
+            {
+                using (var form = new BzSecWarningForm(scale))
+                {
+                    Control picture = Find(form, "pictNG");
+                    Control message = Find(form, "labelMessage");
+                    Assert.Equal(scale == 2 ? 300 : 350, form.Width);
+                    Assert.Equal(pictureWidth * scale, picture.Width);
+                    Assert.Equal((form.Width - picture.Width) / 2, picture.Left);
+                    Assert.Equal(picture.Bottom + 10, message.Top);
+                }
+            }
+            using (var form = new BzSecWarningForm(4))
+            {
+                Assert.Equal(designerWidth, form.Width);
+            }
+        }
+    }
+}
