@@ -178,7 +178,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck {
             } else {
                 // 一般ユーザ権限で実行時
                 NcLogger.Trace(method, "id.IsSystem is Flase.");
-                sid = winIdentity.User.Value;
+                sid = UserInformation.CurrentUserSid().Value;
             }
             NcLogger.Information(method, "SID:{0}", sid);
 
