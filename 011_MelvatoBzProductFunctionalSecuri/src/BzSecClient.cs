@@ -915,7 +915,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
 				if (BzManagePolicyUtil.DoOfflineAcquire())
 				{
 					var policyVersion = argSupporter.GetOptionValue(ARGUMENT_POLICY_VERSION);
-					var commandFileName = FileUtil.JoinPathName(Path.GetDirectoryName(ProcessUtil.GetCurrentProsess().MainModule.FileName), "UiCollector.exe");
+					var commandFileName = FileUtil.JoinPathName(Path.GetDirectoryName(ProcessUtil.GetProgramFullPathName()), "UiCollector.exe");
 					var offlineOutputDir = FileUtil.JoinPathName(ofileInventryDir, string.Format("Result\\{0}\\Upload\\{1}_{2}_{3}", assetNo, manager.InventryXml.CommonInventry.DeviceId, manager.InventryXml.CommonInventry.OsId, manager.InventryXml.CommonInventry.SID));
 					foreach (var file in DirectoryEnumerator.EnumerateFiles(offlineOutputDir, "*.csv"))
 					{
