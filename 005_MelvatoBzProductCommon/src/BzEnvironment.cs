@@ -3569,6 +3569,17 @@ namespace Melvato.BzProduct.Common
     }
 
     /// <summary>
+    /// クローン化のモード（レジストリ CloningMode の値。取得できないときは 0）
+    /// </summary>
+    public enum CloningMode
+    {
+      /// <summary>クローン化なし</summary>
+      None = 0,
+      /// <summary>親環境（クローン元イメージ）</summary>
+      Parent = 1,
+    }
+
+    /// <summary>
     /// VDI環境(クライアント環境or複数台クライアント系統)のクローン環境のクローン化のモードと処理状態を取得する
     /// </summary>
     public static void GetCloningStatus(out int cloningMode, out int cloningCompleteFlag)
