@@ -664,7 +664,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
                 // ユーザログインしている場合に実行する
                 WindowsIdentity identity = WindowsIdentity.GetCurrent();
                 common.LogonUser = identity.Name;
-                common.SID = identity.User.Value;
+                common.SID = UserInformation.CurrentUserSid().Value;
                 return;
             }
             else
@@ -676,7 +676,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
                     // その情報は使わず
                     // Systemユーザで取得する
                     WindowsIdentity identity = WindowsIdentity.GetCurrent();
-                    common.SID = identity.User.Value;
+                    common.SID = UserInformation.CurrentUserSid().Value;
                 }
             }
 
