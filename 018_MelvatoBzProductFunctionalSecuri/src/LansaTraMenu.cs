@@ -80,7 +80,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
         /// <returns></returns>
         private static string GetTargetFile()
         {
-            string targetfile = $@"{Environment.CurrentDirectory}\Program Files\{TARGET_NAME}";
+            string targetfile = Path.Combine(Environment.CurrentDirectory, "Program Files", TARGET_NAME);
             if (File.Exists(targetfile))
             {
                 return targetfile;

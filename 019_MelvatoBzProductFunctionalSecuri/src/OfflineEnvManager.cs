@@ -541,6 +541,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
                     {
                         DeleteDirectory(prefBackupFilesDir);
                     }
+                    Melvato.Util.FileUtil.CreateDirectory(Melvato.Util.FileUtil.JoinPathName(targetPath, @"ProgramData\PrefBackup"));
                     Melvato.Util.FileUtil.MoveDirectory(prefSmartFilesDir, prefBackupFilesDir);
                 }
                 catch (Exception e)

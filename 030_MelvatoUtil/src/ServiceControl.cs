@@ -754,7 +754,8 @@ namespace Melvato.Util
 
             // Every installed service is listed and compared by ServiceName ignoring case, which
             // matches how Windows treats service names. Display names are not matched here.
-            ServiceController[] scServices = ServiceController.GetServices();
+            // Where the platform has no service manager (Mono off Windows), no service is installed.
+            ServiceController[] scServices = Environment.OSVersion.Platform == PlatformID.Win32NT ? ServiceController.GetServices() : new ServiceController[0];
 
             foreach (ServiceController scTemp in scServices)
             {
