@@ -91,7 +91,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             string workPath = LansaTraUtil.GetOfflineTempPath();
             string targetFile = FileUtil.JoinPathName(workPath, UPLOAD_TARGET_FILE);
             string resultFile = FileUtil.JoinPathName(workPath, UPLOAD_RESULT_FILE);
-            FileUtil.CreateFile(targetFile, string.Join("\r\n", folders.ToArray()) + "\r\n", Encoding.Unicode);
+            // BzSecUpload splits the list's path and each folder in it at backslashes (as BzSecClient writes them)
+            FileUtil.CreateFile(targetFile, string.Join("\r\n", folders.ToArray()).Replace(Path.DirectorySeparatorChar, '\\') + "\r\n", Encoding.Unicode);
             if (FileUtil.ExistFile(resultFile))
             {
                 FileUtil.DeleteFile(resultFile);
@@ -102,7 +103,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             NgDuringProcessing.Start(Text, resources.GetString("msgUploading"), this);
             try
             {
-                ret = ProcessUtil.RunConsoleProgram(programFile, string.Format("/target \"{0}\"", targetFile), true);
+                ret = ProcessUtil.RunConsoleProgram(programFile, string.Format("/target \"{0}\"", targetFile.Replace(Path.DirectorySeparatorChar, '\\')), true);
             }
             finally
             {
