@@ -11,7 +11,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
     /// <summary>
     /// BzSecClient /offline &lt;dir&gt; /policyid N /policyversion V, run as its own process from bin/: it checks this
     /// machine under the policy written here (Pref\Policy\N\V\ManagePolicy.xml beside the programs) and writes the
-    /// plain result BzSecResult.xml under &lt;dir&gt;\Result\&lt;asset&gt;\&lt;device&gt;_&lt;os&gt;_&lt;sid&gt;.
+    /// plain result BzSecResult.xml under &lt;dir&gt;\Result\&lt;asset&gt;\Upload\&lt;device&gt;_&lt;os&gt;_&lt;sid&gt;, its encrypted copy
+    /// BzSecResult.pdz under &lt;dir&gt;\Result\&lt;asset&gt;\&lt;device&gt;_&lt;os&gt;_&lt;sid&gt;.
     /// The device and asset numbers come from the registry (the agent's key and OfflineAgent).
     /// </summary>
     public class BzSecClientOfflineTests : IDisposable
@@ -79,10 +80,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
         [Fact]
         public void OfflineRunWritesTheResultOfThePolicy()
         {
-            Run(string.Format("/offline \"{0}\" /policyid 7 /policyversion 2", dir));
+            Assert.Equal(0, Run(string.Format("/offline \"{0}\" /policyid 7 /policyversion 2", dir)));
 
-            string machine = Assert.Single(Directory.GetDirectories(Path.Combine(dir, "Result", asset)));
+            string machine = Assert.Single(Directory.GetDirectories(Path.Combine(dir, "Result", asset, "Upload")));
             Assert.StartsWith("D-" + asset + "_", Path.GetFileName(machine));
+            Assert.True(File.Exists(Path.Combine(dir, "Result", asset, Path.GetFileName(machine), "BzSecResult.pdz")));
             XElement result = XDocument.Load(Path.Combine(machine, "BzSecResult.xml")).Root;
             XElement common = result.Element("Common");
             Assert.Equal("7", (string)common.Element("PolicyInfoID"));

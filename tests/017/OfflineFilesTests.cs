@@ -12,7 +12,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline.Common.Tests
 {
     /// <summary>
     /// The offline tool's McRelation file and settings files in their plain forms (.ini/.xml), which the code reads
-    /// when no encrypted .pdz lies beside them (the cipher core of the .pdz form is not in this build).
+    /// when no encrypted .pdz lies beside them.
     /// </summary>
     public class OfflineFilesTests : IDisposable
     {

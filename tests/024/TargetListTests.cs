@@ -1,7 +1,14 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using Melvato.BzProduct.Functional.SecurityCheck.Common;
+using Melvato.BzProduct.Functional.SecurityCheck.Offline.Common;
+using Melvato.Common;
+using Melvato.Stubs.ManagementServer;
+using Microsoft.Win32;
 using Xunit;
 
 // BzSecUpload /target <list>: the list (UTF-16, one folder per line) names result folders under
@@ -46,6 +53,45 @@ public class TargetListTests : IDisposable
         Assert.False(File.Exists(Path.Combine(root, "UploadResultFile.tmp")));
         Assert.Equal(new[] { "list.txt" }, Array.ConvertAll(Directory.GetFiles(root), Path.GetFileName));
         Assert.Single(Directory.GetDirectories(root));
+    }
+
+    [Fact]
+    public void ResultOfAnOfflineCheckReachesTheServer()
+    {
+        // the offline check's result (Result\A1\Upload\D7_1_<sid>) and the tool's encrypted McRelation file
+        NcManager.Startup(NcComponent.Tool, NcManager.StartupModeType.MinimumFunction, null);
+        var manager = new SecurityCollectManager();
+        manager.InventryXml.CommonInventry.DeviceId = "D7";
+        manager.InventryXml.CommonInventry.OsId = 1;
+        manager.InventryXml.CommonInventry.SID = "S-1-5-18";
+        manager.SaveInventryFileForOffline(root, "A1");
+        Assert.True(OfflineIniUtil.AppendIniFile(root + "\\Result\\A1", "D7", "A1", "0", "pc1"));
+
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using (var server = new ManagementServer(port, Path.Combine(root, "server")))
+        {
+            server.Start();
+            // BzSecUpload (component Tool) reads these under its base key, which a 64-bit process reaches through Wow6432Node
+            foreach (string key in new[] { @"SOFTWARE\Melvato\BzProduct\Tool", @"SOFTWARE\Wow6432Node\Melvato\BzProduct\Tool" })
+            {
+                using (RegistryKey tool = Registry.LocalMachine.CreateSubKey(key))
+                {
+                    tool.SetValue("ServerURL", "http://127.0.0.1:" + port + "/");
+                    tool.SetValue("A1", "a1");
+                    tool.SetValue("A2", "a2");
+                    tool.SetValue("TenantNo", 1, RegistryValueKind.DWord);
+                    tool.SetValue("AssetNo", "A0");
+                    tool.SetValue("DeviceID", "D0");
+                }
+            }
+
+            Assert.Equal(0, Upload(root + "\\Result\\A1\\Upload\\D7_1_S-1-5-18"));
+            // the stand-in issued device id 1 to asset A1: the result is kept under it
+            Assert.True(File.Exists(Path.Combine(server.UploadFolder, "1", "BzSecResult.xml")));
+        }
     }
 
     [Fact]

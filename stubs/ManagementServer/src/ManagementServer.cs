@@ -6,8 +6,11 @@
 //   - auth: issues tokens and remembers them (AUTH_DEVICE, AUTH_APP, PERIODIC_ACTIVATION per activation key,
 //     IS_INIT_ACTIVATION_TOKEN / IS_INIT_ACTIVATION accept only a token it issued).
 //   - machine: issues and remembers device ids per asset number (GET_DEVICEID, UPD_ASSET_ID, ADD_MC_WITHOUT_AUTH).
-//   - every request with form files (uploads): the files are kept in <folder>/uploads, and the request XML of an
-//     upload beside them as <COMMAND>-<n>.xml.
+//   - every request with form files (uploads): the files are kept in <folder>/uploads (in uploads/<device id> when
+//     the data names a device_id), and the request XML of an upload beside them as <COMMAND>-<n>.xml.
+//   - offline result upload (BzSecUpload): UPD_MC_WITHOUT_AUTH, GET_MC_SIMPLE_DATA and GET_MC_DETAIL_DATA answer for
+//     the device ids it issued, GET_SECURITY_RESULT_INFO from the device's last uploaded BzSecResult.xml,
+//     GET_COMMON_POLICY_SEC_OFFLINE with an empty result (it holds no common policy).
 //   - general/RESET (the client's connection reset) is answered with success.
 //   - a file <folder>/files/<COMMAND> is served as the download of that command (e.g. the managed policy).
 //   - a tenant listed with --ended-tenant N gets status 400 / detail 115 (tenant ended).
@@ -125,9 +128,12 @@ namespace Melvato.Stubs.ManagementServer
                 return 400;
             }
             if (tenantNo == 0) tenantNo = 1;
+            // files sent for a device named in the data (e.g. security results) go to uploads/<device id>
+            string into = Path.Combine(UploadFolder, Path.GetFileName(Text(request, "//data/device_id")));
+            Directory.CreateDirectory(into);
             foreach (var file in files)
             {
-                File.WriteAllBytes(Path.Combine(UploadFolder, Path.GetFileName(file.Key)), file.Value);
+                File.WriteAllBytes(Path.Combine(into, Path.GetFileName(file.Key)), file.Value);
             }
             switch (command)
             {
@@ -168,6 +174,41 @@ namespace Melvato.Stubs.ManagementServer
                     if (assetNo.Length == 0) assetNo = Text(request, "//data/cmn/asset_id");
                     Field(result, "device_id", DeviceId(assetNo));
                     return 200;
+                case "GET_COMMON_POLICY_SEC_OFFLINE":
+                    return 200;
+                case "UPD_MC_WITHOUT_AUTH":
+                    return AssetOf(Text(request, "//data/device_id")) != null ? 200 : 400;
+                case "GET_MC_SIMPLE_DATA":
+                    foreach (string id in Texts(request, "//data/device_id"))
+                    {
+                        if (AssetOf(id) == null) continue;
+                        result.Append("<machine>");
+                        Field(result, "device_id", id);
+                        Field(result, "asset_id", AssetOf(id));
+                        result.Append("</machine>");
+                    }
+                    return 200;
+                case "GET_MC_DETAIL_DATA":
+                    string target = Text(request, "//data/target_device_id");
+                    if (AssetOf(target) != null)
+                    {
+                        result.Append("<machine_info_data>");
+                        Field(result, "device_id", target);
+                        result.Append("</machine_info_data>");
+                    }
+                    return 200;
+                case "GET_SECURITY_RESULT_INFO":
+                    // from the last security result this device uploaded
+                    string device = Path.GetFileName(Text(request, "//data/device_id"));
+                    string held = Path.Combine(UploadFolder, device, "BzSecResult.xml");
+                    if (device.Length > 0 && File.Exists(held))
+                    {
+                        var secResult = new XmlDocument { XmlResolver = null };
+                        secResult.Load(held);
+                        Field(result, "device_id", device);
+                        Field(result, "offline_flag", Text(secResult, "//Common/OfflineFlag") == "true" ? "1" : "0");
+                    }
+                    return 200;
             }
             if (files.Count > 0 || command.StartsWith("UPLOAD_"))
             {
@@ -191,6 +232,15 @@ namespace Melvato.Stubs.ManagementServer
                 deviceIds[assetNo] = id = (deviceIds.Count + 1).ToString();
             }
             return id;
+        }
+
+        private string AssetOf(string deviceId)
+        {
+            foreach (var pair in deviceIds)
+            {
+                if (pair.Value == deviceId) return pair.Key;
+            }
+            return null;
         }
 
         private static void Field(StringBuilder sb, string name, string value)
