@@ -17,7 +17,7 @@
  * they are answered here for a runtime that marshals BSTR fields.
  * Build: gcc -shared -fPIC -O2 -o bin/libSpSecOsSetting.so stubs/SpSecOsSetting/SpSecOsSetting.c
  * (Built by the NativeStub item of the calling project through Directory.Build.targets.)
- * The dllmap in Melvato.BzProduct.Functional.SecurityCheck.OsInfo.dll.config points the DLL name there.
+ * The dllmap in BzSecOsInfo.DLL.config points the DLL name there.
  */
 #include <dirent.h>
 #include <grp.h>

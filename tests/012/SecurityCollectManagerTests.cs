@@ -31,6 +31,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common.Tests
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<ManagePolicy>\n" +
                 "  <Info ID=\"7\" Version=\"2\" Name=\"Test\" />\n" +
                 "  <Item Serial=\"1\" Version=\"1\" Name=\"SE_SW_FOM_FOMC\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"1\" />\n" +
+                "  <Item Serial=\"2\" Version=\"1\" Name=\"SE_OS_OSI_CheckOSInfo\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"1\" />\n" +
                 "</ManagePolicy>\n");
             Assert.True(BzManagePolicy.Initialize(dir));
         }
@@ -79,6 +80,15 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common.Tests
 
             Assert.True(manager.InventryXml.Software.FOMC.Result);
             Assert.False(manager.InventryXml.Software.FOMC.Installed);
+        }
+
+        [Fact]
+        public void OsInfoCollectorReadsTheVersionOfItsOwnFile()
+        {
+            SecurityCollectManager manager = RunSystemPass();
+
+            // The collector reads the file version of BzSecOsInfo.DLL, the file it is built to, before it collects.
+            Assert.NotNull(manager.InventryXml.OSInfo.Version);
         }
     }
 }
