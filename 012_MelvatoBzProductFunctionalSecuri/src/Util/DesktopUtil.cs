@@ -108,7 +108,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Util
 			} catch (Exception ex) {
 				NcLogger.Error(ex);
 			} finally {
-				if (shortcut != null) {
+				if (shortcut != null && Marshal.IsComObject(shortcut)) {
 					Marshal.ReleaseComObject(shortcut);
 				}
 			}
