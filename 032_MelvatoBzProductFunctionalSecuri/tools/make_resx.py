@@ -20,6 +20,8 @@ def fields(src):
 
 def form_entries(src, list_images=4):
     types = fields(src)
+    # a text the code formats (X.Text = string.Format(X.Text, a, b)) gets one placeholder per value
+    fmt = dict(re.findall(r'this\.(\w+)\.Text = string\.Format\(this\.\1\.Text, ([^;]*)\);', src))
     names = re.findall(r'ApplyResources\((?:this\.)?(\w+),\s*"([^"]+)"\)', src)
     out, y, buttons, width = [], 12, [], 560
     for var, key in names:
@@ -37,7 +39,8 @@ def form_entries(src, list_images=4):
             buttons.append(key)
         elif re.search(r'Label|CheckBox|RadioButton', t):
             out += [(key + '.Location', P(12, y)), (key + '.AutoSize', B(True)), (key + '.Size', Z(100, 12)),
-                    (key + '.Text', S(words(var))), (key + '.TabIndex', I(len(out)))]
+                    (key + '.Text', S(words(var) + ''.join(' {%d}' % i for i in range(fmt[var].count(',') + 1 if var in fmt else 0)))),
+                    (key + '.TabIndex', I(len(out)))]
             y += 22
         elif re.search(r'TextBox|ProgressBar|ComboBox', t):
             multi = 'Explanation' in var or 'Reason' in var
