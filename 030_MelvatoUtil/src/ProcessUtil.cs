@@ -9,7 +9,7 @@ namespace Melvato.Util
     /// <summary>
     /// Helpers on the current process and on starting, finding and ending other programs.
     /// The Run* methods return the exit code when they wait, the started process's id when they do
-    /// not, and -1 when the program could not be started.
+    /// not, and -1 when the program could not be started (RunWindowProgram throws then, as its callers expect).
     /// </summary>
     public static class ProcessUtil
     {
@@ -121,7 +121,7 @@ namespace Melvato.Util
             psi.UseShellExecute = useShellExecute;
             psi.WorkingDirectory = Path.GetDirectoryName(Path.GetFullPath(path));
             psi.WindowStyle = ProcessWindowStyle.Normal;
-            return Run(psi, isWait, priority);
+            return Run(psi, isWait, priority, true);
         }
 
         /// <summary>Opens a file or program through the shell.</summary>
@@ -132,7 +132,7 @@ namespace Melvato.Util
             return Run(psi, isWait, null);
         }
 
-        private static int Run(ProcessStartInfo psi, bool isWait, ProcessPriorityClass? priority)
+        private static int Run(ProcessStartInfo psi, bool isWait, ProcessPriorityClass? priority, bool throwIfNotStarted = false)
         {
             MethodBase mb = MethodBase.GetCurrentMethod();
             try
@@ -165,6 +165,10 @@ namespace Melvato.Util
             catch (Exception e)
             {
                 NcUtilLogger.Warning(mb, "ProcessUtil: {0} {1} not started: {2}", psi.FileName, psi.Arguments, e.Message);
+                if (throwIfNotStarted)
+                {
+                    throw;
+                }
                 return -1;
             }
         }
