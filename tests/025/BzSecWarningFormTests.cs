@@ -48,5 +48,16 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
                 Assert.Equal(designerWidth, form.Width);
             }
         }
+
+        [Fact]
+        public void WarningPictureIsThePolicysImageOfTheNgResult()
+        {
+            using (var form = new BzSecWarningForm(1))
+            {
+                form.Show();
+                Assert.NotNull(((PictureBox)Find(form, "pictNG")).Image);
+                form.Hide();
+            }
+        }
     }
 }
