@@ -486,6 +486,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Paswd
 
                 return null;
             }
+            catch (NotImplementedException)
+            {
+                // no WMI on this host: the account running this process, under whose SID the result was written
+                return Melvato.Util.UserInformation.CurrentUserSid().Value;
+            }
             catch (Exception exception)
             {
                 NcLogger.Error(exception);

@@ -438,6 +438,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck {
                 }
                 return null;
             }
+            catch (NotImplementedException)
+            {
+                // no WMI on this host: the account running this process, under whose SID the result was written
+                return UserInformation.CurrentUserSid().Value;
+            }
             catch (Exception e)
             {
                 NcLogger.Error(e);

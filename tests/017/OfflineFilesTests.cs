@@ -80,8 +80,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline.Common.Tests
             xml.Proxy.ProxyURL = "127.0.0.1";
             xml.Proxy.ProxyURLPort = 8080;
             xml.Proxy.ProxyUser = "user1";
-            // Without a Windows account SID (none on this host) the file is "proxy-.xml".
-            using (var w = new StreamWriter(Path.Combine(root, "proxy-.xml")))
+            // The file is named after the active user's SID; where WMI cannot name it, the SID of this process's account.
+            using (var w = new StreamWriter(Path.Combine(root, "proxy-" + Melvato.Util.UserInformation.CurrentUserSid().Value + ".xml")))
             {
                 new XmlSerializer(typeof(LansaTraXml)).Serialize(w, xml);
             }

@@ -164,6 +164,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline.Common
                     return (string) o["SID"];
                 }
             }
+            catch (NotImplementedException)
+            {
+                // no WMI on this host: the account running this process
+                return UserInformation.CurrentUserSid().Value;
+            }
             catch (Exception ex)
             {
                 NcLogger.Error(ex);
