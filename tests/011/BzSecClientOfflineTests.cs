@@ -95,6 +95,22 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
         }
 
         [Fact]
+        public void ExternalProgramResultIsWrittenInItsCategory()
+        {
+            // Renkei.xml, left in Pref by an external program, joins the result as category GR, the one whose rows
+            // SecCheckConfirm shows with their detail.
+            File.WriteAllText(Path.Combine(Bin, "Pref", "Renkei.xml"),
+                "<GaibuRenkeiResult><Category id=\"GR\"><Item><item_key>EXT1</item_key><title_name>External check</title_name>" +
+                "<code>2</code><detail><GaibuRenkei><Item><code>2</code></Item></GaibuRenkei></detail></Item></Category></GaibuRenkeiResult>");
+
+            Run(string.Format("/offline \"{0}\" /policyid 7 /policyversion 2", dir));
+
+            string machine = Assert.Single(Directory.GetDirectories(Path.Combine(dir, "Result", asset)));
+            XElement result = XDocument.Load(Path.Combine(machine, "BzSecResult.xml")).Root;
+            Assert.Contains(result.Elements("Category"), c => (string)c.Attribute("id") == "GR");
+        }
+
+        [Fact]
         public void OfflineRunWithoutPolicyIdIsRefusedAndWritesNothing()
         {
             Assert.Equal(-1, unchecked((sbyte)Run(string.Format("/offline \"{0}\"", dir))));

@@ -404,7 +404,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
             /// <summary>
             /// 外部プログラム連携(Renkei.xml の取り込み結果)
             /// </summary>
-            EXTERNAL_PROGRAM_RENKEI,
+            EXTERNAL_PROGRAM_RENKEI = GR,
             AntiVirus = AV,
             Password = PW,
             /// <summary>
