@@ -92,9 +92,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
                 UninstallOfflineService();
             }
 
-            // GetProcessesByName takes the name without ".exe". A second executer is never started
-            // while one is running.
-            if (Process.GetProcessesByName("LansaTraExecuter").Length == 0)
+            // A second executer is never started while one is running.
+            if (!ProcessUtil.IsExists("LansaTraExecuter", StringComparison.OrdinalIgnoreCase))
             {
                 if (!StartOfflineService())
                 {
@@ -724,7 +723,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
 
             // The executer is told to quit only when one is running. A manager is created just for
             // this if none exists yet.
-            if (Process.GetProcessesByName("LansaTraExecuter").Length != 0)
+            if (ProcessUtil.IsExists("LansaTraExecuter", StringComparison.OrdinalIgnoreCase))
             {
                 if (offlineCheckManager == null)
                     offlineCheckManager = new OfflineCheckManager();

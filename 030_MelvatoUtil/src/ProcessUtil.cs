@@ -206,7 +206,7 @@ namespace Melvato.Util
                             continue;
                         }
                     }
-                    else if (string.Equals(p.ProcessName, name, comparison))
+                    else if (string.Equals(p.ProcessName, name, comparison) || string.Equals(GetHostedProgramName(p), name, comparison))
                     {
                         result.Add(p);
                         continue;
@@ -219,6 +219,28 @@ namespace Melvato.Util
                 p.Dispose();
             }
             return result.ToArray();
+        }
+
+        /// <summary>
+        /// Name (without extension) of the program that a Mono runtime process runs: the first argument after
+        /// the runtime's options on its command line (/proc). Null for any other process.
+        /// </summary>
+        private static string GetHostedProgramName(Process p)
+        {
+            string cmdline = "/proc/" + p.Id + "/cmdline";
+            if (!p.ProcessName.StartsWith("mono", StringComparison.OrdinalIgnoreCase) || !File.Exists(cmdline))
+            {
+                return null;
+            }
+            string[] args = File.ReadAllText(cmdline).Split('\0');
+            for (int i = 1; i < args.Length; i++)
+            {
+                if (!args[i].StartsWith("-"))
+                {
+                    return Path.GetFileNameWithoutExtension(args[i].Replace('\\', '/'));
+                }
+            }
+            return null;
         }
 
         /// <summary>True when a process of that name or program path runs.</summary>
