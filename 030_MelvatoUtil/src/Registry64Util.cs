@@ -215,7 +215,7 @@ namespace Melvato.Util
             // API.
             if (hKey != null && !HasNativeHandle)
             {
-                using (RegistryKey created = hKey.CreateSubKey(keyName))
+                using (RegistryKey created = hKey.CreateSubKey(OneView(keyName)))
                 {
                     return created != null;
                 }
@@ -931,7 +931,7 @@ namespace Melvato.Util
         {
             // A null parent key or a zero handle yields null, which callers treat the same as a
             // key that does not exist.
-            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(subKeyName);
+            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(OneView(subKeyName));
             if (hKey == null || GetRegistryKeyHandle(hKey) == IntPtr.Zero) return null;
 
             var rights = (int)RegistryRights.ReadKey;
@@ -958,7 +958,7 @@ namespace Melvato.Util
 
         private static RegistryKey CreateRegObj(RegistryKey hKey, string subKeyName, RegWow64Options options)
         {
-            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(subKeyName, true);
+            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(OneView(subKeyName), true);
             if (hKey == null || GetRegistryKeyHandle(hKey) == IntPtr.Zero) return null;
 
             // The read rights are overwritten right away, so the key is opened with KEY_WRITE
@@ -985,7 +985,7 @@ namespace Melvato.Util
 
         private static RegistryKey DeleteRegObj(RegistryKey hKey, string subKeyName, RegWow64Options options)
         {
-            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(subKeyName, true);
+            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(OneView(subKeyName), true);
             if (hKey == null || GetRegistryKeyHandle(hKey) == IntPtr.Zero) return null;
 
             // As in CreateRegObj, only KEY_WRITE is requested, which is enough for deleting values
@@ -1012,6 +1012,21 @@ namespace Melvato.Util
         /// </summary>
         private static readonly bool HasNativeHandle = typeof(RegistryKey).GetField("hkey",
             BindingFlags.NonPublic | BindingFlags.Instance) != null;
+
+        /// <summary>
+        /// The programs are 32-bit processes on 64-bit Windows, where SOFTWARE\Wow6432Node\X and
+        /// SOFTWARE\X are one key for them. Where the platform has no WOW64 view (no native handle),
+        /// a key name under SOFTWARE\Wow6432Node is taken without that node, so both names reach one key.
+        /// Every key that RegistryUtil and Registry64Util open or create goes through here.
+        /// </summary>
+        internal static string OneView(string keyName)
+        {
+            const string wow = @"SOFTWARE\Wow6432Node";
+            if (HasNativeHandle || keyName == null || !keyName.StartsWith(wow, StringComparison.OrdinalIgnoreCase)
+                || keyName.Length > wow.Length && keyName[wow.Length] != '\\')
+                return keyName;
+            return keyName.Remove(8, wow.Length - 8);
+        }
 
         private static IntPtr GetRegistryKeyHandle(RegistryKey registryKey)
         {

@@ -1101,6 +1101,7 @@ namespace Melvato.Util
         private static RegistryKey CreateRegObj(Hkey hKey, string keyName)
         {
             RegistryKey key;
+            keyName = Registry64Util.OneView(keyName);
             System.Reflection.MethodBase mb = System.Reflection.MethodBase.GetCurrentMethod();
 
             switch (hKey)
@@ -1140,6 +1141,7 @@ namespace Melvato.Util
         private static RegistryKey OpenRegObj(Hkey hKey, string keyName)
         {
             RegistryKey key;
+            keyName = Registry64Util.OneView(keyName);
             System.Reflection.MethodBase mb = System.Reflection.MethodBase.GetCurrentMethod();
 
             switch (hKey)
@@ -1178,6 +1180,7 @@ namespace Melvato.Util
         private static RegistryKey OpenDelRegObj(Hkey hKey, string keyName)
         {
             RegistryKey key;
+            keyName = Registry64Util.OneView(keyName);
             System.Reflection.MethodBase mb = System.Reflection.MethodBase.GetCurrentMethod();
 
             switch (hKey)

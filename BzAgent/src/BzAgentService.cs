@@ -11,7 +11,7 @@ namespace Melvato.BzProduct.Process.Agent
     /// <summary>
     /// エージェントサービス(BzAgent.exe)。フレームワークの起動は NbServiceProgram が行い、
     /// StartProcess で設定(SKCONFIG)、NcLibc.dll、ローカル(5000)・リモート(5001)操作の受信、
-    /// 管理サーバーへの定期報告タイマー、INS応答を開始します。StopProcess はその逆を行います。
+    /// 管理サーバーへの定期報告タイマー、適用済の運用ポリシー、INS応答を開始します。StopProcess はその逆を行います。
     /// "BzAgent.exe -exe" でコンソールから実行します(Ctrl+C または SIGTERM で停止)。
     /// </summary>
     public class BzAgentService : NbServiceProgram
@@ -120,6 +120,9 @@ namespace Melvato.BzProduct.Process.Agent
                     Timeout.Infinite,
                     Timeout.Infinite);
                 NotifyServerManager.ChangeNotifyInterval(false);
+
+                // 適用済の運用ポリシーを適用し直す(ポリシーの報告間隔はタイマーに反映される)
+                AgentManager.ApplyManagePolicyAtStart();
 
                 // INS応答
                 insListener = new InsListener();

@@ -9,8 +9,9 @@
  *
  * What it keeps: the client settings text (SC_Set/GetClientEnv[_Direct]), the LCM settings text,
  * the event (use information) buffer, the NFW data blocks, the ParmEx flags/counters and strings that UseBzConfig sets and gets. All
- * of it lives in this process's memory only, so a get returns what a set stored earlier in the
- * same process; nothing was stored yet -> the get reports an empty value. No disk protection,
+ * of it but the NFW data blocks (files under $HOME/.SKCONFIG, kept across restarts) lives in this
+ * process's memory only, so a get returns what a set stored earlier in the same process; nothing
+ * was stored yet -> the get reports an empty value. No disk protection,
  * driver or boot functions are rebuilt: those exports are absent and UseBzConfig returns -91.
  *
  * Strings are LPWStr (UTF-16 code units) as UseBzConfig marshals them. The path variants
@@ -27,6 +28,8 @@
 #include <string.h>
 #include <strings.h>
 #include <pthread.h>
+#include <sys/stat.h>
+#include <unistd.h>
 
 typedef uint16_t wchar16;
 
@@ -210,30 +213,43 @@ int32_t SC_GetSkErrorStatus(uint32_t *status, wchar16 *data, uint32_t size)
 
 /* ---------------------------------------------------------------- NFW data blocks */
 
-#define NFW_SLOTS 64
-static unsigned char *nfw[NFW_SLOTS];
-static int32_t nfwLen[NFW_SLOTS];
+#define NFW_SLOTS 4096
+/* each block lives in a file of its own, $HOME/.SKCONFIG/nfw<pos>, so that (as with the library's
+   own store) a block set survives a restart of the program */
+static void nfwPath(int32_t pos, char *path, size_t n, int create)
+{
+    const char *home = getenv("HOME");
+    snprintf(path, n, "%s/.SKCONFIG", home ? home : ".");
+    if (create) mkdir(path, 0700);
+    snprintf(path + strlen(path), n - strlen(path), "/nfw%d", (int)pos);
+}
 
 int32_t SC_SetNFWData(int32_t pos, const unsigned char *data, int32_t size)
 {
+    char path[4096];
+    FILE *f;
+    int ok;
     if (pos < 0 || pos >= NFW_SLOTS || size < 0 || (size > 0 && data == NULL)) return -1;
-    unsigned char *p = (unsigned char *)malloc(size > 0 ? size : 1);
-    if (p == NULL) return -1;
-    if (size) memcpy(p, data, size);
+    nfwPath(pos, path, sizeof path, 1);
     pthread_mutex_lock(&lock);
-    free(nfw[pos]); nfw[pos] = p; nfwLen[pos] = size;
+    f = fopen(path, "wb");
+    ok = f != NULL && fwrite(data, 1, size, f) == (size_t)size;
+    if (f != NULL && fclose(f) != 0) ok = 0;
     pthread_mutex_unlock(&lock);
-    return 0;
+    return ok ? 0 : -1;
 }
 
 /* fills the whole buffer: the stored bytes, then zeros */
 int32_t SC_GetNFWData(int32_t pos, unsigned char *data, int32_t size)
 {
+    char path[4096];
+    FILE *f;
+    size_t n = 0;
     if (pos < 0 || pos >= NFW_SLOTS || size < 0 || (size > 0 && data == NULL)) return -1;
+    nfwPath(pos, path, sizeof path, 0);
     pthread_mutex_lock(&lock);
-    int32_t n = nfwLen[pos] < size ? nfwLen[pos] : size;
-    if (n > 0) memcpy(data, nfw[pos], n);
-    if (size > n) memset(data + n, 0, size - n);
+    if ((f = fopen(path, "rb")) != NULL) { n = fread(data, 1, size, f); fclose(f); }
+    if ((size_t)size > n) memset(data + n, 0, size - n);
     pthread_mutex_unlock(&lock);
     return 0;
 }
@@ -296,7 +312,7 @@ int32_t SC_ParmExAllClear(void)
 {
     int i;
     pthread_mutex_lock(&lock);
-    for (i = 0; i < NFW_SLOTS; i++) { free(nfw[i]); nfw[i] = NULL; nfwLen[i] = 0; }
+    for (i = 0; i < NFW_SLOTS; i++) { char path[4096]; nfwPath(i, path, sizeof path, 0); unlink(path); }
     SC_GetJobForceFlg_value = 0; SC_GetJobForceInvisibleFlg_value = 0; SC_GetJobForceSchIDFlg_value = 0;
     SC_GetJobForceSchID_value = 0; SC_GetJobOfflineDrive_value = 0; SC_GetModeBackupData_value = 0;
     SC_GetResapplySequence_value = 0; SC_GetResapplyTestmode_value = 0; SC_GetUseinfoExecuteFlg_value = 0;

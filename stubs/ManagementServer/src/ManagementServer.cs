@@ -32,6 +32,13 @@ namespace Melvato.Stubs.ManagementServer
         private readonly Dictionary<string, string> accessTokens = new Dictionary<string, string>();
         private readonly Dictionary<string, string> deviceIds = new Dictionary<string, string>();
         private int serial;
+        // The commands of the agent's report and policy download (002 NotifyServerManager): where files/ holds
+        // nothing for them, they get an empty result.
+        private static readonly HashSet<string> ReportCommands = new HashSet<string>
+        {
+            "GET_COMMON_POLICY", "GET_MC_STATE", "GET_MANAGED_POLICY", "GET_MANAGED_POLICY_DIC", "GET_MANAGED_POLICY_USER_DIC",
+            "UPD_OS_STATE", "UPD_INVENTRY_LAST_TIME",
+        };
 
         public HashSet<int> EndedTenants { get; } = new HashSet<int>();
         public List<string> ReceivedCommands { get; } = new List<string>();
@@ -100,10 +107,13 @@ namespace Melvato.Stubs.ManagementServer
             {
                 ReceivedCommands.Add(function + "/" + command);
                 string download = Path.Combine(folder, "files", command);
+                if (Directory.Exists(download) && Directory.GetFiles(download).Length > 0) download = Directory.GetFiles(download)[0];
                 if (File.Exists(download))
                 {
                     byte[] data = File.ReadAllBytes(download);
+                    Console.WriteLine("{0}/{1}: 200 {2}", function, command, Path.GetFileName(download));
                     context.Response.ContentType = "application/octet-stream";
+                    context.Response.AddHeader("Content-Disposition", "attachment; filename=\"" + Path.GetFileName(download) + "\"");
                     context.Response.OutputStream.Write(data, 0, data.Length);
                     context.Response.Close();
                     return;
@@ -174,7 +184,7 @@ namespace Melvato.Stubs.ManagementServer
                 File.WriteAllText(Path.Combine(UploadFolder, command + "-" + (++serial) + ".xml"), request.OuterXml);
                 return 200;
             }
-            return 400;
+            return ReportCommands.Contains(command) ? 200 : 400;
         }
 
         private string Issue(string kind)
