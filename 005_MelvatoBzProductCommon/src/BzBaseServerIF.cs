@@ -1780,8 +1780,10 @@ namespace Melvato.BzProduct.Common
             }
             else
             {
+                // A missing value is "not registered" in either view, as GetMyTenantNo answers.
                 int rTenantNo = !Environment.Is64BitProcess
                     ? BzEnvironment.GetMyTenantNo()
+                    : !RegistryUtil.Exists( RegistryUtil.Hkey.HKLM, GetBaseRegistryKey(), "TenantNo" ) ? int.MinValue
                     : (int)RegistryUtil.GetDword( RegistryUtil.Hkey.HKLM,
                                                   GetBaseRegistryKey(),
                                                   "TenantNo" );
