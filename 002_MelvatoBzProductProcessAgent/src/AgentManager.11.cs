@@ -734,7 +734,7 @@ namespace Melvato.BzProduct.Process.Agent
         /// 運用ポリシー適用スレッド中判定フラグ,true なら実行中
         /// </summary>
         static bool _isApplyPolicy { get; set; }
-        private static AgentLocalControlResult ApplyPolicyResult { get; set; }
+        private static AgentLocalControlResult ApplyPolicyResult { get; set; } = new AgentLocalControlResult();
 
         /// <summary>
         /// 運用ポリシー更新情報の配信スレッド

@@ -523,7 +523,8 @@ namespace Melvato.BzProduct.Common
       }
       catch { }
 
-      return NcProperty.GetProperty("Product.PIC");
+      // No code installed anywhere gives an empty one: what it gates stays off (PIC.getFunc refuses it, BZP-6047).
+      return NcProperty.HasProperty("Product.PIC") ? NcProperty.GetProperty("Product.PIC") : string.Empty;
     }
 
     /// <summary>

@@ -5,7 +5,7 @@
  * of MIB_IPADDRTABLE: a 32-bit row count, then one 24-byte row per address (address, interface
  * index, mask, broadcast flag, reassembly size, two unused shorts), addresses and masks in network
  * byte order. As on Windows, a missing or too small buffer gets ERROR_INSUFFICIENT_BUFFER with the
- * size it needs, and bOrder sorts the rows by address.
+ * size it needs, and bOrder sorts the rows by address (else the loopback rows come last).
  * Built by Directory.Build.targets (NativeStub item of the 030 project) into bin/, i.e.:
  *   gcc -shared -fPIC -O2 -o bin/libMelvatoIpHlp.so stubs/iphlpapi/iphlpapi.c
  */
@@ -32,6 +32,7 @@ uint32_t GetIpAddrTable(void *table, uint32_t *size, int32_t order)
 {
     struct ifaddrs *list, *ifa;
     uint32_t count = 0, n = 0, need;
+    int pass;
     MIB_IPADDRROW *rows;
     if (size == NULL) return 87; /* ERROR_INVALID_PARAMETER */
     if (getifaddrs(&list) != 0) return 1; /* ERROR_INVALID_FUNCTION */
@@ -44,8 +45,10 @@ uint32_t GetIpAddrTable(void *table, uint32_t *size, int32_t order)
         return 122; /* ERROR_INSUFFICIENT_BUFFER */
     }
     rows = (MIB_IPADDRROW *)((char *)table + sizeof(uint32_t));
+    for (pass = 0; pass < 2; pass++) /* the machine's own network first, loopback after it */
     for (ifa = list; ifa != NULL; ifa = ifa->ifa_next) {
         if (ifa->ifa_addr == NULL || ifa->ifa_addr->sa_family != AF_INET) continue;
+        if (((ifa->ifa_flags & IFF_LOOPBACK) != 0) != pass) continue;
         memset(&rows[n], 0, sizeof(MIB_IPADDRROW));
         rows[n].dwAddr = ((struct sockaddr_in *)ifa->ifa_addr)->sin_addr.s_addr;
         rows[n].dwIndex = if_nametoindex(ifa->ifa_name);

@@ -40,7 +40,7 @@ namespace Melvato.Stubs.ManagementServer
         private static readonly HashSet<string> ReportCommands = new HashSet<string>
         {
             "GET_COMMON_POLICY", "GET_MC_STATE", "GET_MANAGED_POLICY", "GET_MANAGED_POLICY_DIC", "GET_MANAGED_POLICY_USER_DIC",
-            "UPD_OS_STATE", "UPD_INVENTRY_LAST_TIME",
+            "UPD_OS_STATE", "UPD_INVENTRY_LAST_TIME", "GET_MC_FUNCTION_STATE",
         };
 
         public HashSet<int> EndedTenants { get; } = new HashSet<int>();
