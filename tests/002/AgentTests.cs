@@ -5,6 +5,7 @@ using Melvato.BzProduct.Functional.AgentController;
 using Melvato.BzProduct.Process.Agent.BzConfig;
 using Melvato.Common;
 using Melvato.Net;
+using Melvato.Util;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,12 +21,20 @@ namespace Melvato.BzProduct.Process.Agent.Tests
         public RunningAgent()
         {
             NcManager.Startup(NcComponent.Agent, NcManager.StartupModeType.Normal, Bin);
+            // A managed policy applied before (its file in Pref\Policy, its id and version in ParmEx).
+            Directory.CreateDirectory(Path.Combine(Bin, "Pref", "Policy", "21", "1.0.0.1"));
+            File.WriteAllText(Path.Combine(Bin, "Pref", "Policy", "21", "1.0.0.1", "ManagePolicy.xml"), "<ManagePolicy><Info ID=\"21\" Version=\"1.0.0.1\" Name=\"T\" /></ManagePolicy>");
+            NotifyServerManager.SaveParmExManagePolicyInfo(21, "1.0.0.1");
+            // The tenant options registration stores (none), which decide what the agent may use.
+            RegistryUtil.SetString(RegistryUtil.Hkey.LOCAL_MACHINE, NcEnvironment.AppBaseRegistryKey, "PIC2", "");
             StartProcess();
         }
 
         public void Dispose()
         {
             StopProcess();
+            Directory.Delete(Path.Combine(Bin, "Pref", "Policy", "21"), true);
+            RegistryUtil.DeleteReg(RegistryUtil.Hkey.LOCAL_MACHINE, NcEnvironment.AppBaseRegistryKey, "PIC2");
         }
     }
 
@@ -47,6 +56,14 @@ namespace Melvato.BzProduct.Process.Agent.Tests
             {
                 control.Disconnect();
             }
+        }
+
+        /// <summary>The agent's start applies the managed policy it applied before again.</summary>
+        [Fact]
+        public void StartAppliesTheStoredManagedPolicyAgain()
+        {
+            Assert.Equal("21", BzManagePolicy.GetPolicyInfoID());
+            Assert.Equal("1.0.0.1", BzManagePolicy.GetPolicyInfoVersion());
         }
 
         /// <summary>A local program's event added then read back through AgentLocalControl.</summary>

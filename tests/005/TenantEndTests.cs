@@ -39,9 +39,9 @@ namespace BzCommon.Tests
             server.BeginAcceptTcpClient(OnAccept, null);
             // A registered agent: the request carries its asset number, device id and tenant. Values
             // another program left there are put back afterwards.
-            saved = Save(BzBaseServerIF.GetBaseRegistryKey(), "AssetNo", "DeviceID", "TenantNo");
+            saved = Save(NcEnvironment.AppBaseRegistryKey, "AssetNo", "DeviceID", "TenantNo");
             saved.AddRange(Save(NcEnvironment.AppBaseRegistryKey, "TenantDeleteFlag"));
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(BzBaseServerIF.GetBaseRegistryKey()))
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(NcEnvironment.AppBaseRegistryKey))
             {
                 key.SetValue("AssetNo", "A-0001");
                 key.SetValue("DeviceID", "D-0001");

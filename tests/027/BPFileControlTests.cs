@@ -37,7 +37,7 @@ namespace Melvato.BzProduct.Functional.ManagePolicy.Tests
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
             // The programs read the server address from the registry value ServerURL.
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(BzBaseServerIF.GetBaseRegistryKey()))
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(NcEnvironment.AppBaseRegistryKey))
             {
                 savedServerUrl = key.GetValue("ServerURL");
                 key.SetValue("ServerURL", Url);
@@ -74,7 +74,7 @@ namespace Melvato.BzProduct.Functional.ManagePolicy.Tests
         public void Dispose()
         {
             listener.Close();
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(BzBaseServerIF.GetBaseRegistryKey()))
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(NcEnvironment.AppBaseRegistryKey))
             {
                 if (savedServerUrl == null)
                 {

@@ -39,13 +39,14 @@ namespace ServerCalls.Tests
             Server = new ManagementServer(port, Folder);
             Server.Start();
             // The agent reads its own ids under AppBaseRegistryKey, the server interface under GetBaseRegistryKey
-            // (Wow6432Node in a 64-bit process): the registered agent is written under both.
-            foreach (string key in new HashSet<string> { NcEnvironment.AppBaseRegistryKey, BzBaseServerIF.GetBaseRegistryKey() })
+            // (Wow6432Node in a 64-bit process): one key, as for the product's 32-bit programs on 64-bit Windows.
+            foreach (string key in new[] { NcEnvironment.AppBaseRegistryKey })
             {
                 Set(key, "ServerURL", string.Format("http://127.0.0.1:{0}/", port), RegistryValueKind.String);
                 Set(key, "AssetNo", "A-0001", RegistryValueKind.String);
                 Set(key, "DeviceID", "D-0001", RegistryValueKind.String);
                 Set(key, "TenantNo", Tenant, RegistryValueKind.DWord);
+                Set(key, "PIC2", "", RegistryValueKind.String); // the tenant options registration stores (none)
                 Set(key, "TenantDeleteFlag", null, RegistryValueKind.Unknown);
                 Set(key, "AccessToken", null, RegistryValueKind.Unknown);
                 Set(key, "ActivationKey2", null, RegistryValueKind.Unknown);
@@ -113,7 +114,7 @@ namespace ServerCalls.Tests
 
             Assert.True(response.IsSuccess());
             string stored;
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(BzBaseServerIF.GetBaseRegistryKey()))
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(NcEnvironment.AppBaseRegistryKey))
             {
                 stored = (string)key.GetValue("AccessToken");
             }
@@ -130,6 +131,29 @@ namespace ServerCalls.Tests
 
             Assert.True(response.IsSuccess());
             Assert.Equal("1002,202612131400,user01", File.ReadAllText(Path.Combine(env.Server.UploadFolder, "EventLog_upload.csv")));
+        }
+
+        /// <summary>
+        /// The agent's report answered by the stand-in: the managed policy it holds is downloaded (named by
+        /// Content-Disposition), applied, and its id and version kept.
+        /// </summary>
+        [Fact]
+        public void ReportDownloadsAndAppliesTheManagedPolicyTheServerHolds()
+        {
+            string held = Directory.CreateDirectory(Path.Combine(env.Folder, "files", "GET_MANAGED_POLICY")).FullName;
+            File.WriteAllText(Path.Combine(held, "ManagePolicy.xml"), "<ManagePolicy><Info ID=\"12\" Version=\"1.0.0.3\" Name=\"T\" /></ManagePolicy>");
+            try
+            {
+                NotifyServerManager.NotifyMachineStateInformation(false);
+
+                Assert.Equal("12", BzManagePolicy.GetPolicyInfoID());
+                Assert.Equal(12, BlibDataManger.PolicyId);
+                Assert.Equal("1.0.0.3", BlibDataManger.PolicyVersion);
+            }
+            finally
+            {
+                Directory.Delete(Path.Combine(NcEnvironment.ProgramDataDirectoryPathName, "Pref", "Policy", "12"), true);
+            }
         }
 
         /// <summary>

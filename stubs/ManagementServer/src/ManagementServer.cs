@@ -12,10 +12,12 @@
 //     the device ids it issued, GET_SECURITY_RESULT_INFO from the device's last uploaded BzSecResult.xml,
 //     GET_COMMON_POLICY_SEC_OFFLINE with an empty result (it holds no common policy).
 //   - general/RESET (the client's connection reset) is answered with success.
-//   - a file <folder>/files/<COMMAND> is served as the download of that command (e.g. the managed policy).
+//   - <folder>/files/<COMMAND> answers that command: a file as it is; the file in a folder as a download named by
+//     Content-Disposition (e.g. files/GET_MANAGED_POLICY/ManagePolicy.xml, the managed policy).
+//   - the commands of the agent's report and policy download (ReportCommands): an empty result where it holds nothing.
 //   - a tenant listed with --ended-tenant N gets status 400 / detail 115 (tenant ended).
 //   - any other command: status 400 with a message, the error reply the client code handles.
-// Each request is written to the console as <function>/<command>: <status> <n> file(s).
+// Each request is written to the console as <function>/<command>: <status> <n> file(s) (or the held file's name).
 // Usage: mono ManagementServer.exe <port> [folder] [--ended-tenant N]...
 using System;
 using System.Collections.Generic;
