@@ -193,6 +193,12 @@ namespace Melvato.Util
             MethodBase log = MethodBase.GetCurrentMethod();
             NcUtilLogger.Debug(log, "DiskInformation.GetSystemDriveLetter - 開始");
             String systemDrive = Environment.SystemDirectory;
+            // Where the platform has no Windows system folder (Mono gives an empty one), the root of
+            // the working folder's file system stands for the system drive.
+            if (string.IsNullOrEmpty(systemDrive))
+            {
+                return Path.GetPathRoot(Environment.CurrentDirectory);
+            }
             // SystemDirectory such as C:\Windows\system32 is cut to its first three characters,
             // C:\.
             NcUtilLogger.Debug(log, "DiskInformation.GetSystemDriveLetter - 終了:" + systemDrive.Remove(3));
