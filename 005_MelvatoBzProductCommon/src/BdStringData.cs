@@ -68,7 +68,7 @@ namespace Melvato.BzProduct.Common
 		 ***/
 		protected override void SerializationDataToBytesBody(MemoryStream ms, BinaryWriter bwriter)
 		{
-			byte[] bytestr = Encoding.Unicode.GetBytes(strValue);
+			byte[] bytestr = Encoding.Unicode.GetBytes(strValue ?? String.Empty);
 			bwriter.Write(bytestr.Length);      // 文字列長の整数値を書き込む //
 			bwriter.Write(bytestr);             // 文字列のバイト列を書き込む //
 		}
