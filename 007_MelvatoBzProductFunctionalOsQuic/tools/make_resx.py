@@ -3,7 +3,7 @@
 from what their designer code looks up: a plain English Text for each control of a text-showing type that
 ApplyResources names, the strings GetString reads, blank placeholders of the right kind for GetObject
 (16x16 transparent bitmaps and icons, ImageListStreamers of blank images, built by 029's tools/make_resx.py).
-Layout values are not written; the designer code's own values stay.
+A plain layout (Location, Size, ClientSize) for the controls ApplyResources places; what the code sets stays.
 Run from the repository root: python3 007_MelvatoBzProductFunctionalOsQuic/tools/make_resx.py"""
 import os, re, sys, html, base64, importlib.util
 _sp = importlib.util.spec_from_file_location('mk029', '029_MelvatoGui/tools/make_resx.py')
