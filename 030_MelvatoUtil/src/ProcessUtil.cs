@@ -9,7 +9,7 @@ namespace Melvato.Util
     /// <summary>
     /// Helpers on the current process and on starting, finding and ending other programs.
     /// The Run* methods return the exit code when they wait, the started process's id when they do
-    /// not, and -1 when the program could not be started.
+    /// not, and -1 when the program could not be started (RunWindowProgram throws then, as its callers expect).
     /// </summary>
     public static class ProcessUtil
     {
@@ -121,7 +121,7 @@ namespace Melvato.Util
             psi.UseShellExecute = useShellExecute;
             psi.WorkingDirectory = Path.GetDirectoryName(Path.GetFullPath(path));
             psi.WindowStyle = ProcessWindowStyle.Normal;
-            return Run(psi, isWait, priority);
+            return Run(psi, isWait, priority, true);
         }
 
         /// <summary>Opens a file or program through the shell.</summary>
@@ -132,7 +132,7 @@ namespace Melvato.Util
             return Run(psi, isWait, null);
         }
 
-        private static int Run(ProcessStartInfo psi, bool isWait, ProcessPriorityClass? priority)
+        private static int Run(ProcessStartInfo psi, bool isWait, ProcessPriorityClass? priority, bool throwIfNotStarted = false)
         {
             MethodBase mb = MethodBase.GetCurrentMethod();
             try
@@ -165,6 +165,10 @@ namespace Melvato.Util
             catch (Exception e)
             {
                 NcUtilLogger.Warning(mb, "ProcessUtil: {0} {1} not started: {2}", psi.FileName, psi.Arguments, e.Message);
+                if (throwIfNotStarted)
+                {
+                    throw;
+                }
                 return -1;
             }
         }
@@ -202,7 +206,7 @@ namespace Melvato.Util
                             continue;
                         }
                     }
-                    else if (string.Equals(p.ProcessName, name, comparison))
+                    else if (string.Equals(p.ProcessName, name, comparison) || string.Equals(GetHostedProgramName(p), name, comparison))
                     {
                         result.Add(p);
                         continue;
@@ -215,6 +219,28 @@ namespace Melvato.Util
                 p.Dispose();
             }
             return result.ToArray();
+        }
+
+        /// <summary>
+        /// Name (without extension) of the program that a Mono runtime process runs: the first argument after
+        /// the runtime's options on its command line (/proc). Null for any other process.
+        /// </summary>
+        private static string GetHostedProgramName(Process p)
+        {
+            string cmdline = "/proc/" + p.Id + "/cmdline";
+            if (!p.ProcessName.StartsWith("mono", StringComparison.OrdinalIgnoreCase) || !File.Exists(cmdline))
+            {
+                return null;
+            }
+            string[] args = File.ReadAllText(cmdline).Split('\0');
+            for (int i = 1; i < args.Length; i++)
+            {
+                if (!args[i].StartsWith("-"))
+                {
+                    return Path.GetFileNameWithoutExtension(args[i].Replace('\\', '/'));
+                }
+            }
+            return null;
         }
 
         /// <summary>True when a process of that name or program path runs.</summary>
