@@ -477,8 +477,8 @@ namespace Melvato.BzProduct.Process.Agent
                 }
                 if (from == "REMOTE")
                 {
-                    // リモートはCPParamDirectと同じ文字列形式で返す
-                    return new NcResponse(true, 0, new BdStringData(BzClientNetData.ToNetData(clientData)));
+                    // The console (001 AgentController) reads this reply as BzClientNetData.
+                    return new NcResponse(true, 0, new BzClientNetData(clientData));
                 }
                 return new NcResponse(true, 0, new BdClientData(clientData));
             }

@@ -106,6 +106,20 @@ namespace Melvato.BzProduct.Process.Agent.Tests
             Assert.Equal(41, response.GetResultCode());
         }
 
+        /// <summary>A console's GetClientEnv (process code 5001) gets the agent's settings as the BzClientNetData it reads.</summary>
+        [Fact]
+        public void RemoteGetClientEnvAnswersTheSettingsAsClientNetData()
+        {
+            BzClientData data = new BzClientData();
+            data.Information.RepairType = BzClientData.SKCL_REPAIRTYPE_PARTITION;
+            Assert.Equal(0, ConfigManager.GetBzConfig().SC_SetClientEnv_Direct(data));
+
+            NcResponse response = SendRemote(AgentControlCode.GetClientEnv);
+
+            Assert.True(response.IsSuccess());
+            Assert.Equal(BzClientData.SKCL_REPAIRTYPE_PARTITION, ((BzClientNetData)response.GetData()).Value.Information.RepairType);
+        }
+
         /// <summary>Order codes that neither dispatcher knows, and unknown ParmEx actions, are refused.</summary>
         [Fact]
         public void UnknownOrderCodesAreRefused()
