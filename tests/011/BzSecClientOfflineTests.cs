@@ -107,8 +107,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
 
             Run(string.Format("/offline \"{0}\" /policyid 7 /policyversion 2", dir));
 
-            string machine = Assert.Single(Directory.GetDirectories(Path.Combine(dir, "Result", asset)));
-            XElement result = XDocument.Load(Path.Combine(machine, "BzSecResult.xml")).Root;
+            // the local result that SecCheckConfirm reads (the upload copy holds no external-program rows)
+            string upload = Assert.Single(Directory.GetDirectories(Path.Combine(dir, "Result", asset, "Upload")));
+            string pdz = Path.Combine(dir, "Result", asset, Path.GetFileName(upload), "BzSecResult.pdz");
+            Melvato.Common.NcManager.Startup(Melvato.Common.NcComponent.Agent, Melvato.Common.NcManager.StartupModeType.MinimumFunction, null);
+            XElement result = XDocument.Parse(Melvato.Util.Security.NcCoding.DecryptToStringOfFile(pdz)).Root;
             Assert.Contains(result.Elements("Category"), c => (string)c.Attribute("id") == "GR");
         }
 
