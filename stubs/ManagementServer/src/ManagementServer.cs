@@ -112,7 +112,8 @@ namespace Melvato.Stubs.ManagementServer
             {
                 ReceivedCommands.Add(function + "/" + command);
                 string download = Path.Combine(folder, "files", command);
-                if (Directory.Exists(download) && Directory.GetFiles(download).Length > 0) download = Directory.GetFiles(download)[0];
+                string[] named = Directory.Exists(download) ? Directory.GetFiles(download) : new string[0];
+                if (named.Length > 0) download = named[0];
                 if (File.Exists(download))
                 {
                     byte[] data = File.ReadAllBytes(download);
@@ -193,10 +194,11 @@ namespace Melvato.Stubs.ManagementServer
                 case "GET_MC_SIMPLE_DATA":
                     foreach (string id in Texts(request, "//data/device_id"))
                     {
-                        if (AssetOf(id) == null) continue;
+                        string asset = AssetOf(id);
+                        if (asset == null) continue;
                         result.Append("<machine>");
                         Field(result, "device_id", id);
-                        Field(result, "asset_id", AssetOf(id));
+                        Field(result, "asset_id", asset);
                         result.Append("</machine>");
                     }
                     return 200;
@@ -212,7 +214,7 @@ namespace Melvato.Stubs.ManagementServer
                 case "GET_SECURITY_RESULT_INFO":
                     // from the last security result this device uploaded
                     string device = Path.GetFileName(Text(request, "//data/device_id"));
-                    string held = Path.Combine(UploadFolder, device, "BzSecResult.xml");
+                    string held = Path.Combine(into, "BzSecResult.xml");
                     if (device.Length > 0 && File.Exists(held))
                     {
                         var secResult = new XmlDocument { XmlResolver = null };
