@@ -238,7 +238,7 @@ namespace Melvato.Common {
             // A pdzz file is AES-128 decrypted to a stream, which is loaded and then disposed by
             // the using block.
             if( pdCarnivalPath.EndsWith( "pdzz", StringComparison.OrdinalIgnoreCase ) == true ) {
-                using( var s = NcCoding.DecryptOfFileAes128( pdCarnivalPath, NcCoding.SecretKeyPlace.NCPROPERTY_SECRET1_SECRET2 ) ) {
+                using( var s = NcCoding.DecryptOfFileAes128( pdCarnivalPath, NcCoding.SecretKeyPlace.Location2 ) ) {
                     pdprofFile.LoadProperty( s );
                 }
             }

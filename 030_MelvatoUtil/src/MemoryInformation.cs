@@ -66,13 +66,8 @@ namespace Melvato.Util
             GlobalMemoryStatus(ref ms);
             return new MemoryStatus
             {
-                MemoryLoad = ms.dwMemoryLoad,
                 TotalPhysical = ms.dwTotalPhys.ToUInt64(),
                 AvailablePhysical = ms.dwAvailPhys.ToUInt64(),
-                TotalPageFile = ms.dwTotalPageFile.ToUInt64(),
-                AvailablePageFile = ms.dwAvailPageFile.ToUInt64(),
-                TotalVirtual = ms.dwTotalVirtual.ToUInt64(),
-                AvailableVirtual = ms.dwAvailVirtual.ToUInt64(),
             };
         }
 
@@ -93,22 +88,17 @@ namespace Melvato.Util
             }
             return new MemoryStatus
             {
-                MemoryLoad = ms.dwMemoryLoad,
                 TotalPhysical = ms.ullTotalPhys,
                 AvailablePhysical = ms.ullAvailPhys,
-                TotalPageFile = ms.ullTotalPageFile,
-                AvailablePageFile = ms.ullAvailPageFile,
-                TotalVirtual = ms.ullTotalVirtual,
-                AvailableVirtual = ms.ullAvailVirtual,
             };
         }
 
         /// <summary>
-        /// Builds the status from /proc/meminfo (values in kB). Page file = physical memory + swap.
+        /// Builds the status from /proc/meminfo (values in kB).
         /// </summary>
         private static MemoryStatus ReadProcMeminfo()
         {
-            ulong total = 0, available = 0, free = 0, swapTotal = 0, swapFree = 0;
+            ulong total = 0, available = 0, free = 0;
             bool hasAvailable = false;
             foreach (string line in File.ReadAllLines(PROC_MEMINFO))
             {
@@ -123,8 +113,6 @@ namespace Melvato.Util
                     case "MemTotal": total = bytes; break;
                     case "MemFree": free = bytes; break;
                     case "MemAvailable": available = bytes; hasAvailable = true; break;
-                    case "SwapTotal": swapTotal = bytes; break;
-                    case "SwapFree": swapFree = bytes; break;
                 }
             }
             if (!hasAvailable)
@@ -133,13 +121,8 @@ namespace Melvato.Util
             }
             return new MemoryStatus
             {
-                MemoryLoad = (total == 0) ? 0 : (uint)((total - available) * 100 / total),
                 TotalPhysical = total,
                 AvailablePhysical = available,
-                TotalPageFile = total + swapTotal,
-                AvailablePageFile = available + swapFree,
-                TotalVirtual = total + swapTotal,
-                AvailableVirtual = available + swapFree,
             };
         }
     }

@@ -68,11 +68,6 @@ namespace Melvato.Util
             return new NcDateObject(dateTime.ToUniversalTime());
         }
 
-        public NcDateObject ToLocalTime()
-        {
-            return new NcDateObject(dateTime.ToLocalTime());
-        }
-
         public string ToString(string format)
         {
             return dateTime.ToString(format);

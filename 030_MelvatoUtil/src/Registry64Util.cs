@@ -48,14 +48,9 @@ namespace Melvato.Util
 
             // Other spellings used by callers.
             None = Non,
-            NONE = Non,
-            KIND_NULL = Non,
-            Error = Non,
             REG_SZ = String,
-            DWORD = DWord,
             Dword = DWord,
             REG_DWORD = DWord,
-            unknown = Unknown,
         }
 
         public enum RegWow64Options

@@ -10,7 +10,6 @@ namespace WUApiLib
     public interface IUpdateService2
     {
         string ServiceID { get; }
-        string Name { get; }
     }
 
     /// <summary>The update service manager: enumerates the registered update services.</summary>

@@ -12,20 +12,12 @@ namespace Melvato.Util.Security
     /// </summary>
     public class NcCrypt
     {
-        private static string modulePath = null;
-
         private byte[] key = null;
         private byte[] iv = null;
 
-        /// <summary>Folder of the product's cipher module (kept; no module is loaded).</summary>
+        /// <summary>Folder of the product's cipher module (no module is loaded, so it is not kept).</summary>
         public static void SetModulePath(string path)
         {
-            modulePath = path;
-        }
-
-        public static string ModulePath
-        {
-            get { return modulePath; }
         }
 
         public void GenerateKey()

@@ -6,11 +6,9 @@ namespace IWshRuntimeLibrary
 	{
 		string FullName { get; }
 		string TargetPath { get; set; }
-		string Arguments { get; set; }
 		string WorkingDirectory { get; set; }
 		int WindowStyle { get; set; }
 		string IconLocation { get; set; }
-		string Description { get; set; }
 		void Save();
 	}
 }

@@ -25,11 +25,9 @@ namespace IWshRuntimeLibrary
 
 			public string FullName { get; private set; }
 			public string TargetPath { get; set; }
-			public string Arguments { get; set; }
 			public string WorkingDirectory { get; set; }
 			public int WindowStyle { get; set; }
 			public string IconLocation { get; set; }
-			public string Description { get; set; }
 
 			public void Save()
 			{
@@ -43,16 +41,7 @@ namespace IWshRuntimeLibrary
 				text.Append("[Desktop Entry]\n");
 				text.Append("Type=Application\n");
 				text.Append("Name=").Append(Path.GetFileNameWithoutExtension(FullName)).Append('\n');
-				if (!string.IsNullOrEmpty(Description))
-				{
-					text.Append("Comment=").Append(Description).Append('\n');
-				}
-				text.Append("Exec=\"").Append(TargetPath).Append('"');
-				if (!string.IsNullOrEmpty(Arguments))
-				{
-					text.Append(' ').Append(Arguments);
-				}
-				text.Append('\n');
+				text.Append("Exec=\"").Append(TargetPath).Append("\"\n");
 				if (!string.IsNullOrEmpty(WorkingDirectory))
 				{
 					text.Append("Path=").Append(WorkingDirectory).Append('\n');

@@ -47,7 +47,6 @@ namespace Melvato.Stubs.ManagementServer
 
         public HashSet<int> EndedTenants { get; } = new HashSet<int>();
         public List<string> ReceivedCommands { get; } = new List<string>();
-        public IEnumerable<string> IssuedTokens => issuedTokens;
         public string UploadFolder => Path.Combine(folder, "uploads");
 
         public ManagementServer(int port, string folder)

@@ -20,16 +20,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AntiVirusSetting
         /// </summary>
         public enum ANTIVIRUS_PUBLISHER
         {
-            /// <summary>シマンテック</summary>
-            ANTIVIRUS_PUBLISHER_SYMANTEC = 1,
-            /// <summary>トレンドマイクロ</summary>
-            ANTIVIRUS_PUBLISHER_TRENDMICRO = 2,
-            /// <summary>マカフィー</summary>
-            ANTIVIRUS_PUBLISHER_MCAFEE = 3,
             /// <summary>マイクロソフト</summary>
             ANTIVIRUS_PUBLISHER_MICROSOFT = 4,
-            /// <summary>ソフォス</summary>
-            ANTIVIRUS_PUBLISHER_SOPHOS = 5,
         }
 
         /// <summary>
