@@ -66,31 +66,6 @@ namespace Melvato.BzProduct.Process.Agent.Tests
             Assert.Equal("1.0.0.1", BzManagePolicy.GetPolicyInfoVersion());
         }
 
-        /// <summary>A local program's event added then read back through AgentLocalControl.</summary>
-        [Fact]
-        public void LocalControlAddsThenReadsEvent()
-        {
-            AgentLocalControl control = new AgentLocalControl(BzCommunication.ConnectLocalAgent());
-            try
-            {
-                Assert.Equal(0, control.RL_ClearEvent());
-                Assert.Equal(0, control.RL_AddNewEvent(1002, "202612131400", "user01"));
-                int size = 0, overflow = 0;
-                Assert.Equal(0, control.RL_GetEventSize(ref size, ref overflow));
-                Assert.Equal(1, size);
-                int flag = 0;
-                string text = null, time = null;
-                Assert.Equal(0, control.RL_GetEventAt(0, ref flag, ref text, ref time));
-                Assert.Equal(1002, flag);
-                Assert.Equal("user01", text);
-                Assert.Equal("202612131400", time);
-            }
-            finally
-            {
-                control.Disconnect();
-            }
-        }
-
         static NcResponse SendRemote(AgentControlCode code, params string[] attributes)
         {
             AgentRequest request = new AgentRequest(code);

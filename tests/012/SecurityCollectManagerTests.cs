@@ -3,6 +3,7 @@ using System.IO;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Common;
 using Melvato.Common;
+using Melvato.Util;
 using Microsoft.Win32;
 using Xunit;
 
@@ -83,12 +84,15 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common.Tests
         }
 
         [Fact]
-        public void OsInfoCollectorReadsTheVersionOfItsOwnFile()
+        public void OsInfoCollectorReportsTheVersionOfTheRunningOs()
         {
             SecurityCollectManager manager = RunSystemPass();
 
-            // The collector reads the file version of BzSecOsInfo.DLL, the file it is built to, before it collects.
-            Assert.NotNull(manager.InventryXml.OSInfo.Version);
+            // The OS information collector of the list writes the running OS's version into the inventory.
+            OsClassification os = OsInformation.GetOsClassification();
+            Assert.Equal(os.MajorVersion, manager.InventryXml.OSInfo.MajorVersion);
+            Assert.Equal(os.MinorVersion, manager.InventryXml.OSInfo.MinorVersion);
+            Assert.Equal(os.BuildNo, manager.InventryXml.OSInfo.BuildNo);
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Melvato.Common;
@@ -52,11 +54,29 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
         [Fact]
         public void WarningPictureIsThePolicysImageOfTheNgResult()
         {
-            using (var form = new BzSecWarningForm(1))
+            // The policy names RESULT_NG.ico (Images for Japanese, Images\en for the rest). Its white placeholder is made red
+            // (32x32 BGRA pixels after the 6-byte icon header, 16-byte entry and 40-byte bitmap header): the picture is red.
+            string images = Path.Combine(NcEnvironment.ProgramDirectoryPathName, "Images");
+            string[] files = { Path.Combine(images, "RESULT_NG.ico"), Path.Combine(images, "en", "RESULT_NG.ico") };
+            byte[] blank = File.ReadAllBytes(files[0]);
+            byte[] red = (byte[])blank.Clone();
+            for (int i = 6 + 16 + 40; i < 6 + 16 + 40 + 32 * 32 * 4; i += 4)
             {
-                form.Show();
-                Assert.NotNull(((PictureBox)Find(form, "pictNG")).Image);
-                form.Hide();
+                red[i] = red[i + 1] = 0;
+            }
+            try
+            {
+                foreach (string file in files) File.WriteAllBytes(file, red);
+                using (var form = new BzSecWarningForm(1))
+                {
+                    form.Show();
+                    Assert.Equal(Color.Red.ToArgb(), ((Bitmap)((PictureBox)Find(form, "pictNG")).Image).GetPixel(0, 0).ToArgb());
+                    form.Hide();
+                }
+            }
+            finally
+            {
+                foreach (string file in files) File.WriteAllBytes(file, blank);
             }
         }
     }

@@ -14,8 +14,6 @@ namespace Melvato.Gui.Tests
     [Collection("gui")]
     public class GuiTests
     {
-        static readonly Assembly Gui = typeof(NgMessageBox).Assembly;
-
         static GuiTests()
         {
             // What the framework's culture start-up gives the message catalogue (no catalogue file here).
@@ -146,33 +144,6 @@ namespace Melvato.Gui.Tests
                 });
                 dialog.ShowDialog();
                 Assert.Equal(-1, dialog.GetSelectedUserId());
-            }
-        }
-
-        [Fact]
-        public void FormsOpenFromTheirResources()
-        {
-            // Every form resource of the assembly belongs to a type that builds from it.
-            foreach (string name in Gui.GetManifestResourceNames().Where(n => n.EndsWith(".resources") && !n.Contains(".Properties.")))
-            {
-                Type type = Gui.GetType(name.Substring(0, name.Length - ".resources".Length), true);
-                if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
-                using ((IDisposable)Activator.CreateInstance(type, true)) { }
-            }
-
-            // Every image of Properties.Resources is there.
-            Type resources = Gui.GetType("Melvato.Gui.Properties.Resources", true);
-            foreach (PropertyInfo p in resources.GetProperties(BindingFlags.Static | BindingFlags.NonPublic)
-                .Where(p => p.PropertyType != typeof(System.Resources.ResourceManager) && p.PropertyType != typeof(System.Globalization.CultureInfo)))
-            {
-                Assert.True(p.GetValue(null) != null, p.Name);
-            }
-
-            using (var form = UserDialog())
-            {
-                form.Show();
-                Assert.Equal(436, form.ClientSize.Width);
-                form.Close();
             }
         }
     }

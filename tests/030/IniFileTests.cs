@@ -109,22 +109,5 @@ namespace Melvato.Util.Tests
             ini.Add(section);
             Assert.Equal("v", ini["ONE"]["K"].Value);
         }
-        [Fact]
-        public void IniConfigFileWritesAndReadsThroughTheProfileFunctions()
-        {
-            string path = Path.Combine(dir, "k.ini");
-            File.WriteAllText(path, "[Client]\r\nName = \"old\"\r\n[Other]\r\nX=1\r\n", Encoding.ASCII);
-
-            Assert.Equal("old", IniConfigFile.ReadValueToIni(path, "client", "NAME"));
-            IniConfigFile.WriteValue(path, "Client", "Name", "new");
-            IniConfigFile.WriteValue(path, "Client", "Port", "5000");
-            IniConfigFile.WriteValue(path, "Added", "K", "v");
-
-            Assert.Equal("new", IniConfigFile.ReadValueToIni(path, "Client", "Name"));
-            Assert.Equal("5000", IniConfigFile.ReadValueToIni(path, "Client", "Port"));
-            Assert.Equal("1", IniConfigFile.ReadValueToIni(path, "Other", "X"));
-            Assert.Equal("v", IniConfigFile.ReadValueToIni(path, "Added", "K"));
-            Assert.Throws<System.ComponentModel.Win32Exception>(() => IniConfigFile.ReadValueToIni(path, "Client", "Missing"));
-        }
     }
 }

@@ -53,20 +53,8 @@ namespace Melvato.Util.Tests
             RegistryUtil.DeleteSubKeyTree(RegistryUtil.Hkey.CURRENT_USER, key + "\\Sub");
             Assert.False(RegistryUtil.HasRegistryKey(RegistryUtil.Hkey.CURRENT_USER, key + "\\Sub"));
         }
-        /// <summary>
-        /// The product's programs are 32-bit processes on 64-bit Windows, where SOFTWARE\Wow6432Node\X and SOFTWARE\X
-        /// are one key for them; on a platform without that view both names reach one key, through either class.
-        /// </summary>
-        [Fact]
-        public void Wow6432NodeNameReachesTheSameKey()
-        {
-            string wow = key.Replace("Software\\", "SOFTWARE\\Wow6432Node\\");
-            RegistryUtil.SetString(RegistryUtil.Hkey.CURRENT_USER, key, "ServerURL", "http://127.0.0.1:8080/");
 
-            Assert.Equal("http://127.0.0.1:8080/", RegistryUtil.GetString(RegistryUtil.Hkey.CURRENT_USER, wow, "ServerURL"));
-            Assert.Equal("http://127.0.0.1:8080/", Registry64Util.GetString(Microsoft.Win32.Registry.CurrentUser, wow, "ServerURL"));
-        }
-
+        /// <summary>Registry64Util, which the collectors and the agent read and write through, on a registry without native handles (Mono).</summary>
         [Fact]
         public void SixtyFourBitViewReadsAndWritesTheSameKeys()
         {

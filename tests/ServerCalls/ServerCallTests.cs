@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using Melvato.BzProduct.Common;
+using Melvato.BzProduct.Functional.ServerInterface.Auth;
 using Melvato.BzProduct.Functional.ServerInterface.Interface;
 using Melvato.BzProduct.Functional.ServerInterface.Util;
 using Melvato.BzProduct.Process.Agent;
@@ -118,7 +119,7 @@ namespace ServerCalls.Tests
             {
                 stored = (string)key.GetValue("AccessToken");
             }
-            Assert.Contains(stored, env.Server.IssuedTokens);
+            Assert.Equal(((PeriodicActivationResponse)response.ResultData).AccessToken, stored);
             Assert.StartsWith("access-", stored);
         }
 
