@@ -218,6 +218,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck {
                     // offline mode it is decrypted into the offline folder itself, overwriting any
                     // plain result file already stored there.
                     checkResultFilePath = FileUtil.JoinPathName(NcEnvironment.UserAppDataPath, SEC_CHECK_FILENAME);
+                    FileUtil.CreateDirectory(NcEnvironment.UserAppDataPath);
                 }
                 NcCoding.DecryptOfFile(pdzCheckResultFilePath, checkResultFilePath);
                 isEncryption = true;
@@ -275,6 +276,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck {
                     // goes to the user's app-data folder, and in offline mode it goes into the
                     // offline folder itself.
                     inventryFilePath = FileUtil.JoinPathName(NcEnvironment.UserAppDataPath, INVENTRY_FILE_NAME);
+                    FileUtil.CreateDirectory(NcEnvironment.UserAppDataPath);
                 }
                 NcCoding.DecryptOfFile(pdzInventryFilePath, inventryFilePath);
                 isInventryEncryption = true;
