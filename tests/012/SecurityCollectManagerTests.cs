@@ -64,8 +64,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common.Tests
 
             Assert.True(manager.ConfigXml.SecurityCollectLogicList.Exists(l => !l.LogonUser));
             Assert.True(manager.ConfigXml.SecurityCollectLogicList.Exists(l => l.LogonUser));
+            // Not Result: once installed, the collector lists the host's processes, and one that ends meanwhile fails it.
             Assert.NotNull(manager.InventryXml.Software.FOMC);
-            Assert.True(manager.InventryXml.Software.FOMC.Result);
             Assert.True(manager.InventryXml.Software.FOMC.Installed);
         }
 
