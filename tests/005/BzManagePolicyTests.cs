@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using Melvato.BzProduct.Common;
+using Melvato.Common;
+using Melvato.Util.Security;
 using Xunit;
 
 namespace BzCommon.Tests
@@ -72,6 +74,21 @@ namespace BzCommon.Tests
 
             Assert.Equal(9, BzManagePolicy.GetPolicyValueAsInt("UsbCtrl"));
             Assert.True(BzManagePolicy.IsValid("Wifi"));
+        }
+
+        [Fact]
+        public void ReadsDictionaryEncryptedAsTheServerSendsIt()
+        {
+            // The agent stores the server's dictionary as ManagePolicyDic.pdzx, AES with pdgrd's policy keys.
+            string plain = Path.Combine(dir, "dic.xml");
+            File.WriteAllText(plain, "<?xml version=\"1.0\" encoding=\"utf-8\"?><ManagePolicyDic><Information><PolicyVersion>4</PolicyVersion>" +
+                "</Information><AlarmLevel Code=\"1\" MessageID=\"SEC-3012\" Level=\"2\" Category=\"OS\" /></ManagePolicyDic>");
+            Assert.True(NcCoding.EncryptOfFileAes128(plain, Path.Combine(dir, BzManagePolicyDic.ManagePolicyPdzx),
+                NcProperty.GetProperty("Crypt.Policy.Secret1"), NcProperty.GetProperty("Crypt.Policy.Secret2")));
+
+            Assert.True(BzManagePolicyDic.Initialize(dir));
+            Assert.Equal("4", BzManagePolicyDic.GetPolicyInfoVersion());
+            Assert.Equal(2, BzManagePolicyDic.GetAlarmLevelDic()["SEC-3012"]);
         }
 
         [Fact]
