@@ -181,7 +181,7 @@ namespace Melvato.Util
         /// The running processes named so: by process name (with or without ".exe") or, for a name with a
         /// folder, by the full path of the program file.
         /// </summary>
-        private static Process[] Find(string nameOrPath, StringComparison comparison)
+        public static Process[] Find(string nameOrPath, StringComparison comparison)
         {
             System.Collections.Generic.List<Process> result = new System.Collections.Generic.List<Process>();
             if (string.IsNullOrEmpty(nameOrPath))

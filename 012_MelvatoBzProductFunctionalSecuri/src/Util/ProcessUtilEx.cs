@@ -52,6 +52,12 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Util
 				}
 			} catch (Exception e) {
 				Melvato.Common.NcLogger.Error(e);
+				// Where WMI can't answer, the same lookup by program name (without this process) in the session.
+				foreach (Process proc in Melvato.Util.ProcessUtil.Find(name, StringComparison.OrdinalIgnoreCase)) {
+					if (proc.SessionId == sessionId) {
+						return proc;
+					}
+				}
 			}
 
 			return null;
