@@ -132,7 +132,7 @@ namespace Melvato.Util
             return Run(psi, isWait, null);
         }
 
-        private static int Run(ProcessStartInfo psi, bool isWait, ProcessPriorityClass? priority, bool throwIfNotStarted = false)
+        public static int Run(ProcessStartInfo psi, bool isWait, ProcessPriorityClass? priority, bool throwIfNotStarted = false)
         {
             MethodBase mb = MethodBase.GetCurrentMethod();
             try

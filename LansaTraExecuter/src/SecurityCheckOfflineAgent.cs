@@ -4,6 +4,7 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
+using Melvato.Util;
 
 namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
 {
@@ -37,22 +38,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             startInfo.UseShellExecute = false;
             startInfo.WorkingDirectory = workDirectory;
             startInfo.CreateNoWindow = noWindow;
-            try
-            {
-                using (Process process = Process.Start(startInfo))
-                {
-                    if (!wait)
-                    {
-                        return process.Id;
-                    }
-                    process.WaitForExit();
-                    return process.ExitCode;
-                }
-            }
-            catch (Exception)
-            {
-                return -1;
-            }
+            return ProcessUtil.Run(startInfo, wait, null);
         }
 
         public void QuitProgram()
