@@ -287,7 +287,11 @@ namespace Melvato.BzProduct.Functional.AgentController.Adapter
 
                     // Each RunCommand goes through Send, which opens and closes its own session to
                     // cninfo. It does not use the session passed in here.
-                    this.Send(acp, runrequest, aginfo, cninfo);
+                    NcResponse runresponse = this.Send(acp, runrequest, aginfo, cninfo);
+                    if (runresponse.IsSuccess() == false)
+                    {
+                        return runresponse;
+                    }
                 }
                 else
                 {
