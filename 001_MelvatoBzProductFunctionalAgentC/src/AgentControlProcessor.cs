@@ -363,7 +363,7 @@ namespace Melvato.BzProduct.Functional.AgentController
 
 				if (rtst == null)
 				{
-					rtst = new NcResponse(true, "返信データがありません。");
+					rtst = new NcResponse(false, "返信データがありません。");
 					NcLogger.Warning(method, "[AgAdp] 返信データが無い  {0}({1})", arData.List[0].MachineName, arData.List[0].MachineID);
 				}
 
