@@ -1817,8 +1817,8 @@ namespace Melvato.BzProduct.Functional.AgentController
 				{
 					UInt32 dw = (UInt32)(b ? 1 : 0);
 					// Skips the registry write when the value last read or written already
-					// matches. This cache is only kept current by GetAutoCloseModeParameter, since
-					// the write below does not update _prevAutoCloseMode.
+					// matches. This cache is kept current by GetAutoCloseModeParameter and by
+					// the write below, which updates _prevAutoCloseMode.
 					if (_prevAutoCloseMode == dw) { return; }
 					//
 					RegistryUtil.SetDword(
@@ -1826,6 +1826,7 @@ namespace Melvato.BzProduct.Functional.AgentController
 						NcEnvironment.AppBaseRegistryKey,
 						"AgCtrlMonitorAutoClose",
 						dw);
+					_prevAutoCloseMode = dw;
 				}
 				catch (Exception)
 				{
