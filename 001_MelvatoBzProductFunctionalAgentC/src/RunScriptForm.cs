@@ -222,9 +222,20 @@ namespace Melvato.BzProduct.Functional.AgentController
 
             // Only the description is checked here; the run steps are checked again in
             // ValidAllValue when OK is pressed.
-            Melvato.Util.XmlConfigFile xml = new Melvato.Util.XmlConfigFile(scriptPath);
-            string description = xml.GetNodeValue("/SncScript/Comment");
-            xml.Close();
+            string description;
+            try
+            {
+                Melvato.Util.XmlConfigFile xml = new Melvato.Util.XmlConfigFile(scriptPath);
+                description = xml.GetNodeValue("/SncScript/Comment");
+                xml.Close();
+            }
+            catch (Exception)
+            {
+                NgMessageBox.ShowErrorMessage(
+                    NcMessage.GetMessage("MCN-8099"),
+                    NcMessage.GetMessage("MCN-8048"));
+                return;
+            }
             if (description == null)
             {
                 NgMessageBox.ShowErrorMessage(
