@@ -87,7 +87,7 @@ namespace Melvato.BzProduct.Functional.AgentController
 			this.lvAgentListView.HideSelection = false;
 			this.lvAgentListView.HeaderStyle = ColumnHeaderStyle.Nonclickable;
 			this.lvAgentListView.ShowItemToolTips = true;
-			this.lvAgentListView.Scrollable = false;
+			this.lvAgentListView.Scrollable = true;
 			ColumnHeader[] values = new ColumnHeader[]
 			{
 				this.CreateColumnHeader("状態", 40),
