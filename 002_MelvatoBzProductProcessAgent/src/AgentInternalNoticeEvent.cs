@@ -40,13 +40,17 @@ namespace Melvato.BzProduct.Process.Agent
             }
 
             lstEid.Add(eid);
-
-            NcNoticeMessage noticeDate = new NcNoticeMessage(level, eid, 0, "Agent", NcMessage.GetMessage("RUA-7001"), message);
-            NcEventManager.OnEventSync(Handle, noticeDate);
-
-            // The ID is released only after the synchronous delivery returns, so the next Send of
-            // the same ID is published again.
-            lstEid.Remove(eid);
+            try
+            {
+                NcNoticeMessage noticeDate = new NcNoticeMessage(level, eid, 0, "Agent", NcMessage.GetMessage("RUA-7001"), message);
+                NcEventManager.OnEventSync(Handle, noticeDate);
+            }
+            finally
+            {
+                // The ID is released only after the synchronous delivery ends, so the next Send of
+                // the same ID is published again.
+                lstEid.Remove(eid);
+            }
         }
     }
 }
