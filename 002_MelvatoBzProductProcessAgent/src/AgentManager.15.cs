@@ -594,13 +594,13 @@ namespace Melvato.BzProduct.Process.Agent
                     switch (hKeyVal)
                     {
                         case (int)RegistryHKeys.ClassesRootHKEYItemId:
-                            RegistryUtil.SetString(RegistryUtil.Hkey.LocalMachine, subKey, regName, regData);
+                            RegistryUtil.SetString(RegistryUtil.Hkey.ClassesRoot, subKey, regName, regData);
                             break;
                         case (int)RegistryHKeys.CurrentConfigItemId:
-                            RegistryUtil.SetString(RegistryUtil.Hkey.LocalMachine, subKey, regName, regData);
+                            RegistryUtil.SetString(RegistryUtil.Hkey.CurrentConfig, subKey, regName, regData);
                             break;
                         case (int)RegistryHKeys.CurrentUserItemId:
-                            RegistryUtil.SetString(RegistryUtil.Hkey.LocalMachine, subKey, regName, regData);
+                            RegistryUtil.SetString(RegistryUtil.Hkey.CurrentUser, subKey, regName, regData);
                             break;
                         case (int)RegistryHKeys.LocalMachineItemId:
                             RegistryUtil.SetString(RegistryUtil.Hkey.LocalMachine, subKey, regName, regData);
@@ -644,13 +644,13 @@ namespace Melvato.BzProduct.Process.Agent
                     switch (hKeyVal)
                     {
                         case (int)RegistryHKeys.ClassesRootHKEYItemId:
-                            RegistryUtil.SetDword(RegistryUtil.Hkey.LocalMachine, subKey, regName, u32);
+                            RegistryUtil.SetDword(RegistryUtil.Hkey.ClassesRoot, subKey, regName, u32);
                             break;
                         case (int)RegistryHKeys.CurrentConfigItemId:
-                            RegistryUtil.SetDword(RegistryUtil.Hkey.LocalMachine, subKey, regName, u32);
+                            RegistryUtil.SetDword(RegistryUtil.Hkey.CurrentConfig, subKey, regName, u32);
                             break;
                         case (int)RegistryHKeys.CurrentUserItemId:
-                            RegistryUtil.SetDword(RegistryUtil.Hkey.LocalMachine, subKey, regName, u32);
+                            RegistryUtil.SetDword(RegistryUtil.Hkey.CurrentUser, subKey, regName, u32);
                             break;
                         case (int)RegistryHKeys.LocalMachineItemId:
                             RegistryUtil.SetDword(RegistryUtil.Hkey.LocalMachine, subKey, regName, u32);
@@ -694,13 +694,13 @@ namespace Melvato.BzProduct.Process.Agent
                     switch (hKeyVal)
                     {
                         case (int)RegistryHKeys.ClassesRootHKEYItemId:
-                            RegistryUtil.SetQword(RegistryUtil.Hkey.LocalMachine, subKey, regName, u64);
+                            RegistryUtil.SetQword(RegistryUtil.Hkey.ClassesRoot, subKey, regName, u64);
                             break;
                         case (int)RegistryHKeys.CurrentConfigItemId:
-                            RegistryUtil.SetQword(RegistryUtil.Hkey.LocalMachine, subKey, regName, u64);
+                            RegistryUtil.SetQword(RegistryUtil.Hkey.CurrentConfig, subKey, regName, u64);
                             break;
                         case (int)RegistryHKeys.CurrentUserItemId:
-                            RegistryUtil.SetQword(RegistryUtil.Hkey.LocalMachine, subKey, regName, u64);
+                            RegistryUtil.SetQword(RegistryUtil.Hkey.CurrentUser, subKey, regName, u64);
                             break;
                         case (int)RegistryHKeys.LocalMachineItemId:
                             RegistryUtil.SetQword(RegistryUtil.Hkey.LocalMachine, subKey, regName, u64);
