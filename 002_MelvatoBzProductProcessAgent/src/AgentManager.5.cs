@@ -80,11 +80,10 @@ namespace Melvato.BzProduct.Process.Agent
                     alertUSBRetryCount--;
                 }
                 NcLogger.Trace(med, "AlertUSBDetectionBody() USBリストの読み込みリトライ終了({0})。", alertUSBRetryCount);
-                // The outcome depends on the remaining count, not on initializedDetectUsbFlag. A
-                // count of zero or less ends the detection with true and no alert, even when the
-                // list is already loaded. A positive count means the flag was set before the
-                // retries ran out.
-                if (alertUSBRetryCount <= 0)
+                // The outcome depends on initializedDetectUsbFlag, not on the remaining count. If
+                // the list is still not loaded after the retries, the detection ends with true
+                // and no alert.
+                if (!initializedDetectUsbFlag)
                 {
                     //  メンバー変数の値が取得できない場合
                     NcLogger.Error(med, "AlertUSBDetectionBody() USBリストの読み込みができませんでした。");
