@@ -737,6 +737,8 @@ namespace Melvato.BzProduct.Process.Agent
             }
 
             _alertRegist = true;
+            try
+            {
 
             var method = System.Reflection.MethodBase.GetCurrentMethod();
 
@@ -857,7 +859,11 @@ namespace Melvato.BzProduct.Process.Agent
                 }
             }
 
-            _alertRegist = false;
+            }
+            finally
+            {
+                _alertRegist = false;
+            }
         }
 
         /// <summary>
