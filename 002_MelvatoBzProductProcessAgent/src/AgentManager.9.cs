@@ -85,9 +85,9 @@ namespace Melvato.BzProduct.Process.Agent
                     DeleteNoneTargetFile(prevDir);
 
                     DirectoryInfo di = new DirectoryInfo(uploadDir);
-                    DirectoryInfo prev_di = new DirectoryInfo(prevDir);
+                    DirectoryInfo prev_di = Directory.CreateDirectory(prevDir);
 
-                    List<FileInfo> uploadFiles = new List<FileInfo>(di.GetFiles("*.*"));
+                    List<FileInfo> uploadFiles = new List<FileInfo>(di.Exists ? di.GetFiles("*.*") : new FileInfo[0]);
                     List<FileInfo> prevFiles = new List<FileInfo>(prev_di.GetFiles("*.*"));
 
                     if (uploadFiles != null && prevFiles != null)
@@ -336,10 +336,14 @@ namespace Melvato.BzProduct.Process.Agent
             string line1 = null;
             string line2 = null;
 
-            StreamReader sr1 = new StreamReader(file1, Encoding.GetEncoding("utf-8"));
+            StreamReader sr1 = null;
+            StreamReader sr2 = null;
+            try
+            {
+            sr1 = new StreamReader(file1, Encoding.GetEncoding("utf-8"));
             NcLogger.Trace(me, "LogCompare() ファイル１オープン成功 {0}", file1);
 
-            StreamReader sr2 = new StreamReader(file2, Encoding.GetEncoding("utf-8"));
+            sr2 = new StreamReader(file2, Encoding.GetEncoding("utf-8"));
             NcLogger.Trace(me, "LogCompare() ファイル２オープン成功 {0}", file2);
 
             if (skipLine < 0 || sr1 == null || sr2 == null)
@@ -494,6 +498,20 @@ namespace Melvato.BzProduct.Process.Agent
             sr2.Close();
 
             return isSame;
+            }
+            catch (Exception ex)
+            {
+                NcLogger.Error(me, "LogCompare() ファイルの読み込みに失敗したためファイル相違と判断({0}/{1})", file1, file2);
+                NcLogger.WriteException(ex);
+                return false;
+            }
+            finally
+            {
+                if (sr1 != null)
+                    sr1.Close();
+                if (sr2 != null)
+                    sr2.Close();
+            }
         }
 
         /// <summary>
