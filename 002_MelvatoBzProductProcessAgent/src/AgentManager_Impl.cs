@@ -323,6 +323,11 @@ namespace Melvato.BzProduct.Process.Agent
         }
 
         /// <summary>
+        /// 作成したグローバルオブジェクトの保持先
+        /// </summary>
+        private static readonly Dictionary<string, Mutex> _createdGlobalObjects = new Dictionary<string, Mutex>();
+
+        /// <summary>
         /// グローバルオブジェクトを作成
         /// </summary>
         /// <param name="req"></param>
@@ -339,6 +344,15 @@ namespace Melvato.BzProduct.Process.Agent
             try
             {
                 var mu = new Mutex(false, data.StringValue);
+                lock (_createdGlobalObjects)
+                {
+                    Mutex old;
+                    if (_createdGlobalObjects.TryGetValue(data.StringValue, out old))
+                    {
+                        old.Close();
+                    }
+                    _createdGlobalObjects[data.StringValue] = mu;
+                }
                 return new NcResponse(true, 0);
             }
             catch (Exception exption)
@@ -367,6 +381,15 @@ namespace Melvato.BzProduct.Process.Agent
             {
                 var mu = Mutex.OpenExisting(data.StringValue);
                 mu.Close();
+                lock (_createdGlobalObjects)
+                {
+                    Mutex held;
+                    if (_createdGlobalObjects.TryGetValue(data.StringValue, out held))
+                    {
+                        held.Close();
+                        _createdGlobalObjects.Remove(data.StringValue);
+                    }
+                }
                 return new NcResponse(true, 0);
             }
             catch (Exception exption)
