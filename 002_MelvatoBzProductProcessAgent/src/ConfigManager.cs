@@ -14,6 +14,7 @@ namespace Melvato.BzProduct.Process.Agent
     /// </summary>
     private static volatile UseBzConfig _bzConfig = null;
     private static BzClientData _bzClientData = null;
+    private static volatile bool _bzClientDataFilled = false;
     private static object lockInit = new object();
 
     /// <summary>BzConfigの初期化</summary>
@@ -71,9 +72,9 @@ namespace Melvato.BzProduct.Process.Agent
     {
       retCode = 0;
 
-      // Returns the cached object without reading the config unless isForce is set; the cached
-      // copy may be stale or not yet filled.
-      if (_bzClientData != null && !isForce)
+      // Returns the cached object without reading the config unless isForce is set, once it has
+      // been filled; the cached copy may be stale.
+      if (_bzClientData != null && _bzClientDataFilled && !isForce)
       {
         return _bzClientData;
       }
@@ -88,13 +89,14 @@ namespace Melvato.BzProduct.Process.Agent
 
         if (retCode == 0)
         {
+          _bzClientDataFilled = true;
           return _bzClientData;
         }
         else
         {
           NcLogger.Error(MethodBase.GetCurrentMethod(), "GetBzClientData() Error.[{0}]", retCode);
           // On a nonzero code this returns null even though the cache stays set, so a later call
-          // without isForce will return the object as it is.
+          // without isForce will return the object as it is if an earlier read succeeded.
           return null;
         }
       }
