@@ -38,6 +38,11 @@ namespace Melvato.BzProduct.Process.Agent {
         /// 受信バイト数
         /// </summary>
         private const int RECV_BUFFER = 32;
+
+        /// <summary>
+        /// 無通信のクライアントを待つポーリング回数(約15秒)
+        /// </summary>
+        private const int IDLE_POLL_LIMIT = 100;
         #region 値取得系
         /// <summary>
         /// 命令コード
@@ -140,18 +145,28 @@ namespace Melvato.BzProduct.Process.Agent {
                     // Accept blocks until a peer connects or ServerSocket is closed. Closing it
                     // makes Accept throw, which is how StopInsServer ends this thread through the
                     // catch below.
+                    if (csock != null) {
+                        csock.Close();
+                        csock = null;
+                    }
                     csock = ServerSocket.Accept();
+                    try {
                     NcLogger.Information(MethodBase.GetCurrentMethod(), "ListeningCallback() socketクライアントからの指示を受付。");
                     byte[] recvByte = new byte[RECV_BUFFER];
                     int remaining = 0;
                     int ofs = 0;
+                    int idle = 0;
 
                     // Poll waits up to 50 ms for data. On a timeout the loop sleeps another 100
-                    // ms, so an idle peer holds this single thread indefinitely.
-                    while (true) {
+                    // ms, so an idle peer holds this single thread for IDLE_POLL_LIMIT rounds
+                    // (about 15 seconds) or until the listener is stopped.
+                    while (_isAlive) {
                         if (!csock.Poll(POLL_MICRO_SEC, SelectMode.SelectRead)) {
                             Thread.Sleep(100);
                             NcLogger.Trace(MethodBase.GetCurrentMethod(), "ListeningCallback() ソケットが受信可能な状態ではない。");
+                            if (++idle >= IDLE_POLL_LIMIT) {
+                                break;
+                            }
                             continue;
                         }
                         remaining = csock.Available;
@@ -201,6 +216,9 @@ namespace Melvato.BzProduct.Process.Agent {
                     byte[] resultByte = MakeResultData(OrderCode.IsExist);
                     csock.Send(resultByte);
                     NcLogger.Information(MethodBase.GetCurrentMethod(), "ListeningCallback() クライアントへ回答を送信。");
+                    } catch (SocketException se) {
+                        NcLogger.Error(MethodBase.GetCurrentMethod(), "ListeningCallback() *** 処理の実行中に例外が発生。内容：{0} ***", se.Message);
+                    }
                 }
             } catch (Exception e) {
                 NcLogger.Error(MethodBase.GetCurrentMethod(), "ListeningCallback() *** 処理の実行中に例外が発生。内容：{0} ***", e.Message);
