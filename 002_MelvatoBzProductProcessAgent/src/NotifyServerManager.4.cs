@@ -235,7 +235,7 @@ namespace Melvato.BzProduct.Process.Agent
                 // Every notice below needs a plan that is displayable, a logged-on user and a
                 // running tray process. If any of these is missing, only the menu event above has
                 // gone out.
-                if (!isDisplayFlag)
+                if (!isDisplayFlag || invPlanData == null)
                 {
                     return;
                 }
@@ -1025,6 +1025,7 @@ namespace Melvato.BzProduct.Process.Agent
             catch (Exception e)
             {
                 NcLogger.Error(MethodBase.GetCurrentMethod(), "ManagePolicyAction() 運用ポリシー処理実行中に例外が発生。例外：{0}", e.Message);
+                ret = false;
             }
             return ret;
         }
