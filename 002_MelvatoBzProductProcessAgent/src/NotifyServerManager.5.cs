@@ -251,9 +251,9 @@ namespace Melvato.BzProduct.Process.Agent
                         {
                             userSID = new List<string>();
                         }
-                        // The check is 15 <= Count, but the code then indexes lineSetting[15],
+                        // The check is 15 < Count, because the code then indexes lineSetting[15],
                         // which needs at least 16 fields.
-                        if (15 <= lineSetting.Count)
+                        if (15 < lineSetting.Count)
                         {
                             if (valid_debug)
                             {
