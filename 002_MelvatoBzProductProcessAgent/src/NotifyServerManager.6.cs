@@ -547,9 +547,9 @@ namespace Melvato.BzProduct.Process.Agent
                         {
                             FileUtil.DeleteFile(import,3,1000);
                         }
-                        // This writes "CachedLogonsCount=1,-1" to the import file and applies it
+                        // This writes "CachedLogonsCount=1,"0"" to the import file and applies it
                         // through SecEdit with a temporary database.
-                        FileUtil.CreateFile(import, string.Format(lock_inf.ToString(), -1, "\"0\""), Encoding.Default);
+                        FileUtil.CreateFile(import, string.Format(lock_inf.ToString(), "\"0\"", ""), Encoding.Default);
 
                         System.Diagnostics.Process p = new System.Diagnostics.Process();
                         p.StartInfo.FileName = Path.Combine(Environment.SystemDirectory, "SecEdit.exe");
