@@ -72,11 +72,12 @@ namespace Melvato.BzProduct.Process.Agent
                 logline2 = new List<string>(data[1].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 
                 // A non-empty domain name marks enterprise mode. The cached logon count is
-                // restored here, and entNetflag alone does not decide the final result.
+                // restored here, and entNetflag makes the unlock count as failed.
                 if (StringUtil.IsNotNull(IPGlobalProperties.GetIPGlobalProperties().DomainName))
                 {
                     string ENT = NcMessage.GetMessage("RUA-6517"); // 企業環境利用モード
                     NcLogger.Warning(mb, ENT);
+                    entNetflag = true;
                     try
                     {
                         // An empty field 14 falls back to the quoted value 10, so the INF line is
@@ -158,9 +159,11 @@ namespace Melvato.BzProduct.Process.Agent
                             proc.StartInfo.FileName = System.IO.Path.Combine(Environment.SystemDirectory, "net.exe");
                             proc.StartInfo.RedirectStandardOutput = true;
                             proc.StartInfo.UseShellExecute = false;
-                            // The process is not waited for before the existence check below. The
-                            // result therefore depends on how fast net.exe runs.
+                            // The process is waited for, at most 10 seconds, before the existence
+                            // check below.
                             proc.Start();
+                            proc.WaitForExit(10000);
+                            proc.Dispose();
                             if (!IsUnlockAccountDelete(controller, logline1[12]))
                             {
                                 ret = -4;   // 一時 or リリースアカウント削除に失敗
@@ -380,7 +383,7 @@ namespace Melvato.BzProduct.Process.Agent
 
             List<string> deleteDirectoyPath = null;
             // Without server data the paths come from local policy. A policy failure leaves the
-            // list null, and ToArray then throws inside the try below, leaving ret at 0.
+            // list null, and ToArray then throws inside the try below, which sets ret to a failure.
             if (mfsData == null)
             {//高グループ端末設定(グループ無効)
                 try
@@ -463,7 +466,7 @@ namespace Melvato.BzProduct.Process.Agent
                 }
             }
             catch (Exception ex)
-            { NcLogger.Error(ex); }
+            { NcLogger.Error(ex); ret = -1; }
             finally
             {
                 // The delete lock is released before the lock file is touched. The two locks are
@@ -524,7 +527,7 @@ namespace Melvato.BzProduct.Process.Agent
                     securityOperationLog.FunctionalId = mfsData.FunctionalId;
                     securityOperationLog.ReferencesId = mfsData.ReferencesId;
                     securityOperationLog.Date = dt;
-                    securityOperationLog.Status = "2";
+                    securityOperationLog.Status = info.StatusString;
                     securityOperationLog.UserName = Environment.MachineName;
                     info.securityOperationLogList.Add(securityOperationLog);
 
