@@ -468,13 +468,18 @@ namespace Melvato.BzProduct.Process.Agent
                     }
                     try
                     {
-                        // Only a server value of 1 writes the registry flag, and it writes 0.
-                        // Other values leave the registry as it is. A registry failure is logged
-                        // and does not stop the report.
+                        // Only a server value of 1 writes the registry flag, and it writes 0, the
+                        // fast-startup value to apply. Other values remove the flag, so it is not
+                        // left from an earlier report. A registry failure is logged and does not
+                        // stop the report.
                         if (hiberbootSetting == 1)
                         {
                             RegistryUtil.SetDword(RegistryUtil.Hkey.LocalMachine, NcEnvironment.AppBaseRegistryKey, "HiberbootEnabledServer", 0u);
                             NcLogger.Information(callMethod, "NotifyMachineStateInformationBody() 次の製品レジストリをセット HiberbootEnabledServer:{0}", 0);
+                        }
+                        else
+                        {
+                            RegistryUtil.DeleteReg(RegistryUtil.Hkey.LocalMachine, NcEnvironment.AppBaseRegistryKey, "HiberbootEnabledServer");
                         }
                     }
                     catch (Exception e)
