@@ -582,7 +582,7 @@ namespace Melvato.BzProduct.Process.Agent.AgentInitConfig
                 }
 
                 // domainを除いたユーザ名を資産管理番号に設定
-                mcData.AssetIdUpd = userName.Substring(userName.IndexOf("\\") + 1);
+                mcData.AssetIdUpd = (userName == null) ? null : userName.Substring(userName.IndexOf("\\") + 1);
 
                 // An empty name after stripping, such as "DOMAIN\", ends activation with the VDI
                 // not-logged-in code before anything is sent.
