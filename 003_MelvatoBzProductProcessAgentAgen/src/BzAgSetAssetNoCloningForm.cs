@@ -300,7 +300,7 @@ namespace Melvato.BzProduct.Process.Agent.AgentInitConfig
 
                     bool result;
                     
-                    BzResponse bzRes = logic.CheckCanRegistAssetNo(tenantNo, initializeToken, textAssetNumber.Text, out result);
+                    BzResponse bzRes = logic.CheckCanRegistAssetNo(tenantNo, initializeToken, assetNo, out result);
                     if (bzRes.IsError())
                     {
                         ServerIFUtil.ShowErrorMessage(bzRes, NcMessage.GetMessage("RUA-8207"), Text);
@@ -576,6 +576,7 @@ namespace Melvato.BzProduct.Process.Agent.AgentInitConfig
 
 			if (isAssetIdNoUse)
             {
+				textAssetNumber.Text = agentIniConfData.AssetId;
 				textAssetNumber.Enabled = false;
             }
 
