@@ -776,9 +776,9 @@ namespace Melvato.BzProduct.Process.Agent.BzConfig
                 ret = false;
             }
 
-            // CURRENTPOWERPOLICY=DEFAULT_POLICY_HIGH_PERFORMANCE
+            // CURRENTPOWERPOLICYNAME=DEFAULT_POLICY_HIGH_PERFORMANCE
             data = this.CurrentPowerPolicyName.ToString();
-            if (BzClientData_Util.WriteData(ref pathOrBuffer, isBuffer, "ENVINFO", "CURRENTPOWERPOLICY", data) != 0)
+            if (BzClientData_Util.WriteData(ref pathOrBuffer, isBuffer, "ENVINFO", "CURRENTPOWERPOLICYNAME", data) != 0)
             {
                 ret = false;
             }
