@@ -476,7 +476,7 @@ namespace Melvato.BzProduct.Process.Agent.BzConfig
                 newMB.mbInfoArray = newMbInfoArray;
             }
 
-            if (this.UEFIItemList.Count > 0)
+            if (this.UEFIItemList != null)
             {
                 List<string> newUEFIItemList = new List<string>();
                 foreach (string item in UEFIItemList)
