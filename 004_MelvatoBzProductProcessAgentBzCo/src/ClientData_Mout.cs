@@ -276,7 +276,7 @@ namespace Melvato.BzProduct.Process.Agent.BzConfig
                     BzClientData_MoutSetting cloneItem = (BzClientData_MoutSetting)item.Clone();
                     cloneMount.Add(cloneItem);
                 }
-                newClone.Set_MT_MoutList(cloneMount);
+                newClone.moutList = cloneMount;
             }
             return newClone;
         }
