@@ -143,7 +143,7 @@ namespace Melvato.BzProduct.Common
 		/// <returns></returns>
 		public List<TOutput> ConvertAll<TOutput>()
 		{
-			TypeCode type = Convert.GetTypeCode(default(TOutput));
+			TypeCode type = Type.GetTypeCode(typeof(TOutput));
 
 			List<TOutput> outputList = new List<TOutput>();
 			try
