@@ -536,7 +536,6 @@ namespace Melvato.BzProduct.Common
             if ( doRetry )
             {
                 NcLogger.Information( callee, "認証or再登録後のリトライ開始" );
-                HttpRequestByXml( argument, null, out responseXml );
                 response = HttpRequestByXml( argument, uploadFileList, out responseXml );
 
                 if ( response.IsSuccess() )
@@ -2191,7 +2190,7 @@ namespace Melvato.BzProduct.Common
                 argument.RequestDic = parameter;
                 argument.ResponseDataType = ResponseDataType.HASHTABLE;
 
-                BzResponse response = HttpRequest( argument );
+                BzResponse response = HttpRequest( argument, false );
                 if ( response.IsSuccess() && response.HasData() )
                 {
                     Hashtable data = (Hashtable)response.ResultData;
