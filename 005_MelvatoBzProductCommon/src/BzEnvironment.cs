@@ -1736,7 +1736,7 @@ namespace Melvato.BzProduct.Common
     {
       string name = NcPolicy.GetValue("/Common/OsCode/OsNameList/OsNameCode", "code", osCode);
       // 拡張セキュリティ更新プログラムの適用状態
-      if (GetCurrentOsArchitectureCode() == "WC3")
+      if (osCode != null && osCode.StartsWith("WC3", StrComp.Ordinal))
       {
         string os7esu = GetWin7ESUOsName();
         if (!string.IsNullOrEmpty(os7esu))
