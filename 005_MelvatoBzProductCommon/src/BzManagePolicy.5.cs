@@ -771,9 +771,8 @@ namespace Melvato.BzProduct.Common
                     return ret;
                 }
 
-                // Reading starts at entry 4, so entries numbered 1 to 3 of this list are never
-                // returned. With a count of 5, only entries 4 and 5 are checked.
-                for (int i = 4; i <= cnt; i++)
+                // Entries are read from 1 up to the count.
+                for (int i = 1; i <= cnt; i++)
                 {
                     xPath.Length = 0;
                     // The flag is read from node.index.effectFlg for each entry in turn.
