@@ -214,7 +214,7 @@ namespace Melvato.BzProduct.Common
 
                 sb.Length = 0;
                 //辞書リストの作成
-                for (int i = 0; i < value; i++)
+                for (int i = 1; i <= value; i++)
                 {
                     //結果格納用
                     BzMPDicWebProxyList dicWebProxyList = new BzMPDicWebProxyList();
@@ -683,8 +683,8 @@ namespace Melvato.BzProduct.Common
                 NcLogger.WriteException(eX1);
                 string Message = NcMessage.GetMessage("PLC-1409", eX1.Message);
                 NcLogger.Error(System.Reflection.MethodBase.GetCurrentMethod(), Message);
-                // This return still runs the finally block below. A partly written XML file may
-                // then still be moved or encrypted, but the method returns false.
+                // This return still runs the finally block below. A partly written XML file is
+                // not moved or encrypted there, and the method returns false.
                 return false;
             }
             finally
@@ -697,7 +697,7 @@ namespace Melvato.BzProduct.Common
                     ManagePolicyXmlWriter = null;
                 }
                 //ファイル確認
-                if (FileUtil.ExistFile(xmlPath))
+                if (flg && FileUtil.ExistFile(xmlPath))
                 {
                     if (bPdx)
                     {
@@ -727,7 +727,7 @@ namespace Melvato.BzProduct.Common
                         }
                     }
                 }
-                else
+                else if (flg)
                 {
                     NcLogger.Error(System.Reflection.MethodBase.GetCurrentMethod(), NcMessage.GetMessage("PLC-1410", xmlPath));
                     // A missing XML file counts as failure even if writing reported success.
