@@ -83,7 +83,7 @@ namespace Melvato.BzProduct.Common
                     if (FileUtil.ExistFile(myOldPath))
                     {
                         NcLogger.Debug(NcLoggingMethodInfo, "XMLファイルが存在します");
-                        // A plain .xml file is already present. The saved settings are moved aside
+                        // A plain .xml file is already present. That plain file is moved aside
                         // to "<filename>_itpolicynavi.xml", and any earlier file with that name is
                         // removed first, because File.Move throws if the target exists.
                         myOldPath = FileUtil.JoinPathName(path, filename + "_itpolicynavi.xml");
@@ -91,9 +91,9 @@ namespace Melvato.BzProduct.Common
                         {
                             FileUtil.DeleteFile(myOldPath);
                         }
-                        // After this move, myPath no longer exists, and myOldPath names the
+                        // After this move, the plain .xml no longer exists, and myOldPath names the
                         // _itpolicynavi copy. Otherwise myOldPath still names the plain .xml.
-                        File.Move(myPath, myOldPath);
+                        File.Move(Path.ChangeExtension(myPath, ".xml"), myOldPath);
                     }
 
                     // The temporary file shares the .pdz name and takes the .xml extension. For
@@ -150,6 +150,7 @@ namespace Melvato.BzProduct.Common
                     // Unencrypted mode: the settings are written back only if the plain .xml file
                     // already exists. A missing file is reported as a failure rather than created.
                     myPath = FileUtil.JoinPathName(path, filename + ".xml");
+                    xmlPath = null;
 
                     //ポリシーファイルの書込み
                     if (FileUtil.ExistFile(myPath))
@@ -196,8 +197,8 @@ namespace Melvato.BzProduct.Common
                     targetConfigFile.Close();
                 }
 
-                // This deletes the file xmlPath names at exit. That is the plain .xml name, or the
-                // temporary file when the encrypted branch got that far.
+                // This deletes the file xmlPath names at exit. That is the plain .xml name in encrypted
+                // mode, or the temporary file when the encrypted branch got that far.
                 if (FileUtil.ExistFile(xmlPath))
                 {
                     FileUtil.DeleteFile(xmlPath);
@@ -1135,8 +1136,8 @@ namespace Melvato.BzProduct.Common
 
 
                         // The indexer returns null for a missing attribute, so .Value throws. A
-                        // single item missing Serial, Version, Name, Valid, Alert, List or Value
-                        // makes the whole method return null.
+                        // single item missing Serial, Version, Name, Valid, Alert or List
+                        // makes the whole method return null. A missing Value is kept as null.
                         policyData.Serial = int.Parse(nodeOutline.Attributes[BzManagePolicy.ManagePolicyItemSerial].Value);
                         policyData.Version = nodeOutline.Attributes["Version"].Value;
                         policyData.Name = nodeOutline.Attributes["Name"].Value;
@@ -1145,7 +1146,7 @@ namespace Melvato.BzProduct.Common
                         policyData.Valid = bool.Parse(nodeOutline.Attributes[BzManagePolicy.ManagePolicyItemValid].Value);
                         policyData.Alert = int.Parse(nodeOutline.Attributes[BzManagePolicy.ManagePolicyItemAlert].Value);
                         policyData.List = bool.Parse(nodeOutline.Attributes[BzManagePolicy.ManagePolicyItemList].Value);
-                        policyData.Value = nodeOutline.Attributes[BzManagePolicy.ManagePolicyItemValue].Value;
+                        policyData.Value = nodeOutline.Attributes[BzManagePolicy.ManagePolicyItemValue] == null ? null : nodeOutline.Attributes[BzManagePolicy.ManagePolicyItemValue].Value;
                         retDataList.Add(policyData);
                     }
                 }
