@@ -100,7 +100,7 @@ namespace Melvato.BzProduct.Common {
                 NcLogger.WriteException(ex);
                 string logMessage = NcMessage.GetMessage("PLC-1409", ex.Message);
                 NcLogger.Error(MethodInfo.GetCurrentMethod(), logMessage);
-                // The finally block still runs after this return, so any partial XML file is
+                // The finally block still runs after this return, but a partial XML file is not
                 // encrypted.
                 return false;
             }
@@ -111,7 +111,7 @@ namespace Melvato.BzProduct.Common {
                     xtw.Flush();
                     xtw.Close();
                 }
-                if (FileUtil.ExistFile(path)) {
+                if (result && FileUtil.ExistFile(path)) {
                     if (FileUtil.ExistFile(pdzPath)) {
                         // Any old .pdz file is removed before encryption writes a new one.
                         FileUtil.DeleteFile(pdzPath);
@@ -122,7 +122,7 @@ namespace Melvato.BzProduct.Common {
                         FileUtil.DeleteFile(path);
                     }
                 }
-                else {
+                else if (result) {
                     NcLogger.Error(MethodInfo.GetCurrentMethod(), NcMessage.GetMessage("PLC-1410", path));
                     // A missing XML file overrides a true result.
                     result = false;
