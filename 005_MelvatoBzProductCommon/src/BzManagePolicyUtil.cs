@@ -195,8 +195,8 @@ namespace Melvato.BzProduct.Common
                 return new KeyValuePair<bool, XmlConfigFile>(false, privateXmlConfigFile);
             }
 
-            // A true result only means a file existed and was handed to comparePolicyXml; errors
-            // inside that method are logged there and still yield true.
+            // A true result means a file existed and comparePolicyXml loaded it; errors inside
+            // that method reach the catch above and yield false.
             return new KeyValuePair<bool, XmlConfigFile>(true, privateXmlConfigFile);
         }
 
@@ -295,9 +295,9 @@ namespace Melvato.BzProduct.Common
             }
             catch (Exception ex)
             {
-                // Errors are logged and swallowed, so a caller may receive a partially filled or
-                // empty config object rather than an exception.
+                // Errors are logged and then passed on to the caller.
                 NcLogger.WriteException(ex);
+                throw;
             }
             finally
             {
