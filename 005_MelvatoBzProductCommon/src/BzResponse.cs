@@ -237,10 +237,10 @@ namespace Melvato.BzProduct.Common
                 ncResponse = new NcResponse(false, StatusCode, GetMessage(""));
             }
 
-            // This check runs after the failure branch, so non-null ResultData replaces the
-            // failure response even when Result is false. ResultData must be a BzBaseData, or the
+            // This check runs after the failure branch and applies only when Result is true, so a
+            // failure response is kept even when ResultData is set. ResultData must be a BzBaseData, or the
             // cast throws InvalidCastException.
-            if (ResultData != null)
+            if (IsSuccess() && ResultData != null)
             {
                 ncResponse = new NcResponse((BzBaseData)this.ResultData);
             }
