@@ -709,7 +709,7 @@ namespace Melvato.BzProduct.Common
                             long size = 0;
                             using (Stream input = webResponse.GetResponseStream())
                             {
-                                using (FileStream fs = new FileStream(downloadFilePath, FileMode.OpenOrCreate))
+                                using (FileStream fs = new FileStream(downloadFilePath, webResponse.StatusCode == HttpStatusCode.PartialContent ? FileMode.OpenOrCreate : FileMode.Create))
                                 {
                                     if (webResponse.StatusCode == HttpStatusCode.PartialContent)
                                     {
@@ -1182,7 +1182,7 @@ namespace Melvato.BzProduct.Common
                         long size = 0;
                         using (Stream input = webResponse.GetResponseStream())
                         {
-                            using (FileStream fs = new FileStream(downloadFilePath, FileMode.OpenOrCreate))
+                            using (FileStream fs = new FileStream(downloadFilePath, webResponse.StatusCode == HttpStatusCode.PartialContent ? FileMode.OpenOrCreate : FileMode.Create))
                             {
                                 if (webResponse.StatusCode == HttpStatusCode.PartialContent)
                                 {
