@@ -65,7 +65,11 @@ namespace Melvato.BzProduct.Common
 				foreach ( KeyValuePair<string,QueryCondition> item in condition )
 				{
 					this.AddTable( item.Key );
-					this.SetWhere( new MachineSearchItem( item.Value ).GetWhere() );
+					string where = new MachineSearchItem( item.Value ).GetWhere();
+					if ( false == string.IsNullOrEmpty( where ) )
+					{
+						this.SetWhere( where );
+					}
 				}
 			}
 		}
@@ -121,12 +125,12 @@ namespace Melvato.BzProduct.Common
 			{
 				foreach ( string join in msi.joinList )
 				{
-					AddTable( join );
+					AddJoin( join );
 				}
 			}
 
 			// ANDの連結を対応するように，ListにANDで連結するWhere条件と検索IDを保存する
-			whereStringList.Add( msi.whereString );
+			whereStringList.Add( msi.GetWhere() );
 			searchItemIDList.Add( msi.SearchItemID );
 			commentStringList.Add( msi.CommentString );
 		}
