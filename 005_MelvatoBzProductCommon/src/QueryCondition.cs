@@ -276,10 +276,14 @@ namespace Melvato.BzProduct.Common {
             string key = string.Empty;
             foreach (KeyValuePair<string, object> kvp in this) {
                 key = kvp.Key;
+                string text = Convert.ToString(kvp.Value);
+                if (quote.Length > 0) {
+                    text = text.Replace(quote, quote + quote);
+                }
                 if (!qc.ContainsKey(key)) {
-                    qc.Add(key, string.Format("{0}{1}{0}", quote, kvp.Value.ToString()));
+                    qc.Add(key, string.Format("{0}{1}{0}", quote, text));
                 } else {
-                    string[] list = new string[2] { qc[key].ToString(), string.Format("{0}{1}{0}", quote, kvp.Value.ToString()) };
+                    string[] list = new string[2] { qc[key].ToString(), string.Format("{0}{1}{0}", quote, text) };
                     qc[key] = string.Join(separator, list);
                 }
             }
