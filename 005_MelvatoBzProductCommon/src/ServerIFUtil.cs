@@ -41,7 +41,7 @@ namespace Melvato.BzProduct.Common
         {
             // zzz writes the offset from UTC with a colon, for example +09:00. The quoted 'T' is a
             // literal separator.
-            return datetime.ToString(DATETIME_FORMAT);
+            return datetime.ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
