@@ -12,8 +12,8 @@ namespace Melvato.BzProduct.Common{
     public class TreeNodeEx : TreeNode, IDictionaryEnumerator {
         public TreeNodeEx():base() {
             InitializeComponent();
-            // Takes the enumerator once, when the node is built.
-            this.enumerator = this.Nodes.GetEnumerator();
+            // The enumerator is taken on first use, so children added later are walked.
+            this.enumerator = null;
         }
 
         private void InitializeComponent() {
@@ -44,11 +44,15 @@ namespace Melvato.BzProduct.Common{
         }
 
         public Boolean MoveNext() {
+            if (this.enumerator == null) this.enumerator = this.Nodes.GetEnumerator();
             return this.enumerator.MoveNext();
         }
 
         public Object Current {
-            get { return this.enumerator.Current; }
+            get {
+                if (this.enumerator == null) this.enumerator = this.Nodes.GetEnumerator();
+                return this.enumerator.Current;
+            }
         }
 
         public Object Key {
@@ -60,7 +64,7 @@ namespace Melvato.BzProduct.Common{
         }
 
         public void Reset() {
-            this.enumerator.Reset();
+            this.enumerator = null;
         }
 
 
