@@ -83,6 +83,8 @@ namespace Melvato.BzProduct.Process.Agent.BzConfig {
             IntPtr ptr = GetProcAddress(bzConfig, "SC_Initialize");
             if (ptr == IntPtr.Zero) {
                 NcLogger.Error(me, "DLLに関数が見つかりません。");
+                FreeLibrary(bzConfig);
+                bzConfig = IntPtr.Zero;
                 return false;
             }
 
@@ -92,6 +94,8 @@ namespace Melvato.BzProduct.Process.Agent.BzConfig {
             ret = initialize();
             if (ret != 0) {
                 NcLogger.Error(me, "初期化処理に失敗しました。");
+                FreeLibrary(bzConfig);
+                bzConfig = IntPtr.Zero;
                 return false;
             }
 
