@@ -238,9 +238,9 @@ namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
         {
             NcLogger.Trace(MethodBase.GetCurrentMethod(), "IsStringBlankHead");
 
-            // Checks index 0, so an empty string throws ArgumentOutOfRangeException instead of
-            // returning false.
-            if (Char.IsWhiteSpace(blankText, 0))
+            // Checks index 0 only when the string has characters, so an empty string returns
+            // false.
+            if (blankText.Length > 0 && Char.IsWhiteSpace(blankText, 0))
             {
                 return true;
             }
