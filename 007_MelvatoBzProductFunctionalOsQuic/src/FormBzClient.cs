@@ -433,6 +433,17 @@ namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
 
 			List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
 
+			// 次の起動時設定
+			if (isNextSetting_V)
+			{
+				uControlSubNextSetting.UserControlType = UControlBase.UCONTROL_BZ_NEXTSETTING;
+				uControlSubNextSetting.Title = NcMessage.GetMessage("BZD-0261");
+				uControlSubNextSetting.Index = "0";
+				this.baseList.Add(uControlSubNextSetting);
+
+				list.Add(new KeyValuePair<string, string>(uControlSubNextSetting.Index, uControlSubNextSetting.Title));
+			}
+
 			// パスワード設定
 			if (isPassword_V)
 			{
