@@ -1098,7 +1098,7 @@ namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
                     }
                     else if (nameList.Count == id)
                     {
-                        BzClientData_MultiEnvInfo epi = epd.GetGenerationData(1);
+                        BzClientData_MultiEnvInfo epi = epd.GetGenerationData(0);
                         nameList.Add(epi.Name);
                     }
                 }
