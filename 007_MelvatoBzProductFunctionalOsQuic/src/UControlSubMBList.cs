@@ -493,12 +493,13 @@ namespace Melvato.BzProduct.Functional.OsQuickRecovery.BzDlg
             // 削除後、ブート種別を再設定
             Count = clientData.MultiBoot.Get_MB_MBInfoSize();
             // When the default was deleted and entries remain, the default becomes the Tag of the
-            // first row. That row is read from the list before it is refreshed.
+            // first row other than the deleted one. That row is read from the list before it is refreshed.
             if (index == clientData.MultiBoot.BootDisk && Count != 0)
             {
                 if (this.listMultiBoot.Items.Count > 0)
                 {
-                    clientData.MultiBoot.BootDisk = (Int32)this.listMultiBoot.Items[0].Tag;
+                    Int32 firstRow = ((Int32)this.listMultiBoot.Items[0].Tag == index && this.listMultiBoot.Items.Count > 1) ? 1 : 0;
+                    clientData.MultiBoot.BootDisk = (Int32)this.listMultiBoot.Items[firstRow].Tag;
                 }
                 else
                 {
