@@ -206,7 +206,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AntiVirusSetting
                 {
                     StreamReader sw = new StreamReader(sr);
 
-                    string[] args = sw.ReadLine().Trim().Split(',');
+                    string[] args = sw.ReadLine().Trim().Split(new char[] { ',' }, 3);
 
                     if (args[0].Equals("True"))
                     {
