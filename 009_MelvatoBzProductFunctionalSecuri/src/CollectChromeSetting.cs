@@ -364,7 +364,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting
 			{
 				if (File.Exists(filePath))
 				{
-					fileStream = new FileStream(filePath, FileMode.Open);
+					fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 					streamReader = new StreamReader(fileStream, encoding);
 
 					string lineText;
