@@ -163,9 +163,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting
 								NcLogger.Information(mb, "GetVersion : FireFox ESR(x64) [{0}]", result);
 							}
 
-							// The ESR version is also checked under the Mozilla Firefox key, not
-							// under the ESR key.
-							string regkey = @"SOFTWARE\Mozilla\Mozilla Firefox\" + result;
+							// The ESR version is checked under the Mozilla Firefox ESR key.
+							string regkey = @"SOFTWARE\Mozilla\Mozilla Firefox ESR\" + result;
 							if (!Registry64Util.HasRegistryKey(Registry.LocalMachine, regkey))
 							{
 								result = null;
@@ -211,7 +210,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting
 								NcLogger.Information(mb, "GetVersion : FireFox ESR(x86) [{0}]", result);
 							}
 
-							string regkey = @"SOFTWARE\Mozilla\Mozilla Firefox\" + result;
+							string regkey = @"SOFTWARE\Mozilla\Mozilla Firefox ESR\" + result;
 							if (!RegistryUtil.HasRegistryKey(RegistryUtil.Hkey.HKLM, regkey))
 							{
 								result = null;
