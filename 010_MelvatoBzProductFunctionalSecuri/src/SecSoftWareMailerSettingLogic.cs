@@ -187,7 +187,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                                     var releaseId = releaseIdA[i];
                                     try
                                     {
-                                        outlookList = dicOutlookList.FindAll( p => Regex.IsMatch( releaseId, p.ExActProductReleaseIds ) );
+                                        outlookList = dicOutlookList.FindAll( p => !string.IsNullOrEmpty( p.ExActProductReleaseIds ) && Regex.IsMatch( releaseId, p.ExActProductReleaseIds ) );
                                         if ( ( outlookList != null ) && ( 0 < outlookList.Count ) )
                                         {
                                             break;
@@ -195,7 +195,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                                     }
                                     catch ( Exception ex )
                                     {
-                                        NcLogger.Warning( MethodBase.GetCurrentMethod(), "[BzSecCheckWindows] CheckMailSetting(): Error {1} {2}", ex.GetType().ToString(), ex.Message );
+                                        NcLogger.Warning( MethodBase.GetCurrentMethod(), "[BzSecCheckWindows] CheckMailSetting(): Error {0} {1}", ex.GetType().ToString(), ex.Message );
                                     }
                                 }
                             }else if ( 0 <= minvnoIndex ) {
