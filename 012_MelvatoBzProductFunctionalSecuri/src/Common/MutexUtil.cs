@@ -38,9 +38,9 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
                     // the same instance waits on the same handle.
                     mutex = new Mutex(false, MUTEX_NAME);
                 }
-                // WaitOne also returns true when the previous owner ended without releasing,
-                // because AbandonedMutexException is not thrown on .NET Framework for this
-                // overload, so a second process can still take ownership.
+                // When the previous owner ended without releasing, WaitOne throws
+                // AbandonedMutexException but still grants ownership, so a second process can
+                // still take ownership.
                 if (!mutex.WaitOne(timeout, false))
                 {
                     NcLogger.Error(mb, "排他処理に失敗");
@@ -52,6 +52,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
                 mutexFlag = true;
 
                 // 正常終了
+                return true;
+            }
+            catch (AbandonedMutexException)
+            {
+                mutexFlag = true;
                 return true;
             }
             catch (Exception e)
