@@ -47,9 +47,9 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
         }
 
         /// <summary>
-        /// Range check: every compared part must be at or above its min part and at or below its
-        /// max part. Each part is tested on its own, so "1.9" fails against min "1.5" and max
-        /// "2.0", because 9 is above 0.
+        /// Range check: the version must be at or above the min and at or below the max, compared
+        /// part by part from the left, where the first part that differs from a bound decides
+        /// against that bound. So "1.9" passes against min "1.5" and max "2.0".
         /// </summary>
         public static bool CheckTargetVersion(string checkVersion, string minTargetVersion, string maxTargetVersion, char delimiter)
         {
@@ -84,6 +84,10 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
                     {
                         return false;
                     }
+                    if (int.Parse(checkWk) > minTargetNumber)
+                    {
+                        break;
+                    }
                 }
             }
             for (int i = 0; i < maxCount; i++)
@@ -99,6 +103,10 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Common
                     if (maxTargetNumber < checkNumber)
                     {
                         return false;
+                    }
+                    if (checkNumber < maxTargetNumber)
+                    {
+                        break;
                     }
                 }
             }
