@@ -174,9 +174,14 @@ namespace Melvato.BzProduct.Functional.SmartOperationManager.Common
                  // → 再起動するときに保存することで診断実施日を事前に診断機器に配信できるようにする
 
                     BzSecScheduleXml newPolicySchedule = null;   // Web管理サーバから取得したスケジュール
-                    // The policy schedule is only fetched here; ConfigXml is not changed, so
-                    // whatever it held before the failed load stays in effect.
+                    // The policy schedule is fetched here and copied into a fresh ConfigXml;
+                    // if the fetch fails, ConfigXml is left as it was.
                     result = LoadScheduleFromManagePolicy(policyID, policyVersion, out newPolicySchedule);
+                    if (result)
+                    {
+                        ConfigXml = new BzSecScheduleXml();
+                        CopyPolicyScheduleForUserSchedule(newPolicySchedule);
+                    }
                     return result;
                 }
             }
