@@ -147,10 +147,10 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.InstalledApp {
 					NcLogger.Information(method, "{0}正常終了", EXE_FILE_NAME);
 
 					// 結果ファイル作成
-					ReadResultFile(result);
-					// This overrides a false left by ReadResultFile when the RESULT section was
-					// missing, so that case still reports success with empty fields.
+					// Success is set first; ReadResultFile sets it back to false when the RESULT
+					// section is missing.
 					result.Result = true;
+					ReadResultFile(result);
 				}
 
 			} catch (Exception e) {
@@ -448,10 +448,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.InstalledApp {
 				IniFileSection section;
 				try {
 					// A missing RESULT section is logged and the result file removed; the method
-					// then returns, leaving Result unchanged.
+					// then returns with Result set to false.
 					section = file[RST_SECTION_NAME];
 				} catch (Exception) {
 					NcLogger.Error(MethodInfo.GetCurrentMethod(), "ReaResultFile Failed to read SpSecProhibitProduct.rst");
+					result.Result = false;
 
 					// 操作ログに渡してはいけないのでここでログのみ出力
 					try {
