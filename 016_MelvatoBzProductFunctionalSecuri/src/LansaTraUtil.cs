@@ -269,7 +269,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline {
 					// 8桁のみ付替え
 					if (data.MCID.Length == 8) {
 						string execResultPath = GetOfflineResultPath(data.AssetNo);
-						string[] uploadResultDirs = Directory.GetDirectories(string.Format("{0}\\Upload", execResultPath));
+						string[] uploadResultDirs = Directory.GetDirectories(GetOfflineUploadPath(data.AssetNo));
 						string[] execResultDirs = Directory.GetDirectories(execResultPath);
 
 						// The trailing underscore limits matches to folders whose name starts with
