@@ -143,9 +143,9 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             dataGridView.RowLeave += dataGridView_RowLeave;
             if (configXml.OfflineTarget == 1)
             {
-                // This reads the first selected row, so a row must be selected once loading is
+                // This reads the first selected row, if any row is selected once loading is
                 // done.
-                if (dataGridView.SelectedRows[0].Cells["EXEC_TIME"].Value != null)
+                if (dataGridView.SelectedRows.Count > 0 && dataGridView.SelectedRows[0].Cells["EXEC_TIME"].Value != null)
                 {
                     btnDelete.Enabled = true;
                     btnView.Enabled = true;
@@ -499,7 +499,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             int rowIndex = e.RowIndex;
             // Selecting the placeholder row clears the text box, so the preset module starts a new
             // entry. View and Delete stay enabled only for a real row that has an execution time.
-            if (!isSelectItrNewRow())
+            if (!isItrNewRow(dataGridView.Rows[rowIndex]))
             {
                 ngTxtAssetNo.Text = dataGridView.Rows[rowIndex].Cells["ASSETNO"].Value.ToString();
                 if (ngChkUseFunctinal.Visible)
@@ -512,7 +512,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             {
                 ngTxtAssetNo.Text = "";
             }
-            if (!isSelectItrNewRow() && dataGridView.Rows[rowIndex].Cells["EXEC_TIME"].Value != null)
+            if (!isItrNewRow(dataGridView.Rows[rowIndex]) && dataGridView.Rows[rowIndex].Cells["EXEC_TIME"].Value != null)
             {
                 btnDelete.Enabled = true;
                 btnView.Enabled = true;
