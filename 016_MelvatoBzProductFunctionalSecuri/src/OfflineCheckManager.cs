@@ -38,7 +38,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
 				// RunConsoleProgram is called with wait=false here, so the return value is treated
 				// as the started process id; only a value above 0 counts as a start.
 				num = this.RunLansaTraUser();
-				if (num < 0)
+				if (num <= 0)
 				{
 					return false;
 				}
@@ -62,8 +62,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
 				// display is always hidden; it may already have been called once in the try block.
 				hideProcessing();
 				// num stays -1 unless the helper was started; a start failure returns 0 or a
-				// negative id, which is also passed to KillLansaTraUser here.
-				if (num != -1)
+				// negative id, which is not passed to KillLansaTraUser here.
+				if (num > 0)
 				{
 					this.KillLansaTraUser(num);
 				}
