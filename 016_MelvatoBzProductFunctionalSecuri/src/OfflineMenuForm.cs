@@ -587,7 +587,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline
             OfflineCheckResult result;
 
             // A missing result is reported the same as a failed check.
-            if (e.Result != null)
+            if (e.Error == null && e.Result != null)
             {
                 result = (OfflineCheckResult)e.Result;
             }
