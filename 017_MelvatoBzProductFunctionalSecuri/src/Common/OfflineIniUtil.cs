@@ -125,9 +125,9 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline.Common
                 relationINI = FileUtil.JoinPathName(assetNoDir, MC_RELATION_INI);
                 if (!NcCoding.DecryptOfFile(relationPDZ, relationINI))
                 {
-                    // Decryption failure, like a missing file, still returns true with an empty
-                    // list; false comes only from an empty path.
-                    return true;
+                    // Decryption failure returns false with an empty list; a missing file still
+                    // returns true with an empty list.
+                    return false;
                 }
                 // ＰＤＺファイルを復号化した一時ファイルを使って、McRelationDataリストを作成
                 iniList = ReadIniFile(relationINI);
@@ -320,16 +320,27 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Offline.Common
                     break;
                 }
             }
-            // Only the first entry with this MCID is removed, and the file is rewritten even when
-            // none matched.
+            // Only the first entry with this MCID is removed, and nothing is rewritten when none
+            // matched.
             if (ini != null)
             {
                 iniList.Remove(ini);
             }
             // mcrelation.iniを出力する
-            if (!WriteIniFile(rootPath, iniList))
+            foreach (string assetPath in Directory.GetDirectories(rootPath))
             {
-                return false;
+                List<McRelationData> assetList;
+                if (ini == null || !ReadPdzFile(assetPath, out assetList))
+                {
+                    continue;
+                }
+                int index = assetList.FindIndex(d => d.MCID == mcid);
+                if (index < 0)
+                {
+                    continue;
+                }
+                assetList.RemoveAt(index);
+                return WriteIniFile(assetPath, assetList);
             }
             return true;
         }
