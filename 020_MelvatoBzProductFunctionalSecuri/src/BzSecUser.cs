@@ -379,6 +379,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                     }
                     //失敗した場合は警告だけしておく
                     NcLogger.Warning(method, "エージェントへの接続に失敗：{0}回目", i + 1);
+                    ThreadUtil.Sleep(sleepWait);
                 }catch(Exception e){
                     //エラー時
                     ThreadUtil.Sleep(sleepWait);
