@@ -46,6 +46,16 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
         private volatile SecurityCheckProgressForm progressForm = null;
 
         /// <summary>
+        /// 進捗ダイアログ生成の排他用オブジェクト
+        /// </summary>
+        private readonly object progressLock = new object();
+
+        /// <summary>
+        /// 進捗ダイアログ生成前に非表示が要求されたかどうか
+        /// </summary>
+        private volatile bool hideRequested = false;
+
+        /// <summary>
         /// セキュリティ診断をする項目の個数
         /// </summary>
         private int progressCount;
@@ -147,6 +157,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                 {
                     NcLogger.Trace(MethodBase.GetCurrentMethod(), "Not exist Policy[SE_SEC_Suspend]");
                 }
+                this.hideRequested = false;
                 NcManager.RunThread(
                     "ShowProgressThread",
                     new ParameterizedThreadStart(this.ShowProgressThread),
@@ -180,6 +191,12 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
         public void HideProgress()
         {
             NcLogger.Trace(MethodBase.GetCurrentMethod(), "HideProgress");
+
+            lock (this.progressLock)
+            {
+                // ダイアログ生成前なら、生成後に表示しないよう記録する
+                this.hideRequested = this.progressForm == null;
+            }
 
             // 進捗ダイアログを非表示
             if (this.progressForm != null)
@@ -224,9 +241,20 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                 var polocyVersion = (string)loggerObj[1];
                 var foreGround = (bool)loggerObj[2];
                 var isSuspend = (bool)loggerObj[3];
-                this.progressForm =
-                    new SecurityCheckProgressForm(policyName, polocyVersion, foreGround);
-                this.progressForm.SetVisibleSuspend(isSuspend);
+                lock (this.progressLock)
+                {
+                    if (this.hideRequested)
+                    {
+                        return;
+                    }
+
+                    this.progressForm =
+                        new SecurityCheckProgressForm(policyName, polocyVersion, foreGround);
+                    this.progressForm.SetVisibleSuspend(isSuspend);
+
+                    // Create the handle on this thread so HideProgress can marshal Close here.
+                    IntPtr handle = this.progressForm.Handle;
+                }
             }
 
             // ShowDialog runs a modal loop on this worker thread until HideProgress closes the
@@ -569,8 +597,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
 
             int i = 0;
             // The loop keeps entries only when their isxp flag matches whether the OS is XP.
-            // Unused slots at the end of the array stay null, because the array is sized to all
-            // entries.
+            // The array is trimmed to the kept entries before it is returned.
             foreach (var name in rowData)
             {
                 // XPのみ？
@@ -585,6 +612,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                     i++;
                 }
             }
+            Array.Resize(ref expandedPath, i);
             return expandedPath;
         }
 
