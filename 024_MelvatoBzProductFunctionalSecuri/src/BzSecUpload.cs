@@ -209,8 +209,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                             string realMCID = string.Empty;
                             string assetno = string.Empty;
                             UploadResultData resultData = CheckBeforeUpload(path, dicMcRelationIni, out mcid, out realMCID, out assetno, isCheckOnlyParam);
-                            // In check-only modes a failing check does not end the folder here.
-                            if (resultData.ResultCode != (int)UPLOAD_RESULT_CODE.RESULT_NO_ERROR && !isCheckOnlyParam)
+                            // With /check a failing check does not end the folder here.
+                            if (resultData.ResultCode != (int)UPLOAD_RESULT_CODE.RESULT_NO_ERROR && !isCheckParam)
                             {
                                 NcLogger.Error(method, "アップロードを中止しました。path=[{0}] 資産管理番号=[{1}]", path, assetno);
                                 resultDataList.Add(resultData);
