@@ -52,7 +52,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
 
             // The height allows 10 pixels between the picture and the label and 10 pixels below
             // the label.
-            this.Height = pictNG.Height + labelMessage.Height + 20;
+            this.ClientSize = new Size(this.ClientSize.Width, this.pictNG.Location.Y + pictNG.Height + labelMessage.Height + 20);
             Point ptMessage = new Point();
             ptMessage.X = (this.Width - labelMessage.Width) / 2;
             ptMessage.Y = this.pictNG.Location.Y + pictNG.Height + 10;
