@@ -377,6 +377,7 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
             finally
             {
                 //作業フォルダの初期化
+                lock (lockUploadOperation)
                 try
                 {
                     var workDir = Directory.GetFiles(uploadFolderPath);
@@ -440,6 +441,7 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
                 if (!FileUtil.ExistFile(binayFileList[i]))
                 {
                     NcLogger.Information(mb, "アップロード対象リストのファイルが存在しません。ファイル名：{0}", binayFileList[i]);
+                    if (i == binayFileList.Count - 1 && partPosition > 0) goto flushBatch;
                     continue;
                 }
 
@@ -456,6 +458,7 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
                     //不正ファイル
                     lstMoveFile.Add(binayFileList[i]);
                     NcLogger.Information(mb, "不正ファイルのため除外：[{0}]byte、ファイル名：[{1}]", arrayReadBuffer.Length, binayFileList[i]);
+                    if (i == binayFileList.Count - 1 && partPosition > 0) goto flushBatch;
                     continue;
                 }
 
@@ -473,6 +476,7 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
                     , lstLocalTmpPath.Count, binayFileList[i], arrayReadBuffer.Length, arrayOutBuffer.Length, partPosition, uploadUnit, i, binayFileList.Count);
 
                 //バッファが分割上限を超えた場合（最終ファイルの場合も）は、送信ファイルを作成する
+                flushBatch:
                 if (partPosition >= uploadUnit || i == binayFileList.Count - 1)
                 {
                     //送信ファイルを作成
@@ -550,6 +554,7 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
                 if (!FileUtil.ExistFile(fileList[i]))
                 {
                     NcLogger.Information(mb, "アップロード対象リストのファイルが存在しません。ファイル名：{0}", fileList[i]);
+                    if (i == fileList.Count - 1 && _sbLog.Length > 0) goto flushTextBatch;
                     continue;
                 }
 
@@ -582,6 +587,7 @@ namespace Melvato.BzProduct.Functional.ServerInterface.Interface
                 lstDelUpldUrl.Add(fileList[i]);
 
                 //バッファが分割上限を超えた場合（最終ファイルの場合も）は、送信ファイルを作成する
+                flushTextBatch:
                 if (_sbLog.Length >= uploadWebAppUnit || i == fileList.Count - 1)
                 {
                     //送信ファイルを作成
