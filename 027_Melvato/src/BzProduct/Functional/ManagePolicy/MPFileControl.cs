@@ -235,7 +235,7 @@ namespace Melvato.BzProduct.Functional.ManagePolicy
                     break;
                 case ManagePolicyType.PDX_HASH:
                     // 整合性確認ファイル
-                    path = FileUtil.JoinPathName(path, NcManager.IsRunConsoleComponent ? "ManagePolicyEdit.pdx.check" : "ManagePolicy.pdx.check");
+                    path = FileUtil.JoinPathName(path, "ManagePolicy.pdx.check");
                     break;
                 case ManagePolicyType.PDZX:
                     // 適用ファイル
