@@ -217,7 +217,7 @@ namespace Melvato.Common
                     }
                     foreach (DictionaryEntry entry in exception.Data)
                     {
-                        AddRowToDataGridView("  " +entry.Key.ToString(), entry.Value.ToString());
+                        AddRowToDataGridView("  " +entry.Key.ToString(), entry.Value == null ? string.Empty : entry.Value.ToString());
                     }
                 }
                 if (!string.IsNullOrEmpty(exception.HelpLink))
