@@ -349,10 +349,12 @@ namespace Melvato.Common
 		/// <param name="destObject"></param>
 		/// <returns>true:等しい false:等しくない</returns>
 		public virtual bool CompareAclList(FileBaseDataBase destObject) {
-			// Checks only that every entry here has an equal entry in the other list, not the
-			// reverse: an empty list here always matches, and extra entries in the other list are
-			// ignored.
+			// Checks that both lists have the same number of entries and that every entry here has
+			// an equal entry in the other list.
 			bool res = false;
+			if(this.aclList.Count != destObject.AclList.Count) {
+				return false;
+			}
 			for(int i =0;i < this.aclList.Count;i++) {
 				for(int j =0;j <  destObject.AclList.Count;j++) {
 					res = destObject.AclList[j].Compare(this.aclList[i]);
