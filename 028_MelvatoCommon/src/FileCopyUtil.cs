@@ -209,10 +209,9 @@ namespace Melvato.Common
                 {
                     // 権限を付加コード
                     isAddAuthority = false;
-                    // When the target has no rules at all, this inner loop never runs and
-                    // rightsString keeps its value from the previous entry. On the first entry
-                    // that value is string.Empty. Either way the rule added below uses that value,
-                    // not this entry's identity.
+                    // rightsString is set from this entry's identity before the inner loop, so the
+                    // rule added below uses it even when the target has no rules at all.
+                    rightsString = baseData.IsRemovedComputerName ? computerName + @"\" + baseData.IdentityReference : baseData.IdentityReference;
                     foreach (FileSystemAccessRule targetRule in rules)
                     {
                         // The identity is prefixed with the computer name only for the comparison.
@@ -364,8 +363,8 @@ namespace Melvato.Common
                     {
                         NcLogger.Error(System.Reflection.MethodBase.GetCurrentMethod(), "同じ名前のフォルダが存在します（置換不可）: {0}", new object[] { destFilePath });
                         // A folder at the destination is never replaced. This return skips the
-                        // move and the reboot fallback, because the finally block only sets the
-                        // flag and the MoveFileEx branch below is not reached.
+                        // move and the reboot fallback, because the finally block skips the move
+                        // for a folder and the MoveFileEx branch below is not reached.
                         return ERR_NOPAH;
                     }
                 }
@@ -380,7 +379,10 @@ namespace Melvato.Common
                     // Three attempts, one second apart. A false result, or an IOException or
                     // UnauthorizedAccessException escaping from here, makes the code fall back to
                     // replacing the file at reboot.
-                    moveFileExCalled = !(ReplaceFileEx(srcFilePath, destFilePath, 3, 1000));
+                    if (!Directory.Exists(destFilePath))
+                    {
+                        moveFileExCalled = !(ReplaceFileEx(srcFilePath, destFilePath, 3, 1000));
+                    }
                 }
             }
             catch (IOException ex)
