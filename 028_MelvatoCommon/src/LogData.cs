@@ -165,10 +165,10 @@ namespace Melvato.Common
         /// <returns>バイト配列</returns>
         public byte[] Serializeation() {
 			// ログの行データのバイト数計算
-			byte[] productNameBA = Encoding.Unicode.GetBytes(productName);
-			byte[] programNameBA = Encoding.Unicode.GetBytes(programName);
-			byte[] classNameBA = Encoding.Unicode.GetBytes(className);
-			byte[] methodNameBA = Encoding.Unicode.GetBytes(methodName);
+			byte[] productNameBA = Encoding.Unicode.GetBytes(productName ?? "");
+			byte[] programNameBA = Encoding.Unicode.GetBytes(programName ?? "");
+			byte[] classNameBA = Encoding.Unicode.GetBytes(className ?? "");
+			byte[] methodNameBA = Encoding.Unicode.GetBytes(methodName ?? "");
 			byte[] messageBA = Encoding.Unicode.GetBytes(message);
 			// 65 is only a capacity hint; the fixed part is 44 bytes (4 count, 8 time, 4 layer, 4
 			// type, four length ints, pid, tid, message length). The count written is this hint
@@ -246,7 +246,7 @@ namespace Melvato.Common
         /// ログデータを出力用の文字列に変換するメソッド。
         /// </summary>
         /// <returns>出力用文字列</returns>
-        public string ToString() {
+        public override string ToString() {
 			return string.Format("{0} {1} {2:D4} {3}|{4}", new Object[]{
 					stamp.ToString("yyyy/MM/dd HH:mm:ss.fff"),
 					GetLogType(),
