@@ -182,9 +182,10 @@ namespace Melvato.Common
             {
                 try
                 {
-                    // An unknown writer type yields null from CreateLogWriter and is still added
+                    // An unknown writer type yields null from CreateLogWriter and is not added
                     // to the list.
-                    AddLogWriter(CreateLogWriter(name));
+                    ILogWriter lw = CreateLogWriter(name);
+                    if (lw != null) AddLogWriter(lw);
                 }
                 catch (Exception ex)
                 {
