@@ -24,8 +24,7 @@ namespace Melvato.Common.Monitor
         public NmPerformanceMonitor()
             : base()
         {
-            // These policy thresholds are read and stored, but Monitoring compares against the
-            // fixed values 80 and 50.
+            // These policy thresholds are read and stored, and Monitoring compares against them.
             cpuPerformanceWarning = NcPolicy.GetValueAsInt("/Common/CommonMonitor/NmPerformanceMonitor/CpuPerformanceWarning", 95);
             cpuPerformanceInformation = NcPolicy.GetValueAsInt("/Common/CommonMonitor/NmPerformanceMonitor/CpuPerformanceInformation", 80);
         }
@@ -95,16 +94,17 @@ namespace Melvato.Common.Monitor
 
             NcLogger.Trace(mi, "[NcCom] パフォーマンス監視: Processor Time: Total: {0:N2}%", new object[]{ value });
 
-            // A value above 80% raises Warning, and one above 50% up to 80% raises Information. At
-            // 50% or below, nothing is raised.
-            if (value > 80d)
+            // A value above the warning threshold raises Warning, and one above the information
+            // threshold up to the warning threshold raises Information. At or below the
+            // information threshold, nothing is raised.
+            if (value > cpuPerformanceWarning)
             {
                 NcNoticeMessage ncNoticeMessage = new NcNoticeMessage(NcNoticeMessage.NoticeLevel.Warning, (int)MonitorDefine.MONITOR_CATEGORY.CM_PERFORMANCE,
                     (int)NmPerformanceMonitorDefine.MONITOR_KIND.PMK_CPU, Ev_SOURCE_FUNCTION, NcMessage.GetMessage("NFW-2012"),
                     NcMessage.GetMessage("NFW-1020", new object[]{ value }));
                 NcEventManager.OnEvent(NeInternalNoticeEvent.Handle, ncNoticeMessage);
             }
-            else if (value > 50d)
+            else if (value > cpuPerformanceInformation)
             {
                 NcNoticeMessage ncNoticeMessage = new NcNoticeMessage(NcNoticeMessage.NoticeLevel.Information, (int)MonitorDefine.MONITOR_CATEGORY.CM_PERFORMANCE,
                     (int)NmPerformanceMonitorDefine.MONITOR_KIND.PMK_CPU, Ev_SOURCE_FUNCTION, NcMessage.GetMessage("NFW-2012"),
