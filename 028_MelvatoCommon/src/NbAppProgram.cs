@@ -441,6 +441,11 @@ namespace Melvato.Common
 					return true;
 				}
 			}
+			catch (AbandonedMutexException)
+			{
+				// The previous owner ended without releasing the mutex; it is now owned here.
+				return false;
+			}
 			catch (ApplicationException)
 			{
 				NcLogger.Error(method, "[NcCom] 二重実行されようとしました。");
