@@ -519,7 +519,7 @@ namespace Melvato.Common {
                             NcFixedMessage.GetMessage("NbServiceProgram-WaitFailed"),
                             EventLogEntryType.Error
                         );
-                        return;
+                        throw new InvalidOperationException(NcFixedMessage.GetMessage("NbServiceProgram-WaitFailed"));
                     }
                     waitCountForOnStart++;
                 }
