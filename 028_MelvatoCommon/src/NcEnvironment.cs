@@ -656,11 +656,11 @@ namespace Melvato.Common
             try
             {
                 // Microsoft Edgeのアドオンをインストールする
+                isInstEdgeAddOn = true;
                 if (!InstallAddonEdge(edgeLatestVersionId, edgeHelperKey))
                 {
                     return isResult;
                 }
-                isInstEdgeAddOn = true;
 
                 // Firefoxのアドオンのインストール
                 if (!InstallAddonFirefox(fireFoxLockedData, firefoxInstData, fireFoxHelperKey))
@@ -2038,11 +2038,10 @@ namespace Melvato.Common
                 {
                     return val;
                 }
-                // Substring(3) drops only the first three characters of "#NoMc#", so the result
-                // still starts with "Mc#".
+                // The whole "#NoMc#" prefix is removed and the rest is returned unexpanded.
                 if (val.StartsWith("#NoMc#"))
                 {
-                    return val.Substring(3);
+                    return val.Substring(6);
                 }
                 bool percentFlag = val.IndexOf('%') >= 0;
                 bool bracketFlag = val.IndexOf('[') >= 0;
@@ -2150,11 +2149,10 @@ namespace Melvato.Common
                 {
                     return val;
                 }
-                // Substring(3) drops only the first three characters of "#NoMc#", so the result
-                // still starts with "Mc#".
+                // The whole "#NoMc#" prefix is removed and the rest is returned unexpanded.
                 if (val.StartsWith("#NoMc#"))
                 {
-                    return val.Substring(3);
+                    return val.Substring(6);
                 }
                 bool percentFlag = val.IndexOf('%') >= 0;
                 bool bracketFlag = val.IndexOf('[') >= 0;
@@ -2162,11 +2160,23 @@ namespace Melvato.Common
                 {
                     return val;
                 }
-                // A cache hit returns before the suffix comparison, so replaceFrom and replaceTo
-                // keep whatever the caller passed in.
+                // A cache hit sets replaceFrom and replaceTo from the cached value with the same
+                // suffix comparison as below.
                 if (ContainsKeyInMacroCache(val))
                 {
-                    return GetMacroCache(val);
+                    retVal = GetMacroCache(val);
+                    int cn = val.Length - 1;
+                    int cm = retVal.Length - 1;
+                    for (; cn >= 0 && cm >= 0; cn--, cm--)
+                    {
+                        if (val[cn] != retVal[cm])
+                        {
+                            break;
+                        }
+                    }
+                    replaceFrom = val.Substring(0, cn + 1);
+                    replaceTo = retVal.Substring(0, cm + 1);
+                    return retVal;
                 }
                 if (percentFlag)
                 {
