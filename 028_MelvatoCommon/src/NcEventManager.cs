@@ -84,19 +84,19 @@ namespace Melvato.Common
                     }
                     exeFlg = true; // 新規登録したため、以降の登録処理は不要
                 }
-            }
-            // Appending to an existing list happens outside eventListLock and only under the
-            // per-key lock. Re-registering the same delegate is a no-op because of the Contains
-            // check.
-            if (!exeFlg)
-            {
-                if (isDevelopMode_ == true) NcLogger.Debug(MethodBase.GetCurrentMethod(), "evtKey={0}は既存のイベント辞書に登録済みなので既存リストに追加します。", evtKey);
-                // 最小メンバをロック
-                lock (eventKeyLock[evtKey])
+                // Appending to an existing list also happens under eventListLock, then the
+                // per-key lock. Re-registering the same delegate is a no-op because of the Contains
+                // check.
+                if (!exeFlg)
                 {
-                    if (!eventListSet[evtKey].Contains(handler))
+                    if (isDevelopMode_ == true) NcLogger.Debug(MethodBase.GetCurrentMethod(), "evtKey={0}は既存のイベント辞書に登録済みなので既存リストに追加します。", evtKey);
+                    // 最小メンバをロック
+                    lock (eventKeyLock[evtKey])
                     {
-                        eventListSet[evtKey].Add(handler);
+                        if (!eventListSet[evtKey].Contains(handler))
+                        {
+                            eventListSet[evtKey].Add(handler);
+                        }
                     }
                 }
             }
@@ -287,9 +287,9 @@ namespace Melvato.Common
             try
             {
                 List<NcEventHandler> targetList = null;
-                // Only the list lookup is done under eventListLock. The list is then iterated
+                // Only the list lookup is done under eventListLock. The list is then copied
                 // under the per-key lock alone, which AddEvent and RemoveEventHandler also take
-                // before changing it.
+                // before changing it, and the copy is iterated with no lock held.
                 lock (eventListLock)
                 {
                     if (!eventListSet.ContainsKey(evtKey))
@@ -323,15 +323,17 @@ namespace Melvato.Common
                 {
                     lock (eventKeyLock[evtKey])  // 最小メンバをロック
                     {
+                        targetList = new List<NcEventHandler>(targetList);
+                    }
+                    {
                         // 処理中にキー自体がなくなっている場合があるので二重チェック
                         if (eventKeyLock.ContainsKey(evtKey))
                         {
                             logs.Add(string.Format("[NcCom] イベント発行：イベント={0}, 内容={1}, 含まれるハンドラの数={2}",
                                 evtKey, earg.ToStringMessage(), targetList.Count));
 
-                            // A handler must not call AddEvent or RemoveEventHandler for this same
-                            // key on this thread. Monitor locks are re-entrant, so the list would
-                            // change during the foreach and throw InvalidOperationException.
+                            // The foreach runs over a copy, so a handler may call AddEvent or
+                            // RemoveEventHandler without changing the list being iterated.
                             foreach (var target in targetList)
                             {
                                 if (target == null) { continue; }
