@@ -543,7 +543,7 @@ namespace Melvato.Common
 
 			// The pattern allows zero digits, so null, empty and "+" followed by nothing all pass.
 			// Hyphens and spaces are rejected.
-			if (false == Regex.IsMatch(chkTelNo, @"^[0-9]*$"))
+			if (chkTelNo != null && false == Regex.IsMatch(chkTelNo, @"^[0-9]*$"))
 			{
 				mess = NcMessage.GetMessage("NFW-2010");
 				return false;
