@@ -211,8 +211,8 @@ namespace Melvato.Common
             return content;
         }
         /// <summary>
-        /// Because GetValues never returns null, the null fallback to "contents" is not reached,
-        /// and a missing translation gives an empty array instead of Japanese.
+        /// Non-Japanese cultures fall back to "contents" when their element is missing or empty,
+        /// so a missing translation gives the Japanese text.
         /// </summary>
         private static string[] GetMessageValues(string mno, CultureInfo culture)
         {
@@ -222,7 +222,7 @@ namespace Melvato.Common
             }
             string contentsName = GetContentsName(culture);
             string[] contents = GetMessageValues(mno, contentsName);
-            if (contents == null)
+            if (contents == null || contents.Length == 0)
             {
                 contents = GetMessageValues(mno, DEFAULT_CONTENTS);
             }
