@@ -10,7 +10,7 @@ namespace Melvato.Common
 		/// <summary>
 		/// イベントの一意インスタンス
 		/// </summary>
-		public static NeAllEvent Handle = new NeAllEvent();
+		public static NeAllEvent Handle;
 
 		/// <summary>
 		/// Registers the name so GetEventName has an entry when instances are created.
@@ -19,6 +19,7 @@ namespace Melvato.Common
 		{
 			// Key must match the one used in GetEventName.
 			NcFixedMessage.AddMessage("NeAllEvent-Name", "全イベント", "All events", "全部事件", "所有事件");
+			Handle = new NeAllEvent();
 		}
 
 		/// <summary>
