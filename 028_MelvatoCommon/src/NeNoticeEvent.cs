@@ -12,7 +12,7 @@ namespace Melvato.Common
 		/// <summary>
 		/// イベントの一意インスタンス
 		/// </summary>
-		public static NeNoticeEvent Handle = new NeNoticeEvent();
+		public static NeNoticeEvent Handle;
 
 		/// <summary>
 		/// Registers the localized name used by GetEventName; the key must stay identical in both
@@ -23,6 +23,7 @@ namespace Melvato.Common
 			// Four names in the same language order as the other events.
 			NcFixedMessage.AddMessage("NeNoticeEvent-Name", "フレームワーク通知イベント",
 				"Framework notification events", "框架通知事件", "架构通知事件");
+			Handle = new NeNoticeEvent();
 		}
 
 		/// <summary>
