@@ -386,7 +386,12 @@ namespace Melvato.Common {
 				//アセンブリ(モジュール)の読み込み
 					if(IsPriorityInstallPath){	//"InstallPath" 優先
 						//モジュール名から、戻り値を取得する。
-						asm = Assembly.LoadFrom(Melvato.Util.FileUtil.JoinPathName(NcEnvironment.InstallDirectoryPathName, moduleName));
+						try {
+							asm = Assembly.LoadFrom(Melvato.Util.FileUtil.JoinPathName(NcEnvironment.InstallDirectoryPathName, moduleName));
+						} catch (Exception e) {
+							NcLogger.TraceException(e);
+							asm = null;
+						}
 						if (asm == null) {
 							asm = Assembly.LoadFrom(moduleName);
 							if (asm == null) {
@@ -396,7 +401,12 @@ namespace Melvato.Common {
 					} else {																//実行Path優先
 						// A bare module name is resolved against the current working directory, so
 						// the result depends on where the process was started.
-						asm = Assembly.LoadFrom(moduleName);
+						try {
+							asm = Assembly.LoadFrom(moduleName);
+						} catch (Exception e) {
+							NcLogger.TraceException(e);
+							asm = null;
+						}
 						if (asm == null) {
 							//モジュール名から、戻り値を取得する。
 							asm = Assembly.LoadFrom(Melvato.Util.FileUtil.JoinPathName(NcEnvironment.InstallDirectoryPathName, moduleName));
