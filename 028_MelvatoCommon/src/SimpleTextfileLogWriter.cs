@@ -379,7 +379,7 @@ namespace Melvato.Common {
 			// With process id or date/time naming, bkupCount is ignored, so every backup number
 			// gives the same name.
 			if (isWithProcessId) {
-				fileName = Melvato.Util.StringUtil.Format("{0}#{1:D8}.log", NcEnvironment.AppProgramName, logFileNamePrefix);			// AppName#prefix.log
+				fileName = Melvato.Util.StringUtil.Format("{0}#{1:D8}.log", logFileNamePrefix, System.Diagnostics.Process.GetCurrentProcess().Id);			// prefix#processId.log
 			
 			} else if (isWithDateTime ) {
 				// The timestamp is taken on each call, so two calls a millisecond apart give
