@@ -844,11 +844,11 @@ namespace Melvato.Common
                 {
                     //ログファイルの数と現在のログファイルの数を比較して
                     //ローテート数を超えるログファイルがあれば削除する
-                    for (int i = currentMaxBackupCount; i >= maxBackupCount - 1; i--)
+                    for (int i = currentMaxBackupCount; i >= maxBackupCount; i--)
                     {
                         DeleteFile(MakeLogFileName(dir, i));
                     }
-                    currentMaxBackupCount--;
+                    currentMaxBackupCount = maxBackupCount - 1;
                 }
                 else if (maxBackupCount == currentMaxBackupCount)
                 {
