@@ -232,9 +232,9 @@ namespace Melvato.Common {
 					}
 				}
 
-				// Selects .log files whose name contains the program name and whose last write
-				// time is at least maxBackupDay days back.
-				FileFilter backupFileFilter = new FileNameFilter("*" + NcEnvironment.AppProgramName + "*.log")
+				// Selects operation .log files whose last write time is at least maxBackupDay
+				// days back.
+				FileFilter backupFileFilter = new FileNameFilter("*_Operation*.log")
 					.And(new FileTimeFilter(FileTimeComparison.LastWriteTime, null, DateTime.Now.Add(-maxBackupDay, DateTimeField.Day)));
 				foreach (var fi in new DirectoryInfo(logDir).GetFiles(backupFileFilter)) {
 					DeleteFile(fi.FullName);
@@ -272,6 +272,7 @@ namespace Melvato.Common {
 					MoveFile(fromPath, toPath);
 				}
 				currentMaxBackupCount++;
+				currentLogFilePath = MakeLogFileName(logDir, 0);
 			}
 			OpenLogFile();
 			OpeLogManager.WriteContinueComments();
