@@ -126,11 +126,14 @@ namespace Melvato.Common {
 			if(!string.IsNullOrEmpty(ver)) {
 				try {
 					string target = ver;
-					// When the text has parentheses, only the first parenthesized group is parsed;
+					// When the text has parentheses, only the parenthesized groups are parsed, in order;
 					// example: "Ver(1.2.3)" parses "1.2.3".
 					System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(target, "\\((?<1>.*?)\\)");
 					if(m.Success) {
-						target = m.Groups[1].Value;
+						target = string.Empty;
+						for(; m.Success; m = m.NextMatch()) {
+							target += m.Groups[1].Value + " ";
+						}
 					}
 					// The text is split on non-digit runs and the first three numbers fill
 					// version, level and minor in order; example: "v10 build 4" gives 10.4.0.
