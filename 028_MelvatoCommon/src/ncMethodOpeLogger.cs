@@ -29,6 +29,7 @@ namespace Melvato.Common
 		{
 			IMethodCallMessage call = (IMethodCallMessage)msg;
 			IMethodReturnMessage rtn =null;
+			Boolean executed = false;
 
 			// コンストラクタ呼び出しの場合
 			System.Runtime.Remoting.Activation.IConstructionCallMessage ctor = call as IConstructionCallMessage;
@@ -55,6 +56,7 @@ namespace Melvato.Common
 
                     DateTime start = DateTime.Now;      // 業務処理開始時間
 
+                    executed = true;
                     rtn = RemotingServices.ExecuteMessage(target, call);
 
                     DateTime end = DateTime.Now;      // 業務処理終了時間
@@ -93,8 +95,17 @@ namespace Melvato.Common
                         }
                     }
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					System.Diagnostics.Trace.WriteLine(ex.ToString());
+					if (!executed)
+					{
+						rtn = RemotingServices.ExecuteMessage(target, call);
+					}
+					else if (rtn == null)
+					{
+						rtn = new ReturnMessage(ex, call);
+					}
 				}
 			}
 			return rtn;
