@@ -160,11 +160,11 @@ namespace Melvato.Gui.CompoundPart
 						VisualStyleRenderer renderer = new VisualStyleRenderer(VisualStyleElement.ExplorerBar.NormalGroupHead.Normal);
 						if (this.Orientation == Orientation.Horizontal)
 						{
-							renderer.DrawBackground(e.Graphics, new Rectangle(0, 0, e.ClipRectangle.Width, this.Height));
+							renderer.DrawBackground(e.Graphics, new Rectangle(0, 0, this.Width, this.Height));
 						}
 						else if (this.Orientation == Orientation.Vertical)
 						{
-							renderer.DrawBackground(e.Graphics, new Rectangle(0, 0, this.Width, e.ClipRectangle.Height));
+							renderer.DrawBackground(e.Graphics, new Rectangle(0, 0, this.Width, this.Height));
 						}
 					}
 					else if (this.Orientation == Orientation.Horizontal)
@@ -176,7 +176,7 @@ namespace Melvato.Gui.CompoundPart
 						// Vertical classic look. The button is drawn into a bitmap with width and
 						// height swapped, then rotated 270 degrees. For example, a 24 wide by 120
 						// tall area gives a 120x24 bitmap, which becomes 24x120 after rotation.
-						Rectangle clientRectangle = e.ClipRectangle;
+						Rectangle clientRectangle = this.ClientRectangle;
 						using (Bitmap buffer = new Bitmap(clientRectangle.Height, this.Width))
 						{
 							using (Graphics g = Graphics.FromImage(buffer))
@@ -184,7 +184,7 @@ namespace Melvato.Gui.CompoundPart
 								ControlPaint.DrawButton(g, new Rectangle(0, 0, buffer.Width, buffer.Height), ButtonState.Flat);
 							}
 							buffer.RotateFlip(RotateFlipType.Rotate270FlipNone);
-							e.Graphics.DrawImage(buffer, 0, 0, this.Width, e.ClipRectangle.Height);
+							e.Graphics.DrawImage(buffer, 0, 0, this.Width, this.Height);
 						}
 					}
 					break;
