@@ -683,7 +683,6 @@ namespace Melvato.Gui.CompoundPart
       }
       if (!this.timer.Enabled)
         base.OnPaint(e);
-      base.OnPaint(e);
     }
 
     protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
