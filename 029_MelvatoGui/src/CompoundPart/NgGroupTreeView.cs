@@ -408,6 +408,8 @@ namespace Melvato.Gui.CompoundPart
                 
                 // 子グループ・子端末の表示
                 this.SetDisplaySubGroupMachine(this.EnsureVisibleType.HasFlag(EnsureVisibleTypes.Hierarchy));
+
+                this.Disposed += this.ngGroupTreeView_Disposed;
             }
         }
 
