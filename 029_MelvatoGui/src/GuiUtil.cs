@@ -40,7 +40,7 @@ namespace Melvato.Gui
 		/// <param name="dwFlags">フラグ情報</param>
 		/// <returns>処理結果</returns>
 		[DllImport("shlwapi.dll", CharSet=CharSet.Auto, ExactSpelling=true, PreserveSig=false)]
-		static extern int SHAutoComplete(IntPtr hwndEdit, uint dwFlags);
+		static extern void SHAutoComplete(IntPtr hwndEdit, uint dwFlags);
 
 		/// <summary>
 		/// 指定したウィンドウの情報を取得します。
