@@ -369,13 +369,16 @@ namespace Melvato.Gui.Part
 					}
 				}
 			}
+			else if (Delay > 0 && appear.Tag == null)
+			{
+				appear.Tag = true;
+				appear.Interval = Delay;
+			}
 			else
 			{
 				// Reached once both appear effects are done. A negative Delay skips the wait.
 				appear.Stop();
 				appear.Dispose();
-
-				if (Delay >= 0) Thread.Sleep(Delay);
 
 				// Without FadeOut or SlideOut no closer is started, so the window stays open.
 				if ((this.VisualEffects & VisualEffects.FadeOut) == VisualEffects.FadeOut ||
@@ -481,6 +484,17 @@ namespace Melvato.Gui.Part
 			{
 				this.Close();
 			}
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			if (closer != null) closer.Dispose();
+			if (this.Owner != null)
+			{
+				this.Owner.Move -= new EventHandler(Owner_Move);
+				this.Owner.VisibleChanged -= new EventHandler(Owner_VisibleChanged);
+			}
+			base.OnFormClosed(e);
 		}
 
 		protected override void Dispose(bool disposing)
