@@ -79,7 +79,7 @@ namespace Melvato.Gui.Part
 				// The appended period keeps the measured height non-zero when Text is empty.
 				var size = TextRenderer.MeasureText(e.Graphics, this.Text + ".", this.Font);
 				var rect = new Rectangle();
-				rect = e.ClipRectangle;
+				rect = this.ClientRectangle;
 				// The border starts half a text line down so the caption sits across its top edge.
 				// A 16 px line starts it 8 px lower.
 				rect.Y = rect.Y + (size.Height / 2);
@@ -109,7 +109,7 @@ namespace Melvato.Gui.Part
 						ControlPaint.DrawBorder3D(e.Graphics, rect, Border3DStyle.Bump);
 						break;
 				}
-				rect = e.ClipRectangle;
+				rect = this.ClientRectangle;
 				// The caption box is inset 6 px from the left edge, or from the right edge when
 				// RightToLeft is Yes. It is filled with BackColor to hide the border behind the
 				// text.
