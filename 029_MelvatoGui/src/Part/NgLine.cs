@@ -89,6 +89,7 @@ namespace Melvato.Gui.Part
 						break;
 				}
 				IsChangingProperty = false;
+				Thickness = Is3D ? SIZE_3D_MIN : SIZE_2D_MIN;
 
 			}
 		}
