@@ -602,6 +602,11 @@ namespace Melvato.Gui.Part
             // Each corner is an arc of a 2×radius square, added clockwise from the top-left. With
             // X 0, Width 100 and radius 10, the top-right arc box starts at x 80 and is 20×20.
             GraphicsPath path = new GraphicsPath();
+            if (radius < 1)
+            {
+                path.AddRectangle(rect);
+                return path;
+            }
             path.StartFigure();
             path.AddArc(rect.X, rect.Y, radius * 2, radius * 2, 180, 90);
             path.AddLine(rect.X + radius, rect.Y, rect.Right - (radius * 2), rect.Y);
