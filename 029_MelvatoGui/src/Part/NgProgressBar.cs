@@ -280,7 +280,8 @@ namespace Melvato.Gui.Part
 					if (Overlay.HasFlag(Overlays.ElapsedTime) && _StopWatch != null)
 					{
 						// The watch is paused so that Hours, Minutes and Seconds all come from the
-						// same elapsed time. It is restarted below.
+						// same elapsed time. It is restarted below if it was running.
+						bool running = _StopWatch.IsRunning;
 						_StopWatch.Stop();
 						// 経過時間
 						if (_StopWatch.Elapsed.Hours > 0)
@@ -293,7 +294,7 @@ namespace Melvato.Gui.Part
 						{
 							values.Add("ElapsedTime", $"{_StopWatch.Elapsed.Minutes:D2}:{_StopWatch.Elapsed.Seconds:D2}");
 						}
-						_StopWatch.Start();
+						if (running) _StopWatch.Start();
 					}
 					// 上記以外
 					if (Overlay.HasFlag(Overlays.OwnerDraw))
@@ -805,6 +806,12 @@ namespace Melvato.Gui.Part
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			if (disposing && _Timer != null)
+			{
+				_Timer.Change(Timeout.Infinite, Timeout.Infinite);
+				_Timer.Dispose();
+				_Timer = null;
 			}
 			base.Dispose(disposing);
 		}
