@@ -230,6 +230,7 @@ namespace Melvato.Gui.Part
 			// Every call throws away and recreates all child labels. Layout is suspended so the
 			// panel lays out only once at the end.
 			this.SuspendLayout();
+			for (int i = this.Controls.Count - 1; i >= 0; i--) this.Controls[i].Dispose();
 			this.Controls.Clear();
 			// The bold size is the font size plus TextExpandSize, capped at 64. The small size is
 			// the font size minus it, floored at 4. Example: 9 with 2 gives 11 and 7. <em> also
@@ -240,7 +241,7 @@ namespace Melvato.Gui.Part
 			Dictionary<string, LabelItem> dic = new Dictionary<string, LabelItem>();
 			// The backreference requires the closing tag to have the same name as the opening one.
 			// The lazy body stops at the first matching close.
-			ms = tags.Matches(Text);
+			ms = tags.Matches(Text ?? "");
 			if (ms.Count > 0) {
 				foreach (Match m in ms) {
 					string s = m.Value;
@@ -273,7 +274,7 @@ namespace Melvato.Gui.Part
 			}
 			// split yields tags and text runs in order. Tags and empty matches are dropped,
 			// leaving only the text runs.
-			ms = split.Matches(Text);
+			ms = split.Matches(Text ?? "");
 			List<string> sa = new List<string>();
 			if (ms.Count > 0) {
 				foreach (Match m in ms) {
