@@ -525,7 +525,7 @@ namespace Melvato.Gui.Part
 			if ((e.X > e.Node.Bounds.Left - (ls))
 				|| (e.X < e.Node.Bounds.Left - (ls + 16)))
 			{
-				if (e.Button != MouseButtons.None) { return; }
+				if (e.Button != MouseButtons.None) { this.CancelBubble = false; return; }
 			}
 			if (this.MultiSelect && _SelectedNodes != null && _SelectedNodes.Contains(e.Node))
 			{
@@ -779,7 +779,7 @@ namespace Melvato.Gui.Part
 					{
 						if (Nodes.Count > 0)
 						{
-							TreeNode node = Nodes[0].LastNode;
+							TreeNode node = Nodes[Nodes.Count - 1];
 							while (node.IsExpanded && node.LastNode != null) { node = node.LastNode; }
 							SelectSingleNode(node);
 						}
@@ -846,8 +846,8 @@ namespace Melvato.Gui.Part
 		{
 			get
 			{
-				// After construction the list is never null, so this returns the list count.
-				if (this._SelectedNodes != null) { return this._SelectedNodes.Count; }
+				// In multi-select mode the list holds the selection, so this returns the list count.
+				if (this.MultiSelect && this._SelectedNodes != null) { return this._SelectedNodes.Count; }
 				if (!HasSelected) { return 0; }
 				return 1;
 			}
