@@ -386,7 +386,8 @@ namespace Melvato.Gui.Part
 
             // For read-only grids with HideSelection, the current cell saved on focus loss is
             // restored here.
-            if (this.HideSelection && this.ReadOnly && this._currentCell != null)
+            if (this.HideSelection && this.ReadOnly && this._currentCell != null
+                && this._currentCell.DataGridView == this && this._currentCell.RowIndex >= 0)
             {
                 this.CurrentCell = this._currentCell;
             }
