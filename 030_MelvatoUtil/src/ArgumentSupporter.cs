@@ -328,8 +328,8 @@ namespace Melvato.Util {
 		/// <param name="pgname">コマンド名を取得します。</param>
 		/// <returns>使用方法の文字列を返します。</returns>
 		public string MakeUsageMessage(string pgname) {
-			// argumentHash is only set by Analyze, so this throws if Analyze has not run.
-			StringBuilder	messb = new StringBuilder(this.argumentHash.Count * 20);
+			// Capacity is estimated from the registered options, so Analyze need not have run.
+			StringBuilder	messb = new StringBuilder(this.optDic.Count * 20);
 			messb.Append("Usage: ");
 			messb.Append(pgname);
 			int	currentLen = messb.Length;
