@@ -29,9 +29,9 @@ namespace Melvato.Util.Collections
         /// <param name="arrays">여부를 판단할 값이 지정된 배열 내에 있는지 판단할 배열</param>
         public static bool Exists<T>(this T value, params T[] arrays)
         {
-            // Throws NullReferenceException if an array element is null, since Equals is called on
-            // the element, not on value.
-            return Array.Exists(arrays, s => s.Equals(value));
+            // Uses the static Equals, so a null element or a null value is compared without
+            // throwing.
+            return Array.Exists(arrays, s => object.Equals(s, value));
         }
 
         /// <summary>원본 시퀀스의 요소 형식에 대한 지정된 비교자를 사용하여 컬렉션 내에 지정된 요소가 포함되어 있는지를 확인합니다</summary>
@@ -98,7 +98,12 @@ namespace Melvato.Util.Collections
 
             // Because this is an iterator, the null check runs only on first MoveNext, not at the
             // call site.
+            // The snapshot is taken by enumerating, so a collection with its own enumerator
+            // (such as RoundRobinList) keeps its order.
+            var items = new List<T>();
             foreach (var item in collection)
+                items.Add(item);
+            foreach (var item in items)
                 yield return item;
         }
 
