@@ -85,7 +85,7 @@ namespace Melvato.Util.Collections {
     private IComparer GetGenericComparer(Type from, Type to) {
       // The loop walks 'to' up its base types until one of them is IComparable of that type for
       // 'from'. Reaching object ends the search with null.
-      while (to != typeof (object)) {
+      while (to != null && to != typeof (object)) {
         if (typeof (IComparable<>).MakeGenericType (to).IsAssignableFrom (from))
           return (IComparer)Activator.CreateInstance (typeof (InheritableComparer<,>).MakeGenericType (from, to));
         to = to.BaseType;
@@ -101,10 +101,10 @@ namespace Melvato.Util.Collections {
       IComparer comparer = GetGenericComparer(from, to);
       if (comparer != null)
         return comparer;
-      else if (typeof (IComparable).IsAssignableFrom (this._Type))
-        return (IComparer) Activator.CreateInstance (typeof (NonGenericComparer<>).MakeGenericType (this._Type));
-      else if (this._Type.IsGenericType && typeof (Nullable<>) == this._Type.GetGenericTypeDefinition ()) {
-        Type x = this._Type.GetGenericArguments ()[0];
+      else if (typeof (IComparable).IsAssignableFrom (from))
+        return (IComparer) Activator.CreateInstance (typeof (NonGenericComparer<>).MakeGenericType (from));
+      else if (from.IsGenericType && typeof (Nullable<>) == from.GetGenericTypeDefinition ()) {
+        Type x = from.GetGenericArguments ()[0];
         // The Nullable comparer wraps one built for the underlying type. When no separate target
         // was set, the target is switched to that underlying type as well.
         return (IComparer) Activator.CreateInstance (typeof (NullableComparer<>).MakeGenericType (x), GetComparer (x, to == from ? x : to));
