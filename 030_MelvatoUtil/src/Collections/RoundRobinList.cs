@@ -60,9 +60,12 @@ namespace Melvato.Util.Collections {
             _head = 0;
         }
       } else {
-        T t = InnerList[0];
-        InnerList.RemoveAt(0);
-        InnerList.Add(t);
+        lock (SyncRoot) {
+          if (Count < 2) return;
+          T t = InnerList[0];
+          InnerList.RemoveAt(0);
+          InnerList.Add(t);
+        }
       }
     }
     /// <summary>
