@@ -25,6 +25,10 @@ namespace Melvato.Util {
 		/// </summary>
 		private			int				lines			= -1;
 		/// <summary>
+		/// Number of lines this instance has read so far.
+		/// </summary>
+		private			int				readCount		= 0;
+		/// <summary>
 		/// ファイルの行数を取得します
 		/// </summary>
 		public int NumberOfLines {
@@ -32,10 +36,10 @@ namespace Melvato.Util {
 				if (this.lines >= 0) {
 					return this.lines;
 				}
-				// Moving BaseStream does not clear the StreamReader's internal buffer, so reading
-				// after this count can resume from the wrong place.
-				long p = this.reader.BaseStream.Position;
+				// The StreamReader's internal buffer is discarded on each seek, and the lines already
+				// read are skipped again afterwards so reading resumes from the same place.
 				this.reader.BaseStream.Position = 0;
+				this.reader.DiscardBufferedData();
 				this.lines = 0;
 				while (true) {
 					if (this.reader.ReadLine() == null) {
@@ -45,7 +49,11 @@ namespace Melvato.Util {
 				}
 				// Counting starts from the stream start, so a reader partway through still gets
 				// the full line count.
-				this.reader.BaseStream.Position = p;
+				this.reader.BaseStream.Position = 0;
+				this.reader.DiscardBufferedData();
+				for (int i = 0; i < this.readCount; i++) {
+					this.reader.ReadLine();
+				}
 				return this.lines;
 			}
 		}
@@ -112,6 +120,7 @@ namespace Melvato.Util {
 			if (line == null) {
 				return	null;
 			}
+			this.readCount++;
 			retList = CsvUtil.CsvToList(line, lastCount);
 			if (retList == null) {
 				return	null;
@@ -141,6 +150,7 @@ namespace Melvato.Util {
 			if (line == null) {
 				return	null;
 			}
+			this.readCount++;
 			retList = CsvUtil.CsvToList(line);
 			if (retList == null) {
 				return	null;
