@@ -50,9 +50,9 @@ namespace Melvato.Util
                 // Trim runs after unquoting, so spaces at the edges of a quoted value are removed
                 // as well.
                 returnList.Add(CsvUtil.GetNextColumn(ref currentPosition, ref maxPosition, currentLine).Trim());
-                // Only a final empty field adds another. "a,," gives "a", "", "" instead of "a",
-                // "". Plain "a," still gives only "a".
-                if (lastCount && currentPosition == maxPosition && returnList[returnList.Count - 1].Equals(string.Empty))
+                // A trailing delimiter adds one empty field: "a," gives "a", "" and "a,," gives
+                // "a", "", "".
+                if (lastCount && currentPosition == maxPosition && currentLine[maxPosition - 1] == DELIMITERCHAR)
                 {
                     returnList.Add(string.Empty);
                 }
