@@ -200,11 +200,14 @@ namespace Melvato.Util {
                 //////////////////////////////
                 // Is exists file?
                 //////////////////////////////
-                if (FileUtil.ExistFile(path)) {
-                    // An existing file is never opened for the test. A sibling name ending in "$"
-                    // is created and then deleted instead, so the contents of the real file are
-                    // not touched.
-                    path += "$";
+                if (FileUtil.ExistDirectory(path)) {
+                    // A directory is tested by creating and then deleting a new file inside it.
+                    path = FileUtil.JoinPathName(path, Path.GetRandomFileName());
+                } else if (FileUtil.ExistFile(path)) {
+                    // An existing file is opened for writing and closed at once, without any
+                    // write, so the contents of the real file are not touched.
+                    new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite).Dispose();
+                    return true;
                 }
 
                 //////////////////////////////
