@@ -501,12 +501,12 @@ namespace Melvato.Util
                                     continue;
                                 }
 
-                                // Only the first ChassisTypes entry is checked. Codes 8, 10, 30,
-                                // 31 and 32 count as notebook, and every other code, or an unknown
+                                // Only the first ChassisTypes entry is checked. Codes 8, 9, 10, 14,
+                                // 30, 31 and 32 count as notebook, and every other code, or an unknown
                                 // one, falls back to desktop. An empty array makes ct[0] throw
                                 // IndexOutOfRange. That is not inside the inner try, so the outer
                                 // catch logs it and returns null.
-                                if (ct[0] == 8 || ct[0] == 10 || ct[0] == 30 || ct[0] == 31 || ct[0] == 32) {
+                                if (ct[0] == 8 || ct[0] == 9 || ct[0] == 10 || ct[0] == 14 || ct[0] == 30 || ct[0] == 31 || ct[0] == 32) {
                                     value = NcFixedMessage.GetMessage("HardInformation-Notebook");
                                 }
                                 else {
