@@ -18,6 +18,7 @@ namespace Melvato.Util.IO
 		private string fileName = null;
 		private DateTime? lastWriteTime = null;
 		private FileSystemWatcher fileWatcher = null;
+		private bool exceptColon = false;
 
 		private const Int32 TIMER_INTERVAL = 500;
 
@@ -124,7 +125,9 @@ namespace Melvato.Util.IO
 					// The watcher is filtered to this one file name in its directory. It is
 					// created even when loading failed, so a reloadable instance starts empty and
 					// fills on the first change.
-					this.fileWatcher = new FileSystemWatcher(Path.GetDirectoryName(path), Path.GetFileName(path));
+					if (this.FileName is null)
+						this.FileName = path;
+					this.fileWatcher = new FileSystemWatcher(Path.GetDirectoryName(this.FileName), Path.GetFileName(this.FileName));
 					this.fileWatcher.IncludeSubdirectories = false;
 					this.fileWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite;
 					this.fileWatcher.Created += new FileSystemEventHandler(this.fileChanged);
@@ -149,6 +152,7 @@ namespace Melvato.Util.IO
 				if (encoding is null)
 					Load(path);
 				else {
+					this.exceptColon = exceptcolon;
 					using (var reader = new StreamReader(path, encoding)) {
 						this.FileName = path;
 						this.fileEncording = reader.CurrentEncoding;
@@ -169,7 +173,9 @@ namespace Melvato.Util.IO
 			}
 			finally {
 				if (reloadable == true) {
-					this.fileWatcher = new FileSystemWatcher(Path.GetDirectoryName(path), Path.GetFileName(path));
+					if (this.FileName is null)
+						this.FileName = path;
+					this.fileWatcher = new FileSystemWatcher(Path.GetDirectoryName(this.FileName), Path.GetFileName(this.FileName));
 					this.fileWatcher.IncludeSubdirectories = false;
 					this.fileWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite;
 					this.fileWatcher.Created += new FileSystemEventHandler(this.fileChanged);
@@ -203,7 +209,7 @@ namespace Melvato.Util.IO
 						// sections stay, because clearing happens only after opening succeeds.
 						Thread.Sleep(TIMER_INTERVAL);
 						try {
-							this.Load();
+							this.reload();
 						}
 						catch {
 						}
@@ -218,7 +224,7 @@ namespace Melvato.Util.IO
 					if (this.FileName.Equals(cur, StringComparison.OrdinalIgnoreCase)) {
 						Thread.Sleep(TIMER_INTERVAL);
 						try {
-							this.Load();
+							this.reload();
 						}
 						catch {
 						}
@@ -230,6 +236,19 @@ namespace Melvato.Util.IO
 				}
 			}
 			this.fileWatcher.EnableRaisingEvents = true;
+		}
+
+		private void reload()
+		{
+			if (this.exceptColon == false) {
+				this.Load();
+				return;
+			}
+			using (var reader = new StreamReader(this.FileName, this.FileEncoding ?? Encoding.UTF8)) {
+				this.fileEncording = reader.CurrentEncoding;
+				this.LoadExceptcolonSection(reader);
+				this.lastWriteTime = new FileInfo(this.FileName).LastWriteTime;
+			}
 		}
 
 		~IniFile()
