@@ -51,6 +51,12 @@ namespace Melvato.Util
 		/// </summary>
 		[DllImport("shell32.dll")]
 		private static extern IntPtr ExtractAssociatedIcon(IntPtr hInst, [MarshalAs(UnmanagedType.LPStr)]string lpIconPath, ref Int32 lpiIcon);
+
+		/// <summary>
+		/// アイコンハンドルを破棄する
+		/// </summary>
+		[DllImport("user32.dll", SetLastError = true)]
+		private static extern bool DestroyIcon(IntPtr hIcon);
 		#endregion
 
 		/// <summary>
@@ -93,7 +99,11 @@ namespace Melvato.Util
 				// ICOは一旦Iconから変換する
 				if (fname.EndsWith(".ico", StringComparison.OrdinalIgnoreCase))
 				{
-					return new Icon(File.OpenRead(fname)).ToBitmap();
+					using (FileStream fs = File.OpenRead(fname))
+					using (Icon ico = new Icon(fs))
+					{
+						return ico.ToBitmap();
+					}
 				}
 				else
 				{
@@ -121,7 +131,8 @@ namespace Melvato.Util
 			IntPtr hSysIcon = SHGetFileInfo(fpath, 0, ref shinfo, cbFileInfo, SHGFI_ICON);
 			if (hSysIcon != IntPtr.Zero)
 			{
-				icon = Icon.FromHandle(shinfo.hIcon);
+				icon = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
+				DestroyIcon(shinfo.hIcon);
 			}
 			else
 			{
@@ -142,7 +153,10 @@ namespace Melvato.Util
 			
 			// 拡張子に関連付けられたアイコンの取得
 			Int32 iconIndex = 0;
-			return Icon.FromHandle(ExtractAssociatedIcon(hSysIcon, fpath, ref iconIndex));
+			IntPtr hIcon = ExtractAssociatedIcon(hSysIcon, fpath.PadRight(260, '\0'), ref iconIndex);
+			Icon icon = (Icon)Icon.FromHandle(hIcon).Clone();
+			DestroyIcon(hIcon);
+			return icon;
 		}
 	}
 }
