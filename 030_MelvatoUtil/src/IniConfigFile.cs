@@ -167,10 +167,14 @@ namespace Melvato.Util
                     BUFFER_SIZE,
                     path) == 0)
             {
-                // A zero return is treated as failure. This includes a missing key or an empty
-                // value, because the default passed in is empty and zero characters are then
-                // copied.
-                throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
+                // A zero return also comes from a missing key or an empty value, because the
+                // default passed in is empty and zero characters are then copied. Those cases
+                // return an empty string; other errors are raised.
+                int error = Marshal.GetLastWin32Error();
+                if (error != 0 && error != 2)
+                {
+                    throw new System.ComponentModel.Win32Exception(error);
+                }
             }
 
             // The buffer holds at most 512 characters including the terminator, so longer values
