@@ -88,7 +88,8 @@ namespace Melvato.Util {
                 return new Ipv4Address(((System.Net.IPAddress)value).ToString());
             }
             if (value is long) {
-                return new Ipv4Address(new System.Net.IPAddress(((long)value)).ToString());
+                long v = (long)value;
+                return new Ipv4Address(string.Format("{0}.{1}.{2}.{3}", v >> 24, (v >> 16) & 255, (v >> 8) & 255, v & 255));
             }
             // Any other type, including int or uint, throws instead of converting.
             throw new InvalidCastException();
@@ -564,7 +565,7 @@ namespace Melvato.Util {
             if (other == null) {
                 return false;
             }
-            return this.GetHashCode().Equals(other.GetHashCode());
+            return this.CompareTo(other) == 0;
         }
         #endregion
 
