@@ -385,11 +385,14 @@ namespace Melvato.Util
 
 			}
 			List<NcByteData> fileTransRemoveDataList = new List<NcByteData>();
-			// Scanned outside the lock; removal below rechecks membership under the lock.
-			fileTransferByteList.FindAll(element => element.RefDate.CompareTo(cleanupDate) < 0).ForEach(element =>
-				{
-					fileTransRemoveDataList.Add(element);
-				});
+			// Scanned under the lock; removal below rechecks membership under the lock.
+			lock(fileTransferByteListLockObj)
+			{
+				fileTransferByteList.FindAll(element => element.RefDate.CompareTo(cleanupDate) < 0).ForEach(element =>
+					{
+						fileTransRemoveDataList.Add(element);
+					});
+			}
 			foreach(NcByteData fileTransRemoveData in fileTransRemoveDataList)
 			{
 				lock(fileTransferByteListLockObj)
