@@ -323,11 +323,12 @@ namespace Melvato.Util
 		}
 		
 		/// <summary>
-		/// Takes raw numbers as well as Number; another Number boxed as object has TypeCode.Object
-		/// here and compares false.
+		/// Takes raw numbers as well as Number; another Number boxed as object is compared
+		/// with Equals(Number).
 		/// </summary>
 		public override bool Equals(object obj)
 		{
+			if(obj is Number)return this.Equals((Number)obj);
 			IConvertible c = obj as IConvertible;
 			if(c == null)return false;
 			switch(c.GetTypeCode()){
