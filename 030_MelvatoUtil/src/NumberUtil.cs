@@ -163,28 +163,28 @@ namespace Melvato.Util
 			else if (convStr3.Equals("m"))
 			{
 				int setValSize = NumberUtil.ToInt(StringUtil.Cut(convStr1, convStr2), -1);
-				if (setValSize < 0)
+				if (setValSize < 0 || setValSize > int.MaxValue / (1024 * 1024))
 					return defValue;
 				return setValSize * 1024 * 1024;
 			}
 			else if (convStr3.Equals("g"))
 			{
 				int setValSize = NumberUtil.ToInt(StringUtil.Cut(convStr1, convStr2), -1);
-				if (setValSize < 0)
+				if (setValSize < 0 || setValSize > int.MaxValue / (1024 * 1024 * 1024))
 					return defValue;
 				return setValSize * 1024 * 1024 * 1024;
 			}
 			else if (convStr3.Equals("t"))
 			{
 				int setValSize = NumberUtil.ToInt(StringUtil.Cut(convStr1, convStr2), -1);
-				if (setValSize < 0)
+				if (setValSize < 0 || setValSize > int.MaxValue / (1024L * 1024 * 1024 * 1024))
 					return defValue;
 				return setValSize * 1024 * 1024 * 1024 * 1024;
 			}
 			else if (convStr3.Equals("p"))
 			{
 				int setValSize = NumberUtil.ToInt(StringUtil.Cut(convStr1, convStr2), -1);
-				if (setValSize < 0)
+				if (setValSize < 0 || setValSize > int.MaxValue / (1024L * 1024 * 1024 * 1024 * 1024))
 					return defValue;
 				return setValSize * 1024 * 1024 * 1024 * 1024 * 1024;
 			}
