@@ -210,7 +210,7 @@ namespace Melvato.Util
 		/// <returns>含まれない範囲。含まれない範囲がない場合または指定した範囲に含まれている場合はNULL値</returns>
 		public Range<T> Subtract(Range<T> range)
 		{
-			if(range==null || this.Contains(range))return null;
+			if(range==null || this.Contains(range) || range.Contains(this))return null;
 			if(this.Overlaps(range)){
 				// Each bound moves to the other range's nearer edge only if it falls strictly
 				// inside it; {1->5} minus {3->8} gives {1->3}, keeping the shared endpoint.
