@@ -107,6 +107,33 @@ namespace Melvato.Util
             out int createResult
         );
 
+        [DllImport("advapi32.dll", CharSet = CharSet.Auto)]
+        private static extern int RegOpenKeyEx(
+            IntPtr hKey,
+            string subKey,
+            int ulOptions,
+            int samDesired,
+            out IntPtr phkResult
+        );
+
+        [DllImport("advapi32.dll", CharSet = CharSet.Auto)]
+        private static extern int RegCloseKey(
+            IntPtr hKey
+        );
+
+        [DllImport("advapi32.dll", CharSet = CharSet.Auto)]
+        private static extern int RegCreateKeyEx(
+            IntPtr hKey,
+            string subKey,
+            int Reserved,
+            string lpClass,
+            int ulOptions,
+            int samDesired,
+            string lpSecurityAttributes,
+            out IntPtr phkResult,
+            out int createResult
+        );
+
         #endregion
 
         /// <summary>
@@ -223,7 +250,7 @@ namespace Melvato.Util
             rights = (int)RegistryRights.WriteKey;
 
             var rslt = 0;
-            var handle = 0;
+            var handle = IntPtr.Zero;
             if (
                 RegCreateKeyEx(GetRegistryKeyHandle(hKey),
                     keyName,
@@ -238,9 +265,9 @@ namespace Melvato.Util
                 return false;
             }
 
-            // The handle is wrapped without ownership (ownsHandle false), so the Close below does
-            // not release the native handle.
-            var parentKey = PointerToRegistryKey((IntPtr)handle, false, false);
+            // The handle is wrapped with ownership (ownsHandle true), so the Close below releases
+            // the native handle.
+            var parentKey = PointerToRegistryKey((IntPtr)handle, false, true);
 
             if (parentKey == null)
             {
@@ -645,8 +672,8 @@ namespace Melvato.Util
             MethodBase mi = MethodBase.GetCurrentMethod();
             NcUtilLogger.Debug(mi, "SetString() 開始", null);
 
-            // CreateRegObj returns null when the key cannot be opened, and SetValue is called
-            // without a check, so a missing key raises NullReferenceException.
+            // CreateRegObj returns null when the key cannot be opened or created, and SetValue is
+            // called without a check.
             var keyReg = CreateRegObj(hKey, keyName, RegWow64Options.KEY_WOW64_64KEY);
             NcUtilLogger.Trace(mi, "次のレジストリキー名内のレジストリ値名に値を書き込む:{0}\\{1} = {2}", keyName, regName, regValue);
 
@@ -931,7 +958,7 @@ namespace Melvato.Util
 
             var rights = (int)RegistryRights.ReadKey;
 
-            int handle;
+            IntPtr handle;
             // Opens the key with KEY_READ plus the WOW64 flag, so a 32-bit process also reads the
             // 64-bit view; any nonzero Win32 status, not only "not found", is reported as null.
             if (RegOpenKeyEx(GetRegistryKeyHandle(hKey),
@@ -943,7 +970,7 @@ namespace Melvato.Util
                 return null;
             }
 
-            var keyReg = PointerToRegistryKey((IntPtr)handle, false, false, options);
+            var keyReg = PointerToRegistryKey((IntPtr)handle, false, true, options);
 
             if (keyReg == null)
                 NcUtilLogger.Error(MethodBase.GetCurrentMethod(), " Failed to PointerToRegistryKey()", null);
@@ -953,7 +980,7 @@ namespace Melvato.Util
 
         private static RegistryKey CreateRegObj(RegistryKey hKey, string subKeyName, RegWow64Options options)
         {
-            if (hKey != null && !HasNativeHandle) return hKey.OpenSubKey(OneView(subKeyName), true);
+            if (hKey != null && !HasNativeHandle) return hKey.CreateSubKey(OneView(subKeyName));
             if (hKey == null || GetRegistryKeyHandle(hKey) == IntPtr.Zero) return null;
 
             // The read rights are overwritten right away, so the key is opened with KEY_WRITE
@@ -961,21 +988,26 @@ namespace Melvato.Util
             var rights = (int)RegistryRights.ReadKey;
             rights = (int)RegistryRights.WriteKey;
 
-            int handle;
-            // This uses RegOpenKeyEx, not RegCreateKeyEx, so a missing subkey gives null rather
-            // than being created, and the Set* callers then call SetValue on null.
-            if (RegOpenKeyEx(GetRegistryKeyHandle(hKey),
+            IntPtr handle;
+            int rslt;
+            // This uses RegCreateKeyEx, so a missing subkey is created before the Set* callers
+            // write to it.
+            if (RegCreateKeyEx(GetRegistryKeyHandle(hKey),
                 subKeyName,
                 0,
+                null,
+                0,
                 rights | (int)options,
-                out handle) != 0)
+                null,
+                out handle,
+                out rslt) != 0)
             {
                 return null;
             }
 
             // Unlike OpenRegObj, no options are passed on, so the wrapper gets
             // RegistryView.Default while the handle itself was opened with the requested flag.
-            return PointerToRegistryKey((IntPtr)handle, true, false);
+            return PointerToRegistryKey((IntPtr)handle, true, true);
         }
 
         private static RegistryKey DeleteRegObj(RegistryKey hKey, string subKeyName, RegWow64Options options)
@@ -988,7 +1020,7 @@ namespace Melvato.Util
             var rights = (int)RegistryRights.ReadKey;
             rights = (int)RegistryRights.WriteKey;
 
-            int handle;
+            IntPtr handle;
             if (RegOpenKeyEx(GetRegistryKeyHandle(hKey),
                 subKeyName,
                 0,
@@ -998,7 +1030,7 @@ namespace Melvato.Util
                 return null;
             }
 
-            return PointerToRegistryKey((IntPtr)handle, true, false);
+            return PointerToRegistryKey((IntPtr)handle, true, true);
         }
 
         /// <summary>
@@ -1068,7 +1100,7 @@ namespace Melvato.Util
                     BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null,
                     safeRegistryHandleConstructorTypes, null);
                 // ownsHandle decides whether closing the resulting RegistryKey also closes the
-                // native handle; every caller in this class passes false.
+                // native handle; every caller in this class passes true.
                 object safeHandle = safeRegistryHandleConstructor.Invoke(new object[] { hKey, ownsHandle });
 
                 // Create registry key
@@ -1125,25 +1157,25 @@ namespace Melvato.Util
         /// <returns>最終書き込み日時。取得できなかった場合は DateTime.MinValue。</returns>
         public static DateTime GetLastWriteTime(RegistryKey hKey, string keyName)
         {
-            // Starts at -1 so the finally block has a value to pass to RegCloseKey even if the
+            // Starts at zero so the finally block has a value to pass to RegCloseKey even if the
             // open throws before it assigns a handle.
-            var handle = -1;
+            var handle = IntPtr.Zero;
             try
             {
-                // The return code is ignored; if the key cannot be opened, handle stays as the API
-                // left it and the later steps work on that value, with any exception turned into
-                // DateTime.MinValue.
-                RegOpenKeyEx(GetRegistryKeyHandle(hKey), keyName, 0,
-                    (int)RegistryRights.ReadKey | (int)RegWow64Options.KEY_WOW64_64KEY, out handle);
+                // If the key cannot be opened, DateTime.MinValue is returned, and any exception is
+                // turned into DateTime.MinValue too.
+                if (RegOpenKeyEx(GetRegistryKeyHandle(hKey), keyName, 0,
+                    (int)RegistryRights.ReadKey | (int)RegWow64Options.KEY_WOW64_64KEY, out handle) != 0)
+                    return DateTime.MinValue;
                 uint tmpVal = 0;
                 uint tmpValLength = 0;
                 var datePos = new uint[2];
                 // Only the last-write time is wanted; null arrays tell the API to skip those
                 // outputs, while the two counts are ref parameters and need a local even though
-                // they are ignored. The return code is not checked, so a failed query leaves
-                // datePos at zero.
-                RegQueryInfoKey((IntPtr)handle, null, null, IntPtr.Zero, ref tmpVal, null, null, ref tmpValLength, null,
-                    null, null, datePos);
+                // they are ignored. A failed query returns DateTime.MinValue.
+                if (RegQueryInfoKey((IntPtr)handle, null, null, IntPtr.Zero, ref tmpVal, null, null, ref tmpValLength, null,
+                    null, null, datePos) != 0)
+                    return DateTime.MinValue;
 
                 // FILETIME arrives as two 32-bit halves, low word in [0] and high word in [1]; the
                 // high half is shifted up 32 bits and added. For example [0]=1, [1]=2 gives
