@@ -393,10 +393,9 @@ namespace Melvato.Util
             foreach (string str4 in str2.Split('\\'))
                 str3 = str4;
 
-            // Replace removes every occurrence of "\" + str3, not just the final one. For example,
-            // @"A\X\B\X" with str3 "X" becomes @"A\B". When the rest has only one segment, nothing
-            // matches and str2 keeps that segment as the key name.
-            str2 = str2.Replace("\\" + str3, "");
+            // Only the final "\" + str3 is cut off. When the rest has only one segment, there is
+            // no backslash and str2 keeps that segment as the key name.
+            str2 = str2.LastIndexOf('\\') >= 0 ? str2.Substring(0, str2.LastIndexOf('\\')) : str2;
 
             if (string.Compare(str1, "HKEY_LOCAL_MACHINE", true) == 0)
             {
@@ -476,8 +475,8 @@ namespace Melvato.Util
             switch (kind)
             {
                 case ValueKind.Binary:
-                    // ToString on a byte[] gives the type name, not the byte contents.
-                    result = GetBinary(hKey, keyName, regName).ToString();
+                    // The bytes are returned as hexadecimal pairs separated by hyphens.
+                    result = BitConverter.ToString(GetBinary(hKey, keyName, regName));
                     break;
 
                 case ValueKind.DWord:
@@ -1836,15 +1835,15 @@ namespace Melvato.Util
 
             try
             {
-                // The status codes of both native calls are ignored. If the open fails, target
-                // stays null or invalid, the query leaves lpftLastWriteTime at zero, and the
-                // result becomes FromFileTime(0) instead of DateTime.MinValue.
-                RegOpenKeyEx(
+                // The status codes of both native calls are checked. If either call fails, the
+                // result is DateTime.MinValue.
+                if (RegOpenKeyEx(
                              root,
                              keyName,
                              0,
                              KEY_READ,
-                             out target);
+                             out target) != 0)
+                    return DateTime.MinValue;
 
                 uint lpcSubKeys = 0;
                 uint lpcValues = 0;
@@ -1853,7 +1852,7 @@ namespace Melvato.Util
                 // result.
                 uint[] lpftLastWriteTime = new uint[2] { 0, 0 };
 
-                RegQueryInfoKey(
+                if (RegQueryInfoKey(
                                 target,
                                 null,
                                 null,
@@ -1865,7 +1864,8 @@ namespace Melvato.Util
                                 null,
                                 null,
                                 null,
-                                lpftLastWriteTime);
+                                lpftLastWriteTime) != 0)
+                    return DateTime.MinValue;
 
                 // FILETIME arrives as two 32-bit halves, low word at index 0 and high word at
                 // index 1. KEY_CREATE_LINK is 0x20, so the shift is 32 bits and rebuilds the
