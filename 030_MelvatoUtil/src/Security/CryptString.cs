@@ -144,7 +144,7 @@ namespace Melvato.Util.Security {
             if (obj is CryptString) {
                 return this.CompareTo((CryptString)obj);
             }
-            return this.Text.CompareTo(obj.ToString());
+            return String.Compare(this.Text, obj.ToString());
         }
 
         public Int32 CompareTo(
@@ -153,7 +153,7 @@ namespace Melvato.Util.Security {
             if ((Object)other == null) {
                 return 1;
             }
-            return this.Text.CompareTo(other.Text);
+            return String.Compare(this.Text, other.Text);
         }
 
         public Boolean Equals(
@@ -162,7 +162,7 @@ namespace Melvato.Util.Security {
             if ((Object)other == null) {
                 return false;
             }
-            return this.Text.Equals(other.Text);
+            return String.Equals(this.Text, other.Text);
         }
 
         IEnumerator<char> IEnumerable<char>.GetEnumerator(
