@@ -1599,7 +1599,7 @@ namespace Melvato.Util.Security
         public static string ComputeHashSHA512(string srcPath)
         {
             byte[] arrhashValue;
-            using (FileStream fs = new FileStream(srcPath, FileMode.Open))
+            using (FileStream fs = new FileStream(srcPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (SHA512Managed sha512 = new SHA512Managed()) 
                 {
