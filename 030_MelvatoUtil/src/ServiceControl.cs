@@ -446,7 +446,14 @@ namespace Melvato.Util
                 //*************************************** 
                 //指定した状態（Running）になるまで待つ "
                 //*************************************** 
-                serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromMilliseconds(TIMEOUT));
+                try
+                {
+                    serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromMilliseconds(TIMEOUT));
+                }
+                catch (System.ServiceProcess.TimeoutException)
+                {
+                    NcUtilLogger.Trace(method, "{0} WaitForStatus timeout", serviceName);
+                }
 
                 // The status is read from the value fetched by the wait. StartPending is still
                 // accepted as success here.
@@ -517,7 +524,14 @@ namespace Melvato.Util
                 //Waitメソッドを実行して
                 //指定した状態（Stopped）になるまで待つ "
                 //*************************************** 
-                serviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(TIMEOUT));
+                try
+                {
+                    serviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(TIMEOUT));
+                }
+                catch (System.ServiceProcess.TimeoutException)
+                {
+                    NcUtilLogger.Trace(method, "{0} WaitForStatus timeout", serviceName);
+                }
 
                 if (serviceController.Status.Equals(ServiceControllerStatus.Stopped) || serviceController.Status.Equals(ServiceControllerStatus.StopPending))
                 {
