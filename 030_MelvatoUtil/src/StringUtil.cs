@@ -88,13 +88,14 @@ namespace Melvato.Util
 
 			StringBuilder builder = new StringBuilder(s.Length);
 			bool isCRLF = s.EndsWith(FileUtil.NewLine);
-			string[] sArry = s.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
-			foreach (string part in sArry)
+			string body = isCRLF ? s.Substring(0, s.Length - FileUtil.NewLine.Length) : s;
+			string[] sArry = body.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+			for (int i = 0; i < sArry.Length; i++)
 			{
-				if (builder.Length > 0)
+				if (i > 0)
 					builder.Append(FileUtil.NewLine);
 
-				builder.Append(part.Trim());
+				builder.Append(sArry[i].TrimEnd());
 			}
 
 			if (isCRLF)
@@ -522,7 +523,7 @@ namespace Melvato.Util
 		/// <returns>バイト分割した文字列</returns>
 		public static string[] SplitOfByteLengthOrCR(string s, int splitLength)
 		{
-			if (s == null || StringUtil.GetStringByteLengthOfJapanese(s) <= splitLength)
+			if (s == null || (StringUtil.GetStringByteLengthOfJapanese(s) <= splitLength && s.IndexOf('\n') < 0))
 				return new string[] { s };
 
 			List<string> splitStr = new List<string>();
