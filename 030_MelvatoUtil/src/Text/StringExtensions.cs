@@ -111,7 +111,7 @@ namespace Melvato.Util.Text
 
                         TextElementEnumerator enumerator = StringInfo.GetTextElementEnumerator( text );
                         while( enumerator.MoveNext() )
-                            sb.AppendFormat( "\\u{0:X}", char.ConvertToUtf32( enumerator.GetTextElement(), 0 ) );
+                            sb.AppendFormat( "\\u{0:X4}", char.ConvertToUtf32( enumerator.GetTextElement(), 0 ) );
 
                         return sb.ToString();
                     }
@@ -251,14 +251,25 @@ namespace Melvato.Util.Text
             // replacing "a" with "aa" would loop forever.
             while ( ( index = cmp.IndexOf( text, oldValue, index, options ) ) > -1 )
             {
-                // The number of characters removed is oldValue.Length, even though a culture-aware
-                // match with options like IgnoreWidth may cover a span of a different length in
-                // text.
-                text   = text.Substring( 0, index ) + newValue + text.Substring( index + oldValue.Length );
+                // The number of characters removed is the length of the matched span in text,
+                // which a culture-aware match with options like IgnoreWidth may make differ from
+                // oldValue.Length.
+                text   = text.Substring( 0, index ) + newValue + text.Substring( index + MatchLength( cmp, text, index, oldValue, options ) );
                 index += newValue.Length;
             }
 
             return text;
+        }
+
+
+
+        private static int MatchLength( CompareInfo cmp, string text, int index, string value, CompareOptions options )
+        {
+            for( int len = 1; index + len <= text.Length; len++ )
+                if( cmp.Compare( text, index, len, value, 0, value.Length, options ) == 0 )
+                    return len;
+
+            return value.Length;
         }
 
 
@@ -1254,10 +1265,10 @@ namespace Melvato.Util.Text
                         text = text.Replace( c.ToString(), "" );
             }
 
-            // Text that already starts and ends with an apostrophe is not wrapped again, because
-            // Quotes skips it.
+            // The text is always wrapped in apostrophes, even when it already starts and ends
+            // with one.
             if( quote )
-                text = text.Quotes( "'" );
+                text = "'" + text + "'";
 
             return result;
         }
