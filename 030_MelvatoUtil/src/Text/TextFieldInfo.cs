@@ -58,7 +58,7 @@ namespace Melvato.Util.Text
         /// they sit between "{0" and the first "}", so "{0,15:P4}" counts as numeric.
         /// </summary>
         private static readonly string[] _NumberableFormat = new string[] {
-            ":C", ":D", ":E", ":F", ":N", ":P", ":X",
+            ":C", ":D", ":E", ":F", ":N", ":P", ":X", ":0", ":#",
         };
         private static readonly string[] _DatetimeFormat = new string[] {
             ":yy",
@@ -374,7 +374,7 @@ namespace Melvato.Util.Text
                     // quote, so quoting twice gives the same result.
                     if (!text.StartsWith("\"") || !text.EndsWith("\""))
                     {
-                        return string.Format("\"{0}\"", text);
+                        return string.Format("\"{0}\"", text.Replace("\"", "\"\""));
                     }
                     else
                     {
@@ -383,7 +383,7 @@ namespace Melvato.Util.Text
                 case FieldQuoteType.Single:
                     if (!text.StartsWith("'") || !text.EndsWith("'"))
                     {
-                        return string.Format("'{0}'", text);
+                        return string.Format("'{0}'", text.Replace("'", "''"));
                     }
                     else
                     {
@@ -406,10 +406,20 @@ namespace Melvato.Util.Text
                 case FieldQuoteType.Double:
                 case FieldQuoteType.Single:
                     return new List<string>(results).
-                        ConvertAll<string>(x => x.Trim((char)this._FieldQuote)).ToArray();
+                        ConvertAll<string>(x => ToUnquotedString(x, (char)this._FieldQuote)).ToArray();
                 default:
                     return results;
             }
+        }
+
+        private static string ToUnquotedString(string text, char quote)
+        {
+            string q = quote.ToString();
+            if (text != null && text.Length >= 2 && text.StartsWith(q) && text.EndsWith(q))
+            {
+                return text.Substring(1, text.Length - 2).Replace(q + q, q);
+            }
+            return text;
         }
 
         public string[] Parse(string text)
