@@ -120,7 +120,7 @@ namespace Melvato.Util.Util
                         "Retry WNetAddConnection2.", returnCode);
 
                     // A dropped session is retried only when cancelFlag is true. Otherwise the
-                    // method falls through and returns true without reconnecting.
+                    // method falls through and returns false without reconnecting.
                     if (cancelFlag) {
                         int cancelResult = 0;
                         int retryCount = 0;
@@ -179,7 +179,7 @@ namespace Melvato.Util.Util
                         return false;
                     }
 
-                    return true;
+                    return false;
                 }
             }
             catch (System.IO.IOException) {
