@@ -203,7 +203,7 @@ namespace Melvato.Util {
 					// Format placeholders {1} and {2} name the two builders; the extended code in
 					// ecode is not written to the log.
 					WNetGetLastError(out (ecode), sb1, (uint)(sb1.Capacity), sb2, (uint)(sb2.Capacity));
-					NcUtilLogger.Warning(method, "WNetOpenEnum において、ネットワーク固有のエラーが発生しました。(内容：{1}、プロバイダ名：{2})", sb1, sb2);
+					NcUtilLogger.Warning(method, "WNetOpenEnum において、ネットワーク固有のエラーが発生しました。(内容：{1}、プロバイダ名：{2})", ecode, sb1, sb2);
 				}
 				break;
 			case ERROR_NO_NETWORK:
@@ -249,7 +249,7 @@ namespace Melvato.Util {
 					StringBuilder sb1 = new StringBuilder(100);
 					StringBuilder sb2 = new StringBuilder(100);
 					WNetGetLastError(out (ecode), sb1, (uint)(sb1.Capacity), sb2, (uint)(sb2.Capacity));
-					NcUtilLogger.Warning(method, "WNetEnumResource において、ネットワーク固有のエラーが発生しました。(内容：{1}、プロバイダ名：{2})", sb1, sb2);
+					NcUtilLogger.Warning(method, "WNetEnumResource において、ネットワーク固有のエラーが発生しました。(内容：{1}、プロバイダ名：{2})", ecode, sb1, sb2);
 				}
 				break;
 			case ERROR_NO_NETWORK:
