@@ -22,7 +22,7 @@ namespace Melvato.Util.Wmi
             try
             {
                 string andor = this._AndOr ? " and " : " or ";
-                Set<string> set = new Set<string>(_Values.Cast<string>());
+                Set<string> set = new Set<string>(new List<IWmiQueryCondition>(_Values).ConvertAll(v => v.ToString()));
                 // The group is wrapped in padded parentheses, so it can be nested or joined
                 // directly. For example, a and b gives " (a and b) ".
                 return " (" + string.Join(andor, set.ToArray()) + ") ";
