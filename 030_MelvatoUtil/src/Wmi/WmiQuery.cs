@@ -44,7 +44,7 @@ namespace Melvato.Util.Wmi
                     if (this.Columns != null && this.Columns.Count > 0)
                     {
                         return string.Format("select {0} from {1} {2}",
-                            this.Columns.ToString(),
+                            string.Join(", ", new List<string>(this.Columns).ToArray()),
                             source,
                             string.IsNullOrEmpty(cond) ? string.Empty : "where " + cond);
                     }
