@@ -41,10 +41,11 @@ namespace Melvato.Util.Wmi
         {
             try
             {
-                if (this.Value == null)
+                if (this.Value == null && (string.IsNullOrEmpty(this.Key) ||
+                    (this.FormulaType != WmiQueryFormulaType.IsNull && this.FormulaType != WmiQueryFormulaType.NotNull)))
                 {
-                    // A null Value turns the Key into raw condition text, so the caller supplies
-                    // the whole clause.
+                    // Except for the null tests, a null Value turns the Key into raw condition text,
+                    // so the caller supplies the whole clause.
                     return string.IsNullOrEmpty(this.Key) ? string.Empty : this.Key;
                 }
 
