@@ -353,7 +353,7 @@ namespace Melvato.Util
 				foreach (XmlNode node in nodeList)
 				{
 					// 要素数っぽいのを増やす
-					if (node.ChildNodes.Count > 0 && node.ChildNodes[0].Value.Length > 0)
+					if (node.ChildNodes.Count > 0 && !string.IsNullOrEmpty(node.ChildNodes[0].Value))
 					{
 						size++;
 					}
@@ -369,7 +369,7 @@ namespace Melvato.Util
 				int i = 0;
 				foreach (XmlNode node in nodeList)
 				{
-					if (node.ChildNodes.Count > 0 && node.ChildNodes[0].Value.Length > 0)
+					if (node.ChildNodes.Count > 0 && !string.IsNullOrEmpty(node.ChildNodes[0].Value))
 					{
 						ret[i] = node.ChildNodes[0].Value;
 						i++;
@@ -1188,6 +1188,8 @@ namespace Melvato.Util
 					else if (startIndex == -1)
 						startIndex = i;
 				}
+				if (startIndex != -1)
+					parentNode = QueryCreateNode(xmlDoc, parentNode, path.Substring(startIndex));
 			}
 			else
 			{
