@@ -185,13 +185,12 @@ namespace Melvato.Net
 		}
 		
 		/// <summary>
-		///  読み込み済みアセンブリ内に同名の型があり、そのいずれも NcBaseData の具象クラスでない場合に true を返す
+		///  読み込み済みアセンブリ内に NcBaseData の具象クラスとして同名の型が存在しない場合に true を返す
 		/// </summary>
 		private static bool IsNonDataTypeName(string name) {
 			if(string.IsNullOrEmpty(name)) {
 				return true;
 			}
-			bool found = false;
 			foreach(var asm in AppDomain.CurrentDomain.GetAssemblies()) {
 				Type t;
 				try {
@@ -205,9 +204,8 @@ namespace Melvato.Net
 				if(typeof(NcBaseData).IsAssignableFrom(t) && !t.IsAbstract) {
 					return false;
 				}
-				found = true;
 			}
-			return found;
+			return true;
 		}
 
 		/// <summary>
