@@ -82,7 +82,10 @@ namespace Melvato.Net
       if (size <= 0)
       {
         // This consumes the second zero int written for an empty list.
-        breader.ReadInt32(); // 終端コード 負荷軽減のため省いた
+        breader.ReadInt32();
+        // 終端コード
+        breader.ReadByte();
+        breader.ReadByte();
         ClearInData();
         return null;
       }
