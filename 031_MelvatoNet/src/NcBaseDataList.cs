@@ -65,7 +65,7 @@ namespace Melvato.Net
       }
       // 終端コード
       bwriter.Write((byte)35);
-      // Two closing bytes end a non-empty list; the reader skips exactly two bytes after the
+      // Two closing bytes end every list, empty or not; the reader skips exactly two bytes after the
       // elements.
       bwriter.Write((byte)35);
     }
@@ -85,7 +85,10 @@ namespace Melvato.Net
       {
         // This consumes the second zero int written for an empty list, so the next field starts at
         // the right place.
-        breader.ReadInt32(); // 終端コード 負荷軽減のため省いた
+        breader.ReadInt32();
+        // 終端コード
+        breader.ReadByte();
+        breader.ReadByte();
         ClearInData();
         return null;
       }
