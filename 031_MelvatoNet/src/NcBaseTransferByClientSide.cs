@@ -81,7 +81,7 @@ namespace Melvato.Net
         {
             if (!NcManager.IsRunServerComponent)
             {
-                if (!svhost.Equals("127.0.0.1"))
+                if (!"127.0.0.1".Equals(svhost))
                 {
                     // Without ES_CONTINUOUS, this call resets the system idle timer only once.
                     // That is why it is repeated at the start of almost every network step instead
@@ -393,6 +393,7 @@ namespace Melvato.Net
             if (subServerActFlag)
             {
                 //前回接続サーバを探す
+                int startIndex = serverListData.srvListIndex;
                 while (serverListData.srvListIndex < serverListData.srvList.Count)
                 {
                     try
@@ -418,6 +419,10 @@ namespace Melvato.Net
                         break;
                     }
                     serverListData.srvListIndex++;
+                }
+                if (serverListData.srvListIndex >= serverListData.srvList.Count)
+                {
+                    serverListData.srvListIndex = startIndex;
                 }
             }
 
@@ -1328,6 +1333,7 @@ namespace Melvato.Net
                         }
 
                         Socket socket = CreateSocket(srvhost);
+                        ResetConnectEvent(srvhost);
                         socket.BeginConnect(srvhost, srvport, new AsyncCallback(ConnectedCB), list);
                         NcLogger.Debug(MethodBase.GetCurrentMethod(), "ConnectedCB処理の完了待ちを開始します。");
                         // If the callback fails without the timeout flag set, it never signals
@@ -2640,6 +2646,7 @@ namespace Melvato.Net
                     else
                     {
                         sender.ClearReadFileToBuffer();
+                        sender.sendState.fileDataReadEvent.Set();
                     }
 
                     // Cancellation or a read error found during read-ahead fails the call before
