@@ -704,20 +704,28 @@ namespace Melvato.Net
 			//まず初めに切れているクライアントを見つける
 			Dictionary<long, NcConnectedPartner> closedNCPDic = new Dictionary<long, NcConnectedPartner>();
 			// Sweeps iterate the manager's SessionIdDic under its lock and look up clientDic
-			// without clientListLockObj. The manager's dictionary may hold session IDs from other
+			// under clientListLockObj. The manager's dictionary may hold session IDs from other
 			// servers, so only keys also present in clientDic are handled.
 			lock (NcCommunicationServerManager.SessionIdDicLockObj)
 			{
 				foreach (long key in NcCommunicationServerManager.SessionIdDic.Keys)
 				{
-					if (clientDic.ContainsKey(key))
+					NcConnectedPartner ncp = null;
+					object partnerLockObj = null;
+					lock (clientListLockObj)
+					{
+						if (clientDic.TryGetValue(key, out ncp) && ncp != null)
+						{
+							clientLockObjDic.TryGetValue(ncp, out partnerLockObj);
+						}
+					}
+					if (ncp != null)
 					{
 						try
 						{
-							NcConnectedPartner ncp = clientDic[key];
-							if (ncp != null && clientLockObjDic.ContainsKey(ncp))
+							if (partnerLockObj != null)
 							{
-								lock (clientLockObjDic[ncp])
+								lock (partnerLockObj)
 								{
 									if (ncp.ClientInfo != null && ncp.ClientInfo.State == NcConnectedPartnerInfo.ConnectionState.Disconnected)
 									{
