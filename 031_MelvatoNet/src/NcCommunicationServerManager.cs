@@ -333,7 +333,7 @@ namespace Melvato.Net
                         newId = currentSessionID + (incrementalValue * pm);
                     }
                     NcLogger.Trace(MethodBase.GetCurrentMethod(), "[NcNet] セッションＩＤが{0}を付与", newId);
-                } while (SessionIdDic.ContainsKey(newId) == true); //付与したIDがリスト内にあるかチェック
+                } while (ContainsSessionId(newId) == true); //付与したIDがリスト内にあるかチェック
                 // The base advances only to the accepted ID; skipped candidates are not kept.
                 currentSessionID = newId;
             }
@@ -363,6 +363,14 @@ namespace Melvato.Net
                 // Dictionary.Add throws if the key is already present, and the exception happens
                 // on this worker thread.
                 SessionIdDic.Add(id, id);
+            }
+        }
+
+        private static bool ContainsSessionId(long id)
+        {
+            lock (SessionIdDicLockObj)
+            {
+                return SessionIdDic.ContainsKey(id);
             }
         }
 
