@@ -836,9 +836,13 @@ namespace Melvato.Net
         public bool ReadFileToBuffer(TransFileData transFileData)
         {
             ndSender.ReadFileToBuffer(transFileData.RemoteFile, transFileData.FileSize);
-            // Unlike the list overload, this one reports only whether the event fired within the
-            // timeout and does not check for a read exception.
-            return ndSender.sendState.fileDataReadEvent.WaitOne(GetSendTimeout(), false);
+            // Like the list overload, this one reports failure when the event does not fire within
+            // the timeout or when the read raised an exception.
+            if (!ndSender.sendState.fileDataReadEvent.WaitOne(GetSendTimeout(), false))
+            {
+                return false;
+            }
+            return ndSender.sendState.readFileException == null;
         }
 
         /// <summary>
