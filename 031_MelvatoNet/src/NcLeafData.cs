@@ -223,8 +223,8 @@ namespace Melvato.Net
       this.LeafKind = Kind.Directory;
       this.Name = drinfo.Name;
       this.FullName = drinfo.FullName;
-      // Parent is null for a root directory, so this line throws for a drive root.
-      this.ParentDirectoryName = drinfo.Parent.FullName;
+      // Parent is null for a root directory, so a drive root gets an empty parent name.
+      this.ParentDirectoryName = drinfo.Parent == null ? string.Empty : drinfo.Parent.FullName;
       this.Length = 0;
       this.CreationTime = drinfo.CreationTime;
       this.LastAccessTime = drinfo.LastAccessTime;
