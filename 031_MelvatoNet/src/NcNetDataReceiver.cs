@@ -315,6 +315,10 @@ namespace Melvato.Net
                                         }
 
                                         int size = br.Read(readBuff, 0, (int)readSiz);
+                                        if (size <= 0)
+                                        {
+                                            throw new EndOfStreamException();
+                                        }
                                         tranSize += size;
                                         fs.Write(readBuff, 0, size);
                                     }
