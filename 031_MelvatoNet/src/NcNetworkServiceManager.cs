@@ -170,6 +170,7 @@ namespace Melvato.Net
                 // The flag must be set before ConnectServer, because that call is what uses it.
                 soapTransfer.withoutCertFlag = true;
 						soapTransfer.ConnectServer(srvhost, srvport,subServerActFlag);
+				session.SessionID = soapTransfer.SessionID;
 				return session;
 			}
 			catch (System.Net.Sockets.SocketException soe)
