@@ -380,6 +380,7 @@ namespace Melvato.Net {
 								if (exceptionCount >= tryProxyConnectCount) {
 									// プロキシ設定なしで接続リトライ
 									useProxy = false;
+									WebRequest.DefaultWebProxy = null;
 									NcLogger.Information(trace, "(SOAP_consvr)プロキシを使用しない設定に変更しサーバへの接続リトライを行います。");
 								}
 							} else {
@@ -878,7 +879,7 @@ namespace Melvato.Net {
 		/// <exception cref="NcNetworkDisconnectedException">ソケットが接続されていない状態です。</exception>
 		public override void Disconnect(string srvhost) {
 			StandbyCancel (srvhost);
-			NcLogger.Trace (MethodBase.GetCurrentMethod (), "(SOAP)Disconnect ({0})", this.connectedServerHost.ToString ());
+			NcLogger.Trace (MethodBase.GetCurrentMethod (), "(SOAP)Disconnect ({0})", this.connectedServerHost);
 			base.Disconnect (srvhost);
 		}
 
