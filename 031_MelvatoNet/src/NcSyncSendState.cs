@@ -484,6 +484,7 @@ namespace Melvato.Net
                 NcByteDataManager.ReleaseFileTranNcByteData(ref fileDataBuffer);
                 fileDataBuffer = null;
             }
+            this.readFileException = null;
         }
 
         internal void ReadSendDataFile(string file, long fileSize)
@@ -517,8 +518,8 @@ namespace Melvato.Net
                 }
                 var fileName = fileNameObj as string;
                 var fileInfo = new FileInfo(fileName);
-                // Retries until SendTimeout runs out. Only NcFileOperationException stops the loop
-                // early; any other exception escapes the thread.
+                // Retries until SendTimeout runs out. An exception while opening or reading the
+                // file stops the loop early.
                 while (timeout.ElapsedMilliseconds <= TransferControlCondition.SendTimeout && !asyncReadFileException)
                 {
                     // ファイル操作が失敗した場合は繰り返す
@@ -540,6 +541,14 @@ namespace Melvato.Net
                     catch (NcFileOperationException ex)
                     {
                         readFileException = ex.InnerException;
+                        NcLogger.Warning(null, "ファイル読込処理で例外が発生しました。ファイル名={0}", fileName);
+                        NcLogger.WriteException(ex);
+                        asyncReadFileException = true;
+                        break;
+                    }
+                    catch (Exception ex)
+                    {
+                        readFileException = ex;
                         NcLogger.Warning(null, "ファイル読込処理で例外が発生しました。ファイル名={0}", fileName);
                         NcLogger.WriteException(ex);
                         asyncReadFileException = true;
