@@ -150,12 +150,42 @@ namespace Melvato.Net
 
                 case 3209:
                     NcNoticeMessageData dnoimsg = (NcNoticeMessageData)req.GetData();
+                    if (!IsEventClassName(dnoimsg.NoticeEventClassName))
+                    {
+                        return new NcResponse(false, NcMessage.GetMessage("NNW-1112"));
+                    }
                     NcEventManager.OnEvent((NeEvent)NcManager.NewInstance(dnoimsg.NoticeEventClassName), dnoimsg.NoticeMessage);
                     return new NcResponse();
 
                 default:
                     return new NcResponse(false, NcMessage.GetMessage("NNW-1112"));
             }
+        }
+
+        /// <summary>
+        /// 指定クラス名が生成可能なイベントクラスかを判定します。
+        /// </summary>
+        /// <param name="name">クラス名</param>
+        /// <returns>イベントクラスの場合 true</returns>
+        private static bool IsEventClassName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return false;
+            }
+            System.Type t = System.Type.GetType(name, false);
+            if (t == null)
+            {
+                foreach (Assembly asm in System.AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    t = asm.GetType(name, false);
+                    if (t != null)
+                    {
+                        break;
+                    }
+                }
+            }
+            return t != null && !t.IsAbstract && typeof(NeEvent).IsAssignableFrom(t);
         }
     }
 }
