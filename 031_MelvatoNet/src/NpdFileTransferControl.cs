@@ -107,7 +107,7 @@ namespace Melvato.Net
                 NetUtil.NcTrace(method, ncp, "一括ファイル転送:PutFile(Client->Server) {0} -> {1}({2})", nftData.LocalFile, nftData.RemoteFile, nftData.RemoteOriginalFile);
 
                 // ファイル転送操作チェック
-                if (!NcFileTransferCheckUtil.ValidPath(filepair.RemoteFile))
+                if (!NcFileTransferCheckUtil.ValidPath(nftData.RemoteFile))
                 {
                     NcLogger.Error(method, "StartPutFileListで許可されていないパスが指定されました。: パス={0}, 依頼者={1}({2})", nftData.RemoteFile, ncp.ClientInfo.ClientHostName, ncp.ClientInfo.ClientIPAddress);
                     return new NcResponse(false, NcMessage.GetMessage("NNW-4085"));
