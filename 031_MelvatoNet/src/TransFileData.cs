@@ -318,20 +318,6 @@ namespace Melvato.Net
                         throw new NcNetworkFileTransferException(NcMessage.GetMessage("NNW-2309"));
                     }
                 }
-                if (IsOverwrite)
-                {
-                    try
-                    {
-                        if (FileUtil.ExistFile(TransferTargetOriginalFilePath))
-                        {
-                            FileUtil.DeleteFile(TransferTargetOriginalFilePath);
-                        }
-                    }
-                    catch
-                    {
-                        NcLogger.Warning(self, "ファイル名={0}の削除に失敗しました。", TransferTargetOriginalFilePath);
-                    }
-                }
             }
         }
         public void BeforeProcessServerSide(bool hopeFlag)
@@ -383,8 +369,6 @@ namespace Melvato.Net
                         NcLogger.Error(MethodBase.GetCurrentMethod(), "上書き許可されていないファイル転送処理で、ファイルが存在するので転送が失敗しました。ファイル名={0} ファイルサイズ={1}", TransferTargetOriginalFilePath, FileSize);
                         throw new NcNetworkFileTransferException(NcMessage.GetMessage("NNW-2301"));
                     }
-                    NetUtil.NcTrace(self, this, "#ファイル転送： 上書き指定でファイルが存在するので削除 {0}", TransferTargetOriginalFilePath);
-                    FileUtil.DeleteFile(TransferTargetOriginalFilePath);
                 }
             }
             else if (ftDirection == FileTransDirection.Get)
