@@ -542,7 +542,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                         // method re-sorts and clears the selection, after which SelectedRows[0] no
                         // longer exists.
                         dataGridView.SelectedRows[0].Cells[0].Value = elearningDetailDialog.SecItem.code;
-                        dataGridView.SelectedRows[0].Cells[1].Value = imageList1.Images[elearningDetailDialog.SecItem.code];
+                        dataGridView.SelectedRows[0].Cells[1].Value = imageList1.Images[elearningDetailDialog.SecItem.code == 99 ? 3 : elearningDetailDialog.SecItem.code];
                         dataGridView.SelectedRows[0].Cells[3].Value = SecCommon.GetRstString(elearningDetailDialog.SecItem.code);
                         dataGridView.SelectedRows[0].Cells[4].Value = elearningDetailDialog.SecItem.explanation;
                         UpdateSecurityCheckResult();
@@ -888,8 +888,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                 dataGridView.ClearSelection();
                 btnDetail.Enabled = false;
                 btnExplanation.Enabled = false;
-                ToolStripMenuItemDetail.Enabled = false;
-                ToolStripMenuItemHelp.Enabled = false;
+                if (ToolStripMenuItemDetail != null)
+                {
+                    ToolStripMenuItemDetail.Enabled = false;
+                    ToolStripMenuItemHelp.Enabled = false;
+                }
             }
             // A right-click with nothing selected leaves the context menu items disabled, so they
             // never act without a row.
@@ -897,8 +900,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
             {
                 btnDetail.Enabled = false;
                 btnExplanation.Enabled = false;
-                ToolStripMenuItemDetail.Enabled = false;
-                ToolStripMenuItemHelp.Enabled = false;
+                if (ToolStripMenuItemDetail != null)
+                {
+                    ToolStripMenuItemDetail.Enabled = false;
+                    ToolStripMenuItemHelp.Enabled = false;
+                }
             }
         }
 
