@@ -169,7 +169,7 @@ namespace Melvato.Gui.CompoundPart
 					}
 					else if (this.Orientation == Orientation.Horizontal)
 					{
-						ControlPaint.DrawButton(e.Graphics, new Rectangle(0, 0, e.ClipRectangle.Width, this.Height), ButtonState.Flat);
+						ControlPaint.DrawButton(e.Graphics, new Rectangle(0, 0, this.Width, this.Height), ButtonState.Flat);
 					}
 					else if (this.Orientation == Orientation.Vertical)
 					{
@@ -196,11 +196,11 @@ namespace Melvato.Gui.CompoundPart
 						VisualStyleRenderer renderer = new VisualStyleRenderer(VisualStyleElement.Taskbar.BackgroundBottom.Normal);
 						if (this.Orientation == Orientation.Horizontal)
 						{
-							renderer.DrawBackground(e.Graphics, new Rectangle(0, 0, e.ClipRectangle.Width, this.Height));
+							renderer.DrawBackground(e.Graphics, new Rectangle(0, 0, this.Width, this.Height));
 						}
 						else if (this.Orientation == Orientation.Vertical)
 						{
-							Rectangle clientRectangle = e.ClipRectangle;
+							Rectangle clientRectangle = this.ClientRectangle;
 							using (Bitmap buffer = new Bitmap(clientRectangle.Height, this.Width))
 							{
 								using (Graphics g = Graphics.FromImage(buffer))
@@ -208,17 +208,17 @@ namespace Melvato.Gui.CompoundPart
 									renderer.DrawBackground(g, new Rectangle(0, 0, buffer.Width, buffer.Height));
 								}
 								buffer.RotateFlip(RotateFlipType.Rotate270FlipNone);
-								e.Graphics.DrawImage(buffer, 0, 0, this.Width, e.ClipRectangle.Height);
+								e.Graphics.DrawImage(buffer, 0, 0, this.Width, this.Height);
 							}
 						}
 					}
 					else if (this.Orientation == Orientation.Horizontal)
 					{
-						e.Graphics.FillRectangle(SystemBrushes.ActiveCaption, new Rectangle(0, 0, e.ClipRectangle.Width, this.Height));
+						e.Graphics.FillRectangle(SystemBrushes.ActiveCaption, new Rectangle(0, 0, this.Width, this.Height));
 					}
 					else if (this.Orientation == Orientation.Vertical)
 					{
-						e.Graphics.FillRectangle(SystemBrushes.ActiveCaption, new Rectangle(0, 0, this.Width, e.ClipRectangle.Height));
+						e.Graphics.FillRectangle(SystemBrushes.ActiveCaption, new Rectangle(0, 0, this.Width, this.Height));
 					}
 					break;
 				case FlatStyle.Standard:
@@ -236,11 +236,11 @@ namespace Melvato.Gui.CompoundPart
 
 						if (this.Orientation == Orientation.Horizontal)
 						{
-							ButtonRenderer.DrawButton(e.Graphics, new Rectangle(0, 0, e.ClipRectangle.Width, this.Height), state);
+							ButtonRenderer.DrawButton(e.Graphics, new Rectangle(0, 0, this.Width, this.Height), state);
 						}
 						else if (this.Orientation == Orientation.Vertical)
 						{
-							Rectangle clientRectangle = e.ClipRectangle;
+							Rectangle clientRectangle = this.ClientRectangle;
 							using (Bitmap buffer = new Bitmap(clientRectangle.Height, this.Width))
 							{
 								using (Graphics g = Graphics.FromImage(buffer))
@@ -251,7 +251,7 @@ namespace Melvato.Gui.CompoundPart
 									ButtonRenderer.DrawButton(g, new Rectangle(-1, -1, buffer.Width + 2, buffer.Height + 2), state);
 								}
 								buffer.RotateFlip(RotateFlipType.Rotate270FlipNone);
-								e.Graphics.DrawImage(buffer, 0, 0, this.Width, e.ClipRectangle.Height);
+								e.Graphics.DrawImage(buffer, 0, 0, this.Width, this.Height);
 							}
 						}
 					}
@@ -264,11 +264,11 @@ namespace Melvato.Gui.CompoundPart
 
 						if (this.Orientation == Orientation.Horizontal)
 						{
-							ControlPaint.DrawButton(e.Graphics, new Rectangle(0, 0, e.ClipRectangle.Width, this.Height), state);
+							ControlPaint.DrawButton(e.Graphics, new Rectangle(0, 0, this.Width, this.Height), state);
 						}
 						else if (this.Orientation == Orientation.Vertical)
 						{
-							Rectangle clientRectangle = e.ClipRectangle;
+							Rectangle clientRectangle = this.ClientRectangle;
 							using (Bitmap buffer = new Bitmap(clientRectangle.Height, this.Width))
 							{
 								using (Graphics g = Graphics.FromImage(buffer))
@@ -276,7 +276,7 @@ namespace Melvato.Gui.CompoundPart
 									ControlPaint.DrawButton(g, new Rectangle(0, 0, buffer.Width, buffer.Height), state);
 								}
 								buffer.RotateFlip(RotateFlipType.Rotate270FlipNone);
-								e.Graphics.DrawImage(buffer, 0, 0, this.Width, e.ClipRectangle.Height);
+								e.Graphics.DrawImage(buffer, 0, 0, this.Width, this.Height);
 							}
 						}
 					}
