@@ -672,14 +672,14 @@ namespace Melvato.Gui.CompoundPart
       // Otherwise it draws a plain frame in the control colour.
       if (this.UseVisualStyleBackColor && VisualStyleRenderer.IsSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.NormalGroupBackground.Normal))
       {
-        new VisualStyleRenderer(VisualStyleElement.ExplorerBar.NormalGroupBackground.Normal).DrawBackground((IDeviceContext) e.Graphics, e.ClipRectangle);
+        new VisualStyleRenderer(VisualStyleElement.ExplorerBar.NormalGroupBackground.Normal).DrawBackground((IDeviceContext) e.Graphics, this.ClientRectangle);
       }
       else
       {
         if (Orientation == Orientation.Vertical)
-          e.Graphics.DrawRectangle(SystemPens.Control, e.ClipRectangle.X - 1, e.ClipRectangle.Y, e.ClipRectangle.Width - 1, e.ClipRectangle.Height - 1);
+          e.Graphics.DrawRectangle(SystemPens.Control, this.ClientRectangle.X - 1, this.ClientRectangle.Y, this.ClientRectangle.Width - 1, this.ClientRectangle.Height - 1);
         else
-          e.Graphics.DrawRectangle(SystemPens.Control, e.ClipRectangle.X, e.ClipRectangle.Y - 1, e.ClipRectangle.Width - 1, e.ClipRectangle.Height - 1);
+          e.Graphics.DrawRectangle(SystemPens.Control, this.ClientRectangle.X, this.ClientRectangle.Y - 1, this.ClientRectangle.Width - 1, this.ClientRectangle.Height - 1);
       }
       if (!this.timer.Enabled)
         base.OnPaint(e);
