@@ -188,5 +188,42 @@ namespace Melvato.Net.Tests
             first.Disconnect();
             Assert.True(Connect(port).IsConnect);
         }
+
+        [Fact]
+        public void DataAfterAnEmptyListIsReadBackIntact()
+        {
+            foreach (NcBaseData empty in new NcBaseData[] { new NcBaseDataList(), new NcBaseDataList<NcStringData>() })
+            {
+                MemoryStream ms = new MemoryStream();
+                BinaryWriter bw = new BinaryWriter(ms);
+                empty.Serialization(ms, bw);
+                new NcStringData("after").Serialization(ms, bw);
+                bw.Flush();
+                ms.Position = 0;
+                BinaryReader br = new BinaryReader(ms);
+                NcBaseData.DeserializationOfBaseData(ms, br);
+                Assert.Equal("after", ((NcStringData)NcBaseData.DeserializationOfBaseData(ms, br)).StringValue);
+                Assert.Equal(ms.Length, ms.Position);
+            }
+        }
+
+        [Fact]
+        public void LeafOfARootDirectoryHasNoParentName()
+        {
+            DirectoryInfo root = new DirectoryInfo(Path.GetPathRoot(work));
+            NcLeafData leaf = new NcLeafData(root);
+            Assert.Equal(root.FullName, leaf.FullName);
+            Assert.Equal(string.Empty, leaf.ParentDirectoryName);
+        }
+
+        [Fact]
+        public void SessionWithoutCertificationGetsTheServersSessionId()
+        {
+            int port;
+            StartServer(out port);
+            NcSession anonymous = NcNetworkServiceManager.ConnectWithoutCert("127.0.0.1", port, "ncnet.dll", "Melvato.Net.NcSession", null);
+            sessions.Add(anonymous);
+            Assert.NotEqual(0, anonymous.SessionID);
+        }
     }
 }
