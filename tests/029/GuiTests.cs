@@ -146,5 +146,61 @@ namespace Melvato.Gui.Tests
                 Assert.Equal(-1, dialog.GetSelectedUserId());
             }
         }
+
+        [Fact]
+        public void TreeViewCountsANodeSelectedLikeAClickInSingleSelectMode()
+        {
+            using (var tree = new Melvato.Gui.Part.NgTreeView())
+            {
+                tree.Nodes.Add("a");
+                tree.Nodes.Add("b");
+                tree.CreateControl();
+                // a click selects through the native TreeView, not through NgTreeView.SelectedNode
+                ((TreeView)tree).SelectedNode = tree.Nodes[1];
+                Assert.True(tree.HasSelected);
+                Assert.Equal(1, tree.SelectedCount);
+            }
+        }
+
+        [Fact]
+        public void RichTextLabelAcceptsNullText()
+        {
+            using (var label = new Melvato.Gui.Part.NgRichTextLabel())
+            {
+                label.Text = "<b>bold</b> plain";
+                label.Text = null;
+                Assert.Null(label.Text);
+            }
+        }
+
+        [Fact]
+        public void ProgressBarElapsedTimeStaysPausedWhileTheOverlayIsRead()
+        {
+            using (var bar = new Melvato.Gui.Part.NgProgressBar())
+            {
+                bar.Overlay = Melvato.Gui.Part.NgProgressBar.Overlays.ElapsedTime;
+                bar.Start();
+                bar.Stop();
+                TimeSpan paused = bar.Elapsed;
+                string text = bar.ProgressText;
+                Thread.Sleep(300);
+                Assert.Equal(paused, bar.Elapsed);
+            }
+        }
+
+        [Fact]
+        public void CollapsiblePanelRaisesPaintOncePerRepaint()
+        {
+            using (var panel = new Melvato.Gui.CompoundPart.CollapsiblePanel())
+            using (var bmp = new System.Drawing.Bitmap(100, 100))
+            using (var g = System.Drawing.Graphics.FromImage(bmp))
+            {
+                int painted = 0;
+                panel.Paint += (s, e) => painted++;
+                MethodInfo onPaint = typeof(Control).GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic);
+                onPaint.Invoke(panel, new object[] { new PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, 100, 100)) });
+                Assert.Equal(1, painted);
+            }
+        }
     }
 }
