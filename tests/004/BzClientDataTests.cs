@@ -112,5 +112,31 @@ namespace Melvato.BzProduct.Process.Agent.BzConfig.Tests
             Assert.Equal("taro", original.LogonPanel.UserName);
             Assert.Equal(2, original.MultiBoot.Get_MB_MBInfoSize());
         }
+
+        [Fact]
+        public void PowerPolicyNameReadsBackAfterWrite()
+        {
+            BzClientData data = Sample();
+            data.EnvInfo.CurrentPowerPolicyName = "DEFAULT_POLICY_HIGH_PERFORMANCE";
+
+            BzClientData read = new BzClientData();
+            read.Read(WriteText(data), true);
+
+            Assert.Equal("DEFAULT_POLICY_HIGH_PERFORMANCE", read.EnvInfo.CurrentPowerPolicyName);
+        }
+
+        [Fact]
+        public void CloneKeepsMountAndUefiListsApart()
+        {
+            BzClientData original = Sample();
+            BzClientData copy = (BzClientData)original.Clone();
+            copy.Mout.Set_MT_MoutList(new List<BzClientData_MoutSetting> { new BzClientData_MoutSetting { ItemID = "I2" }, new BzClientData_MoutSetting { ItemID = "I3" } });
+            copy.MultiBoot.UEFIItemList.Add("Windows Boot Manager");
+
+            List<BzClientData_MoutSetting> mounts = new List<BzClientData_MoutSetting>();
+            original.Mout.Get_MT_MoutList(ref mounts);
+            Assert.Equal("I1", Assert.Single(mounts).ItemID);
+            Assert.Empty(original.MultiBoot.UEFIItemList);
+        }
     }
 }
