@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Melvato.BzProduct.Functional.AgentController;
 using Melvato.Common;
 using Melvato.Net;
@@ -78,6 +79,20 @@ namespace Melvato.BzProduct.Functional.AgentController.Tests
             Assert.False(unknown.Response.IsSuccess());
             Assert.False(result.IsSuccess());
             Assert.Equal(1, result.GetResultCode());
+        }
+
+        [Fact]
+        public void MonitorAutoCloseTurnedOffAndOnAgainStaysOn()
+        {
+            MethodInfo set = typeof(AgentController).GetMethod("SetAutoCloseModeParameter", BindingFlags.Static | BindingFlags.NonPublic);
+            MethodInfo get = typeof(AgentController).GetMethod("GetAutoCloseModeParameter", BindingFlags.Static | BindingFlags.NonPublic);
+            set.Invoke(null, new object[] { true });
+            Assert.True((bool)get.Invoke(null, null));
+
+            set.Invoke(null, new object[] { false });
+            set.Invoke(null, new object[] { true });
+
+            Assert.True((bool)get.Invoke(null, null));
         }
     }
 }
