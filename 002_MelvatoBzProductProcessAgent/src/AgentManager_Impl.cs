@@ -306,7 +306,7 @@ namespace Melvato.BzProduct.Process.Agent
 
             try
             {
-                Mutex.OpenExisting(data.StringValue);
+                Mutex.OpenExisting(data.StringValue).Close();
                 NcLogger.Trace(MethodBase.GetCurrentMethod(), "CheckGlobalObject() {0} is exist.", data.StringValue);
                 return new NcResponse(true, -405);
             }
