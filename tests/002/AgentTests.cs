@@ -112,6 +112,52 @@ namespace Melvato.BzProduct.Process.Agent.Tests
             Assert.Equal(BzClientData.SKCL_REPAIRTYPE_PARTITION, ((BzClientNetData)response.GetData()).Value.Information.RepairType);
         }
 
+        /// <summary>A local program's string value for the current-user hive (process code 5000) lands in that hive.</summary>
+        [Fact]
+        public void LocalControlSetsStringValueInTheRequestedHive()
+        {
+            const string key = @"SOFTWARE\Melvato\BzAgentLibTests";
+            AgentLocalControl control = new AgentLocalControl(BzCommunication.ConnectLocalAgent());
+            try
+            {
+                Assert.True(control.RL_SetRegStringData(RegistryUtil.Hkey.CurrentUser, key, "Hive", "user"));
+                Assert.False(RegistryUtil.Exists(RegistryUtil.Hkey.LocalMachine, key, "Hive"));
+                Assert.Equal("user", RegistryUtil.GetString(RegistryUtil.Hkey.CurrentUser, key, "Hive"));
+            }
+            finally
+            {
+                control.Disconnect();
+                foreach (RegistryUtil.Hkey hive in new[] { RegistryUtil.Hkey.CurrentUser, RegistryUtil.Hkey.LocalMachine })
+                {
+                    if (RegistryUtil.Exists(hive, key, "Hive"))
+                    {
+                        RegistryUtil.DeleteReg(hive, key, "Hive");
+                    }
+                }
+            }
+        }
+
+        /// <summary>A global object a local program creates lives until it asks to close it, and is gone after.</summary>
+        [Fact]
+        public void LocalControlGlobalObjectLivesUntilClosed()
+        {
+            AgentLocalControl control = new AgentLocalControl(BzCommunication.ConnectLocalAgent());
+            try
+            {
+                Assert.True(control.RL_CreateGlobalObject("BzAgentLibTestsObject"));
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Assert.True(control.RL_CheckGlobalObject("BzAgentLibTestsObject"));
+
+                Assert.True(control.RL_CloseGlobalObject("BzAgentLibTestsObject"));
+                Assert.False(control.RL_CheckGlobalObject("BzAgentLibTestsObject"));
+            }
+            finally
+            {
+                control.Disconnect();
+            }
+        }
+
         /// <summary>Order codes that neither dispatcher knows, and unknown ParmEx actions, are refused.</summary>
         [Fact]
         public void UnknownOrderCodesAreRefused()
