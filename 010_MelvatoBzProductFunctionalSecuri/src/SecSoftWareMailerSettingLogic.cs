@@ -207,7 +207,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                                     var releaseId = releaseIdA[i];
                                     try
                                     {
-                                        outlookList = dicOutlookList.FindAll( p => Regex.IsMatch( releaseId, p.ProductReleaseIds ) );
+                                        outlookList = dicOutlookList.FindAll( p => !string.IsNullOrEmpty( p.ProductReleaseIds ) && Regex.IsMatch( releaseId, p.ProductReleaseIds ) );
 
                                         if ( ( outlookList != null ) && ( 0 < outlookList.Count ) )
                                         {
@@ -216,7 +216,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                                     }
                                     catch ( Exception ex )
                                     {
-                                        NcLogger.Warning( MethodBase.GetCurrentMethod(), "[BzSecCheckWindows] CheckMailSetting(): Error {1} {2}", ex.GetType().ToString(), ex.Message );
+                                        NcLogger.Warning( MethodBase.GetCurrentMethod(), "[BzSecCheckWindows] CheckMailSetting(): Error {0} {1}", ex.GetType().ToString(), ex.Message );
                                     }
                                 }
                             }
