@@ -292,6 +292,11 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
                     return true;
                 }
             }
+            catch (AbandonedMutexException)
+            {
+                // The previous holder ended without releasing; ownership is granted to this process.
+                return false;
+            }
             catch (ApplicationException)
             {
                 NcLogger.Error(method, " 二重実行されようとしました。");
