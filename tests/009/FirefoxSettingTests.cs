@@ -46,6 +46,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
             BzManagePolicy.Terminate();
             Registry.LocalMachine.DeleteSubKeyTree(FirefoxKey, false);
+            Registry.LocalMachine.DeleteSubKeyTree(FirefoxKey + " ESR", false);
             Directory.Delete(home, true);
         }
 
@@ -102,6 +103,22 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting.Tests
 
             // Saving passwords is on unless the profile turns it off.
             Assert.True(firefox.SavePassword);
+        }
+
+        [Fact]
+        public void FirefoxEsrAloneIsFoundUnderItsOwnKey()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(FirefoxKey, false);
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(FirefoxKey + " ESR"))
+            {
+                key.SetValue("CurrentVersion", "115.3.0 ESR (x64 ja)");
+            }
+            Registry.LocalMachine.CreateSubKey(FirefoxKey + @" ESR\115.3.0 ESR (x64 ja)").Close();
+
+            Firefox firefox = Collect();
+
+            Assert.True(firefox.Installed);
+            Assert.Equal("115.3.0", firefox.Version);
         }
 
         [Fact]
