@@ -52,6 +52,18 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
         }
 
         [Fact]
+        public void WindowLeavesTenPixelsBelowTheMessage()
+        {
+            foreach (var scale in new[] { 1, 2, 3 })
+            {
+                using (var form = new BzSecWarningForm(scale))
+                {
+                    Assert.Equal(Find(form, "labelMessage").Bottom + 10, form.ClientSize.Height);
+                }
+            }
+        }
+
+        [Fact]
         public void WarningPictureIsThePolicysImageOfTheNgResult()
         {
             // The policy names RESULT_NG.ico (Images for Japanese, Images\en for the rest). Its white placeholder is made red
