@@ -339,7 +339,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.MailSetting
                             // Each dictionary field is used as a regular expression against one
                             // release id. A malformed pattern throws, is logged, and the loop
                             // moves on to the next id.
-                            mailDicListOffice = mailDic.FindAll(p => Regex.IsMatch(pridElement, p.ExActProductReleaseIds));
+                            mailDicListOffice = mailDic.FindAll(p => !string.IsNullOrEmpty(p.ExActProductReleaseIds) && Regex.IsMatch(pridElement, p.ExActProductReleaseIds));
 
                             if (mailDicListOffice != null && 0 < mailDicListOffice.Count)
                             {
@@ -359,7 +359,7 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.MailSetting
                         string pridElement = arrayPR[i];
                         try
                         {
-                            mailDicListOffice = mailDic.FindAll(p => Regex.IsMatch(pridElement, p.ProductReleaseIds));
+                            mailDicListOffice = mailDic.FindAll(p => !string.IsNullOrEmpty(p.ProductReleaseIds) && Regex.IsMatch(pridElement, p.ProductReleaseIds));
 
                             if (mailDicListOffice != null && 0 < mailDicListOffice.Count)
                             {
