@@ -1125,18 +1125,19 @@ namespace Melvato.BzProduct.Process.Agent
         private const string HIBERBOOT_KEY = @"SYSTEM\CurrentControlSet\Control\Session Manager\Power";
         private const string HIBERBOOT_VALUE = "HiberbootEnabled";
         private const string HIBERBOOT_BACKUP_VALUE = "HiberbootEnabledBackup";
+        private const string HIBERBOOT_SERVER_VALUE = "HiberbootEnabledServer";
 
-        /// <summary>高速スタートアップの設定値が存在するかを返します。</summary>
+        /// <summary>サーバから受けた高速スタートアップの設定値（製品レジストリ）が存在するかを返します。</summary>
         public static bool ExistsHiberbootEnabledServer(out uint value)
         {
             value = 0;
             try
             {
-                if (!RegistryUtil.Exists(RegistryUtil.Hkey.LOCAL_MACHINE, HIBERBOOT_KEY, HIBERBOOT_VALUE))
+                if (!RegistryUtil.Exists(RegistryUtil.Hkey.LOCAL_MACHINE, NcEnvironment.AppBaseRegistryKey, HIBERBOOT_SERVER_VALUE))
                 {
                     return false;
                 }
-                value = RegistryUtil.GetDword(RegistryUtil.Hkey.LOCAL_MACHINE, HIBERBOOT_KEY, HIBERBOOT_VALUE);
+                value = RegistryUtil.GetDword(RegistryUtil.Hkey.LOCAL_MACHINE, NcEnvironment.AppBaseRegistryKey, HIBERBOOT_SERVER_VALUE);
                 return true;
             }
             catch (Exception ex)
@@ -1149,9 +1150,9 @@ namespace Melvato.BzProduct.Process.Agent
         /// <summary>高速スタートアップの設定値を退避します。</summary>
         public static void BackupHiberbootSetting()
         {
-            uint value;
-            if (ExistsHiberbootEnabledServer(out value))
+            if (RegistryUtil.Exists(RegistryUtil.Hkey.LOCAL_MACHINE, HIBERBOOT_KEY, HIBERBOOT_VALUE))
             {
+                uint value = RegistryUtil.GetDword(RegistryUtil.Hkey.LOCAL_MACHINE, HIBERBOOT_KEY, HIBERBOOT_VALUE);
                 RegistryUtil.SetValue(RegistryUtil.Hkey.LOCAL_MACHINE, NcEnvironment.AppBaseRegistryKey, HIBERBOOT_BACKUP_VALUE, (int)value, RegistryUtil.ValueKind.DWord);
             }
         }
