@@ -663,18 +663,18 @@ namespace Melvato.Common
                 }
 
                 // Firefoxのアドオンのインストール
+                isInstFirefoxAddOn = true;
                 if (!InstallAddonFirefox(fireFoxLockedData, firefoxInstData, fireFoxHelperKey))
                 {
                     return isResult;
                 }
-                isInstFirefoxAddOn = true;
 
                 // Google Chromeのアドオンをインストールする
+                isInstChromeAddOn = true;
                 if (!InstallAddonGoogleChrome(chromeHelperKey, chromeLatestVer))
                 {
                     return isResult;
                 }
-                isInstChromeAddOn = true;
 
                 // Addオンが設定済みのフラグを立てる
                 RegistryUtil.SetDword(RegistryUtil.Hkey.LocalMachine, appBaseRegKey, "AddOnSetting", (uint)NcEnvironment.AddOnSettingState.ON);
