@@ -12,7 +12,7 @@ namespace Melvato.Common
 		/// <summary>
 		/// イベントの一意インスタンス
 		/// </summary>
-		public static NeFinishedEvent Handle = new NeFinishedEvent();
+		public static NeFinishedEvent Handle;
 
 		/// <summary>
 		/// スタティック初期化子
@@ -25,6 +25,7 @@ namespace Melvato.Common
 			// 架构关闭事件～ZH-tw
 			NcFixedMessage.AddMessage("NeFinishedEvent-Name", "フレームワーク終了イベント", "Framework end event",
 				"框架结束事件", "架构关闭事件");
+			Handle = new NeFinishedEvent();
 		}
 
 		/// <summary>
@@ -32,8 +33,8 @@ namespace Melvato.Common
 		/// </summary>
 		public NeFinishedEvent()
 		{
-			// The base constructor has already run GetEventName before this body, so the name is
-			// read after the static initializer registered the message.
+			// The base constructor has already run GetEventName before this body; Handle is made
+			// only after the static constructor registered the message.
 			return;
 		}
 
