@@ -12,17 +12,18 @@ namespace Melvato.Common
 		/// <summary>
 		/// イベントの一意インスタンス
 		/// </summary>
-		public static NeInternalNoticeEvent Handle = new NeInternalNoticeEvent();
+		public static NeInternalNoticeEvent Handle;
 
 		/// <summary>
-		/// Registers the localized name before Handle's constructor reads it, since a static
-		/// constructor runs after field initializers but before first use.
+		/// Registers the localized name, then creates Handle, so its constructor reads a
+		/// registered name.
 		/// </summary>
 		static NeInternalNoticeEvent()
 		{
 			// Four names in the same language order as the other events.
 			NcFixedMessage.AddMessage("NeInternalNoticeEvent-Name", "内部通知イベント", "Internal notification events",
 				"内部通知事件", "内部通知事件");
+			Handle = new NeInternalNoticeEvent();
 		}
 
 		/// <summary>
