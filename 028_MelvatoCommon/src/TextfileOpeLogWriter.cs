@@ -256,10 +256,10 @@ namespace Melvato.Common {
 			var logDir = System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(currentLogFilePath));
 			lock (logOperateLock) {
 				if (maxBackupCount < currentMaxBackupCount) {
-					for (int j = currentMaxBackupCount; j >= maxBackupCount - 1; j--) {
+					for (int j = currentMaxBackupCount; j >= maxBackupCount; j--) {
 						DeleteFile(MakeLogFileName(logDir, j));
 					}
-					currentMaxBackupCount--;
+					currentMaxBackupCount = maxBackupCount - 1;
 				} else if (maxBackupCount == currentMaxBackupCount) {
 					DeleteFile(MakeLogFileName(logDir, currentMaxBackupCount));
 					currentMaxBackupCount--;
