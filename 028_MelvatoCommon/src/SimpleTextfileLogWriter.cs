@@ -529,15 +529,13 @@ namespace Melvato.Common {
 			lock (this.logOperateLock) {
 				// In the case of constraint To make the backup file array number matches the constraint
 				if ( this.maxBackupCount < this.currentMaxBackupCount ) {
-					// Deletes from the highest backup down to maxBackupCount - 1. For example,
-					// with maxBackupCount 3 and five backups, numbers 5, 4, 3 and 2 are removed
-					// before the shift below.
-					for (int i = this.currentMaxBackupCount; i >= this.maxBackupCount - 1; i--) {	// Delete - 1 is to make up for the case of no backup = backup 1
+					// Deletes from the highest backup down to maxBackupCount. For example, with
+					// maxBackupCount 3 and five backups, numbers 5, 4 and 3 are removed before the
+					// shift below.
+					for (int i = this.currentMaxBackupCount; i >= this.maxBackupCount; i--) {
 						this.DeleteFile(this.MakeLogFileName(logPath, i));
 					}
-					// Decremented by one however many files were removed; moves of numbers that no
-					// longer exist fail silently inside MoveFile.
-					currentMaxBackupCount--;				// Set presumed number. First, set the presumption even if it does not exist
+					currentMaxBackupCount = this.maxBackupCount - 1;				// Set presumed number. First, set the presumption even if it does not exist
 				
 				} else if ( this.maxBackupCount == this.currentMaxBackupCount ) {
 					this.DeleteFile(this.MakeLogFileName(logPath,  this.currentMaxBackupCount ));
