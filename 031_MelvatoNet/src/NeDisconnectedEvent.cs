@@ -13,12 +13,13 @@ namespace Melvato.Net
 		/// <summary>
 		/// イベントの一意インスタンス
 		/// </summary>
-		public static NeDisconnectedEvent Handle = new NeDisconnectedEvent();
+		public static NeDisconnectedEvent Handle;
 
 		static NeDisconnectedEvent()
 		{
 			NcFixedMessage.AddMessage("NeDisconnectedEvent-Name", "ネットワーク切断イベント",
 				"Network disconnected events", "網路中斷事件", "网络断开事件");
+			Handle = new NeDisconnectedEvent();
 		}
 
 		/// <summary>
