@@ -1037,7 +1037,7 @@ namespace Melvato.BzProduct.Common
                             FileUtil.DeleteFile(orgFileName);
                         }
                         // 一旦退避
-                        File.Move(xmlFileName, orgFileName);
+                        File.Move(Path.ChangeExtension(xmlFileName, ".xml"), orgFileName);
                     }
 
                     // 暗号化して書き込み
