@@ -1324,7 +1324,7 @@ namespace Melvato.BzProduct.Common
                     writer.Flush();
                     writer.Close();
                 }
-                if (FileUtil.ExistFile(orgFileName))
+                if (ret && FileUtil.ExistFile(orgFileName))
                 {
                     if (FileUtil.ExistFile(xmlFileName))
                     {
@@ -1349,7 +1349,7 @@ namespace Melvato.BzProduct.Common
                         }
                     }
                 }
-                else
+                else if (ret)
                 {
                     NcLogger.Error(MethodBase.GetCurrentMethod(), NcMessage.GetMessage("PLC-1410", orgFileName));
                     ret = false;
