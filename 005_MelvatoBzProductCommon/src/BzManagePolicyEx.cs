@@ -2436,7 +2436,7 @@ namespace Melvato.BzProduct.Common
                     writer.Close();
                 }
                 // 暗号化する
-                if (FileUtil.ExistFile(orgFileName))
+                if (ret && FileUtil.ExistFile(orgFileName))
                 {
                     if (FileUtil.ExistFile(xmlFileName))
                     {
@@ -2456,7 +2456,7 @@ namespace Melvato.BzProduct.Common
                         FileUtil.DeleteFile(orgFileName);
                     }
                 }
-                else
+                else if (ret)
                 {
                     NcLogger.Error(MethodBase.GetCurrentMethod(), NcMessage.GetMessage("PLC-1410", orgFileName));
                     ret = false;
