@@ -20,5 +20,13 @@ namespace BzCommon.Tests
 
             Assert.Equal(string.Empty, back.StringValue);
         }
+
+        [Fact]
+        public void StringItemsConvertToStrings()
+        {
+            BdGenericList<BdStringData> list = new BdGenericList<BdStringData>(new BdStringData("a"), new BdStringData("b"));
+
+            Assert.Equal(new[] { "a", "b" }, list.ConvertAll<string>());
+        }
     }
 }

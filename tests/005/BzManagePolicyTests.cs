@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Melvato.BzProduct.Common;
 using Melvato.Common;
+using Melvato.Util;
 using Melvato.Util.Security;
 using Xunit;
 
@@ -89,6 +90,36 @@ namespace BzCommon.Tests
             Assert.True(BzManagePolicyDic.Initialize(dir));
             Assert.Equal("4", BzManagePolicyDic.GetPolicyInfoVersion());
             Assert.Equal(2, BzManagePolicyDic.GetAlarmLevelDic()["SEC-3012"]);
+        }
+
+        [Fact]
+        public void ReleasingAPlainPolicyFileKeepsIt()
+        {
+            string path = FileUtil.JoinPathName(dir, "ManagePolicy.xml");
+            WritePolicy("7", "True");
+            XmlConfigFile config = new XmlConfigFile();
+            config.AddXmlFile(path);
+
+            Assert.True(BzManagePolicy.Terminate(config, dir, "ManagePolicy"));
+            Assert.True(File.Exists(path));
+        }
+
+        [Fact]
+        public void ExcludeFolderListReadsEveryEntry()
+        {
+            File.WriteAllText(Path.Combine(dir, "ManagePolicy.xml"),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<ManagePolicy>\n" +
+                "  <Info ID=\"12\" Version=\"3\" Name=\"Test\" />\n" +
+                "  <Item Serial=\"1\" Version=\"1\" Name=\"DTK_FileOpe_iExcludeFolderGroupNum\" Valid=\"True\" Alert=\"0\" List=\"True\" Value=\"1\" />\n" +
+                "  <Item Serial=\"2\" Version=\"1\" Name=\"DTK_FileOpe_iExcludeFolderGroupNum.1.effectFlg\" Valid=\"True\" Alert=\"0\" List=\"False\" Value=\"1\" />\n" +
+                "  <Item Serial=\"3\" Version=\"1\" Name=\"DTK_FileOpe_iExcludeFolderGroupNum.1.szExcludeFolderName\" Valid=\"True\" Alert=\"0\" List=\"False\" Value=\"C:\\Work\" />\n" +
+                "</ManagePolicy>\n");
+            Assert.True(BzManagePolicy.Initialize(dir));
+
+            var list = BzManagePolicy.GetDTKExcludeFolderList();
+
+            Assert.Single(list);
+            Assert.Equal("C:\\Work", list[0].SzExcludeFolderName);
         }
 
         [Fact]
