@@ -156,7 +156,7 @@ namespace Melvato.Util
 			if (convStr3.Equals("k"))
 			{
 				int setValSize = NumberUtil.ToInt(StringUtil.Cut(convStr1, convStr2), -1);
-				if (setValSize < 0)
+				if (setValSize < 0 || setValSize > int.MaxValue / 1024)
 					return defValue;
 				return setValSize * 1024;
 			}
