@@ -17,7 +17,7 @@ namespace Melvato.Util.Wmi
             this._Values = new Set<IWmiQueryCondition>(values);
         }
 
-        public new string ToString()
+        public override string ToString()
         {
             try
             {

@@ -37,7 +37,7 @@ namespace Melvato.Util.Wmi
             this.FormulaType = WmiQueryFormulaType.Equals;
         }
 
-        public new string ToString()
+        public override string ToString()
         {
             try
             {
