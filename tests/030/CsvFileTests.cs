@@ -34,5 +34,27 @@ namespace Melvato.Util.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void LineCountTakenMidwayLeavesReadingInPlace()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "csv-" + Guid.NewGuid().ToString("N") + ".csv");
+            try
+            {
+                File.WriteAllText(path, "a,1\nb,2\nc,3\n");
+                using (CsvFileReader reader = new CsvFileReader(path, Encoding.UTF8))
+                {
+                    Assert.Equal(new List<string> { "a", "1" }, reader.ReadCsvLine());
+                    Assert.Equal(3, reader.NumberOfLines);
+                    Assert.Equal(new List<string> { "b", "2" }, reader.ReadCsvLine());
+                    Assert.Equal(new List<string> { "c", "3" }, reader.ReadCsvLine());
+                    Assert.Null(reader.ReadCsvLine());
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }

@@ -69,5 +69,12 @@ namespace Melvato.Util.Tests
             Assert.Single(found);
             Assert.Equal("BzAgent-001.log", found[0].Name);
         }
+
+        [Fact]
+        public void WritableDirectoryIsReportedWritable()
+        {
+            Assert.True(FileUtil.CanWriteFile(dir));
+            Assert.Empty(Directory.GetFiles(dir));
+        }
     }
 }

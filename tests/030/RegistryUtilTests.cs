@@ -68,5 +68,22 @@ namespace Melvato.Util.Tests
             Assert.Single(Registry64Util.GetSubKeyNames(hive, key));
             Assert.Equal(Registry64Util.ValueKind.Non, Registry64Util.GetRegistryValueKind(hive, key + "\\View", "Missing"));
         }
+
+        [Fact]
+        public void SetOnAMissingKeyCreatesIt()
+        {
+            Microsoft.Win32.RegistryKey hive = Microsoft.Win32.Registry.CurrentUser;
+            Registry64Util.SetString(hive, key + "\\New", "Name", "value");
+
+            Assert.Equal("value", Registry64Util.GetString(hive, key + "\\New", "Name"));
+        }
+
+        [Fact]
+        public void FullPathWhoseValueNameRepeatsAKeyNameIsRead()
+        {
+            RegistryUtil.SetString(RegistryUtil.Hkey.CURRENT_USER, key + "\\Name\\Sub", "Name", "value");
+
+            Assert.Equal("value", RegistryUtil.GetString("HKEY_CURRENT_USER\\" + key + "\\Name\\Sub\\Name"));
+        }
     }
 }
