@@ -346,6 +346,8 @@ namespace Melvato.BzProduct.Process.Agent
                         {
                             List<string> contents = ReadLockDatFile(datFilePath);
                             List<string> lineSetting = new List<string>(contents[0].Split(','));
+                            // A line without field 15 holds no saved duration.
+                            string savedDuration = (15 < lineSetting.Count) ? lineSetting[15] : "";
                             List<string> userSID = new List<string>(contents[1].Split(','));
                             try
                             {
@@ -359,12 +361,12 @@ namespace Melvato.BzProduct.Process.Agent
                                 }
                                 // The saved pre-lockout duration is restored only when one exists.
                                 // "30" is a fallback that this guard makes unreachable.
-                                if (!string.IsNullOrEmpty(lineSetting[15]))
+                                if (!string.IsNullOrEmpty(savedDuration))
                                 {
-                                    NcLogger.Information(nowMethod, "{0} NoLock1: LockoutDuration={1}, LockoutBadCount={2}.", nowMethod.Name, string.IsNullOrEmpty(lineSetting[15]) ? "30" : lineSetting[15], "");
+                                    NcLogger.Information(nowMethod, "{0} NoLock1: LockoutDuration={1}, LockoutBadCount={2}.", nowMethod.Name, string.IsNullOrEmpty(savedDuration) ? "30" : savedDuration, "");
                                     //restore lockoutのため保存値が存在するならロック関連設定(Lockoutdurarion)設定
                                     FileUtil.CreateFile(infFilePath, string.Format(sb.ToString(),
-                                                                                    string.IsNullOrEmpty(lineSetting[15]) ? "30" : lineSetting[15],
+                                                                                    string.IsNullOrEmpty(savedDuration) ? "30" : savedDuration,
                                                                                     "")
                                                         , System.Text.Encoding.Default);
 
@@ -378,7 +380,7 @@ namespace Melvato.BzProduct.Process.Agent
                                     proc.WaitForExit(10000);
                                 }
 
-                                NcLogger.Information(nowMethod, "{0} NoLock2: LockoutDuration={1}, LockoutBadCount={2}.", nowMethod.Name, string.IsNullOrEmpty(lineSetting[15]) ? "30" : lineSetting[15], 0);
+                                NcLogger.Information(nowMethod, "{0} NoLock2: LockoutDuration={1}, LockoutBadCount={2}.", nowMethod.Name, string.IsNullOrEmpty(savedDuration) ? "30" : savedDuration, 0);
                                 //ロック関連設定（LockOutを解除）
                                 if (FileUtil.ExistFile(infFilePath))
                                 {
@@ -387,7 +389,7 @@ namespace Melvato.BzProduct.Process.Agent
                                 // A second SecEdit run sets LockoutBadCount to 0, which turns
                                 // account lockout off, while keeping the duration.
                                 FileUtil.CreateFile(infFilePath, string.Format(sb.ToString(),
-                                                                                string.IsNullOrEmpty(lineSetting[15]) ? "30" : lineSetting[15],
+                                                                                string.IsNullOrEmpty(savedDuration) ? "30" : savedDuration,
                                                                                 0)
                                                    , System.Text.Encoding.Default);
                                 System.Diagnostics.Process proc2 = new System.Diagnostics.Process();
@@ -410,7 +412,10 @@ namespace Melvato.BzProduct.Process.Agent
                             }
                             // The saved duration is cleared once it has been restored, so the next
                             // time lockout is enabled it captures a fresh value.
-                            lineSetting[15] = "";
+                            if (15 < lineSetting.Count)
+                            {
+                                lineSetting[15] = "";
+                            }
                             WriteLockDatFile(csvFilePath, datFilePath, new List<string>(new string[] { string.Join(",", lineSetting.ToArray()), string.Join(",", userSID.ToArray()) }));
                         }
                     }
