@@ -297,9 +297,9 @@ namespace Melvato.Stubs.ManagementServer
                 body = ms.ToArray();
             }
             string type = request.ContentType ?? string.Empty;
-            int b = type.IndexOf("boundary=", StringComparison.Ordinal);
-            if (b < 0) return Encoding.UTF8.GetString(body);
-            byte[] boundary = Encoding.ASCII.GetBytes("--" + type.Substring(b + 9).Trim('"'));
+            int boundaryAt = type.IndexOf("boundary=", StringComparison.Ordinal);
+            if (boundaryAt < 0) return Encoding.UTF8.GetString(body);
+            byte[] boundary = Encoding.ASCII.GetBytes("--" + type.Substring(boundaryAt + 9).Trim('"'));
             string xml = string.Empty;
             int pos = IndexOf(body, boundary, 0);
             while (pos >= 0)
@@ -317,10 +317,10 @@ namespace Melvato.Stubs.ManagementServer
                 if (dataEnd > dataStart && body[dataEnd - 1] == '\r') dataEnd--;
                 byte[] data = new byte[dataEnd - dataStart];
                 Array.Copy(body, dataStart, data, 0, data.Length);
-                int f = header.IndexOf("filename=\"", StringComparison.Ordinal);
-                if (f >= 0)
+                int fileNameAt = header.IndexOf("filename=\"", StringComparison.Ordinal);
+                if (fileNameAt >= 0)
                 {
-                    files.Add(new KeyValuePair<string, byte[]>(header.Substring(f + 10, header.IndexOf('"', f + 10) - f - 10), data));
+                    files.Add(new KeyValuePair<string, byte[]>(header.Substring(fileNameAt + 10, header.IndexOf('"', fileNameAt + 10) - fileNameAt - 10), data));
                 }
                 else if (header.Contains("name=\"requestData\""))
                 {
