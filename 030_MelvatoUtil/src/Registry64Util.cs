@@ -267,7 +267,7 @@ namespace Melvato.Util
 
             // The handle is wrapped with ownership (ownsHandle true), so the Close below releases
             // the native handle.
-            var parentKey = PointerToRegistryKey((IntPtr)handle, false, true);
+            var parentKey = PointerToRegistryKey(handle, false, true);
 
             if (parentKey == null)
             {
@@ -970,7 +970,7 @@ namespace Melvato.Util
                 return null;
             }
 
-            var keyReg = PointerToRegistryKey((IntPtr)handle, false, true, options);
+            var keyReg = PointerToRegistryKey(handle, false, true, options);
 
             if (keyReg == null)
                 NcUtilLogger.Error(MethodBase.GetCurrentMethod(), " Failed to PointerToRegistryKey()", null);
@@ -1007,7 +1007,7 @@ namespace Melvato.Util
 
             // Unlike OpenRegObj, no options are passed on, so the wrapper gets
             // RegistryView.Default while the handle itself was opened with the requested flag.
-            return PointerToRegistryKey((IntPtr)handle, true, true);
+            return PointerToRegistryKey(handle, true, true);
         }
 
         private static RegistryKey DeleteRegObj(RegistryKey hKey, string subKeyName, RegWow64Options options)
@@ -1030,7 +1030,7 @@ namespace Melvato.Util
                 return null;
             }
 
-            return PointerToRegistryKey((IntPtr)handle, true, true);
+            return PointerToRegistryKey(handle, true, true);
         }
 
         /// <summary>
@@ -1173,7 +1173,7 @@ namespace Melvato.Util
                 // Only the last-write time is wanted; null arrays tell the API to skip those
                 // outputs, while the two counts are ref parameters and need a local even though
                 // they are ignored. A failed query returns DateTime.MinValue.
-                if (RegQueryInfoKey((IntPtr)handle, null, null, IntPtr.Zero, ref tmpVal, null, null, ref tmpValLength, null,
+                if (RegQueryInfoKey(handle, null, null, IntPtr.Zero, ref tmpVal, null, null, ref tmpValLength, null,
                     null, null, datePos) != 0)
                     return DateTime.MinValue;
 
