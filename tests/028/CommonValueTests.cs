@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Melvato.Common.Tests
 {
-    public class MendedBehaviourTests
+    public class CommonValueTests
     {
         [Fact]
         public void ExpandMacroDropsTheWholeNoExpansionPrefix()
