@@ -2132,6 +2132,34 @@ namespace Melvato.Common
         }
 
         /// <summary>
+        /// Compares from the end to find the common suffix, so the out values hold only the
+        /// differing prefixes. Example: "%ProgramData%\Env\a.txt" expanding to
+        /// "C:\ProgramData\Env\a.txt" gives replaceFrom "%ProgramData%" and replaceTo
+        /// "C:\ProgramData".
+        /// </summary>
+        private static void SetDifferingPrefixes(string val, string retVal, out string replaceFrom, out string replaceTo)
+        {
+            char[] ca_src = val.ToCharArray();
+            char[] ca_dst = retVal.ToCharArray();
+
+            int n = ca_src.Length - 1;
+            int m = ca_dst.Length - 1;
+            for (; n >= 0 && m >= 0; n--, m--)
+            {
+                if (ca_src[n] != ca_dst[m])
+                {
+                    break;
+                }
+            }
+
+            // When the loop stops on a mismatch, n and m point at the last differing
+            // character, so n + 1 and m + 1 are the prefix lengths. When one string is fully
+            // consumed, the index is -1 and the prefix is empty.
+            replaceFrom = val.Substring(0, n + 1);
+            replaceTo = retVal.Substring(0, m + 1);
+        }
+
+        /// <summary>
         /// マクロを展開して返す。
         /// ・EnvironmentVariablesを展開して、[xxx]をマクロ展開する。
         /// 展開したパスとの差分を引数に設定して返す。
@@ -2160,22 +2188,11 @@ namespace Melvato.Common
                 {
                     return val;
                 }
-                // A cache hit sets replaceFrom and replaceTo from the cached value with the same
-                // suffix comparison as below.
+                // A cache hit sets replaceFrom and replaceTo from the cached value, as below.
                 if (ContainsKeyInMacroCache(val))
                 {
                     retVal = GetMacroCache(val);
-                    int cn = val.Length - 1;
-                    int cm = retVal.Length - 1;
-                    for (; cn >= 0 && cm >= 0; cn--, cm--)
-                    {
-                        if (val[cn] != retVal[cm])
-                        {
-                            break;
-                        }
-                    }
-                    replaceFrom = val.Substring(0, cn + 1);
-                    replaceTo = retVal.Substring(0, cm + 1);
+                    SetDifferingPrefixes(val, retVal, out replaceFrom, out replaceTo);
                     return retVal;
                 }
                 if (percentFlag)
@@ -2218,32 +2235,11 @@ namespace Melvato.Common
                     retVal = retVal.Replace("\\\\", "\\");
                 }
 
-                // Compare from the end to find the common suffix, so the out values hold only the
-                // differing prefixes. Example: "%ProgramData%\Env\a.txt" expanding to
-                // "C:\ProgramData\Env\a.txt" gives replaceFrom "%ProgramData%" and replaceTo
-                // "C:\ProgramData".
-                char[] ca_src = val.ToCharArray();
-                char[] ca_dst = retVal.ToCharArray();
-
-                int n = ca_src.Length - 1;
-                int m = ca_dst.Length - 1;
-                for (; n >= 0 && m >= 0; n--, m--)
-                {
-                    if (ca_src[n] != ca_dst[m])
-                    {
-                        break;
-                    }
-                }
-
                 // These trace lines run before the assignments below, so they log the values the
                 // caller passed in.
                 NcLogger.Trace(MethodBase.GetCurrentMethod(), "[NcCom] replaceFrom={0}", replaceFrom);
                 NcLogger.Trace(MethodBase.GetCurrentMethod(), "[NcCom] replaceTo={0}", replaceTo);
-                // When the loop stops on a mismatch, n and m point at the last differing
-                // character, so n + 1 and m + 1 are the prefix lengths. When one string is fully
-                // consumed, the index is -1 and the prefix is empty.
-                replaceFrom = val.Substring(0, n + 1);
-                replaceTo = retVal.Substring(0, m + 1);
+                SetDifferingPrefixes(val, retVal, out replaceFrom, out replaceTo);
 
 
                 return AddMacroCache(val, retVal);
