@@ -188,8 +188,15 @@ namespace Melvato.Net
 		///  読み込み済みアセンブリ内に NcBaseData の具象クラスとして同名の型が存在しない場合に true を返す
 		/// </summary>
 		private static bool IsNonDataTypeName(string name) {
+			return !IsLoadedConcreteType(name, typeof(NcBaseData));
+		}
+
+		/// <summary>
+		///  読み込み済みアセンブリ内に baseType の具象クラスとして同名の型が存在する場合に true を返す
+		/// </summary>
+		internal static bool IsLoadedConcreteType(string name, Type baseType) {
 			if(string.IsNullOrEmpty(name)) {
-				return true;
+				return false;
 			}
 			foreach(var asm in AppDomain.CurrentDomain.GetAssemblies()) {
 				Type t;
@@ -201,11 +208,11 @@ namespace Melvato.Net
 				if(t == null) {
 					continue;
 				}
-				if(typeof(NcBaseData).IsAssignableFrom(t) && !t.IsAbstract) {
-					return false;
+				if(baseType.IsAssignableFrom(t) && !t.IsAbstract) {
+					return true;
 				}
 			}
-			return true;
+			return false;
 		}
 
 		/// <summary>

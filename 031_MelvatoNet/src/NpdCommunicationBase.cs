@@ -150,7 +150,7 @@ namespace Melvato.Net
 
                 case 3209:
                     NcNoticeMessageData dnoimsg = (NcNoticeMessageData)req.GetData();
-                    if (!IsEventClassName(dnoimsg.NoticeEventClassName))
+                    if (!NcBaseData.IsLoadedConcreteType(dnoimsg.NoticeEventClassName, typeof(NeEvent)))
                     {
                         return new NcResponse(false, NcMessage.GetMessage("NNW-1112"));
                     }
@@ -160,32 +160,6 @@ namespace Melvato.Net
                 default:
                     return new NcResponse(false, NcMessage.GetMessage("NNW-1112"));
             }
-        }
-
-        /// <summary>
-        /// 指定クラス名が生成可能なイベントクラスかを判定します。
-        /// </summary>
-        /// <param name="name">クラス名</param>
-        /// <returns>イベントクラスの場合 true</returns>
-        private static bool IsEventClassName(string name)
-        {
-            if (string.IsNullOrEmpty(name))
-            {
-                return false;
-            }
-            System.Type t = System.Type.GetType(name, false);
-            if (t == null)
-            {
-                foreach (Assembly asm in System.AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    t = asm.GetType(name, false);
-                    if (t != null)
-                    {
-                        break;
-                    }
-                }
-            }
-            return t != null && !t.IsAbstract && typeof(NeEvent).IsAssignableFrom(t);
         }
     }
 }
