@@ -1142,12 +1142,12 @@ namespace Melvato.Util {
 
             try {
                 NcCrypt ncCrypt = new NcCrypt();
-                // A new IV and key are generated here and are never returned, so the written data
-                // can only be read back by a caller that gets them some other way.
-                ncCrypt.GenerateIV();
-                ncCrypt.GenerateKey();
+                // The key and IV are those of the product's data files (Crypt.Secret1-3, as the
+                // key-less NcCoding methods use), so the key-less reader below reads the data back.
+                byte[] rgbKey, rgbIV;
+                NcCoding.MakeKeyIV(NcUtilProperty.GetProperty("Crypt.Secret1"), NcUtilProperty.GetProperty("Crypt.Secret2"), NcUtilProperty.GetProperty("Crypt.Secret3"), out rgbKey, out rgbIV);
 
-                cryptoStream = new CryptoStream(fStream, ncCrypt.CreateEncryptor(), CryptoStreamMode.Write);
+                cryptoStream = new CryptoStream(fStream, ncCrypt.CreateEncryptor(rgbKey, rgbIV), CryptoStreamMode.Write);
                 bineryWriter = new BinaryWriter(cryptoStream, System.Text.Encoding.Default);
 
                 return bineryWriter;
@@ -1228,11 +1228,10 @@ namespace Melvato.Util {
 
             try {
                 NcCrypt ncCrypt = new NcCrypt();
-                // A new key and IV are generated for this reader, so it uses different key
-                // material from the key material used when the data was written.
-                ncCrypt.GenerateIV();
-                ncCrypt.GenerateKey();
-                cryptoStream = new CryptoStream(sStream, ncCrypt.CreateDecryptor(), CryptoStreamMode.Read);
+                // The same key and IV as the key-less writer above (Crypt.Secret1-3).
+                byte[] rgbKey, rgbIV;
+                NcCoding.MakeKeyIV(NcUtilProperty.GetProperty("Crypt.Secret1"), NcUtilProperty.GetProperty("Crypt.Secret2"), NcUtilProperty.GetProperty("Crypt.Secret3"), out rgbKey, out rgbIV);
+                cryptoStream = new CryptoStream(sStream, ncCrypt.CreateDecryptor(rgbKey, rgbIV), CryptoStreamMode.Read);
                 bineryReader = new BinaryReader(cryptoStream, System.Text.Encoding.Default);
 
                 return bineryReader;

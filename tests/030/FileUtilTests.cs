@@ -71,6 +71,21 @@ namespace Melvato.Util.Tests
         }
 
         [Fact]
+        public void KeyLessEncryptWriterIsReadBackByKeyLessDecryptReader()
+        {
+            string path = Path.Combine(dir, "enc.dat");
+            byte[] data = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
+            using (BinaryWriter writer = FileUtil.CreateEncryptBinaryWriter(new FileStream(path, FileMode.Create)))
+            {
+                writer.Write(data);
+            }
+            using (BinaryReader reader = FileUtil.CreateDecryptBinaryReader(new FileStream(path, FileMode.Open)))
+            {
+                Assert.Equal(data, reader.ReadBytes(data.Length));
+            }
+        }
+
+        [Fact]
         public void WritableDirectoryIsReportedWritable()
         {
             Assert.True(FileUtil.CanWriteFile(dir));
