@@ -167,13 +167,14 @@ namespace Melvato.Common
 			// ログの行データのバイト数計算
 			byte[] productNameBA = Encoding.Unicode.GetBytes(productName ?? "");
 			byte[] programNameBA = Encoding.Unicode.GetBytes(programName ?? "");
+			byte[] moduleNameBA = Encoding.Unicode.GetBytes(moduleName ?? "");
 			byte[] classNameBA = Encoding.Unicode.GetBytes(className ?? "");
 			byte[] methodNameBA = Encoding.Unicode.GetBytes(methodName ?? "");
 			byte[] messageBA = Encoding.Unicode.GetBytes(message);
-			// 65 is only a capacity hint; the fixed part is 44 bytes (4 count, 8 time, 4 layer, 4
-			// type, four length ints, pid, tid, message length). The count written is this hint
+			// 65 is only a capacity hint; the fixed part is 48 bytes (4 count, 8 time, 4 layer, 4
+			// type, five length ints, pid, tid, message length). The count written is this hint
 			// sum, not the real byte length.
-			int count = 65 + productNameBA.Length + programNameBA.Length
+			int count = 65 + productNameBA.Length + programNameBA.Length + moduleNameBA.Length
 				+ classNameBA.Length + methodNameBA.Length + messageBA.Length;
 			MemoryStream ms = new MemoryStream(count);
 			BinaryWriter bw = new BinaryWriter(ms);
@@ -185,6 +186,8 @@ namespace Melvato.Common
 			bw.Write(productNameBA);
 			bw.Write(programNameBA.Length);
 			bw.Write(programNameBA);
+			bw.Write(moduleNameBA.Length);
+			bw.Write(moduleNameBA);
 			bw.Write(classNameBA.Length);
 			bw.Write(classNameBA);
 			bw.Write(methodNameBA.Length);
@@ -218,6 +221,9 @@ namespace Melvato.Common
 				length = br.ReadInt32();
 				bytes = br.ReadBytes(length);
 				programName = Encoding.Unicode.GetString(bytes);
+				length = br.ReadInt32();
+				bytes = br.ReadBytes(length);
+				moduleName = Encoding.Unicode.GetString(bytes);
 				length = br.ReadInt32();
 				bytes = br.ReadBytes(length);
 				className = Encoding.Unicode.GetString(bytes);

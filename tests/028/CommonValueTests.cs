@@ -32,6 +32,16 @@ namespace Melvato.Common.Tests
         }
 
         [Fact]
+        public void RebuiltRecordKeepsTheModuleName()
+        {
+            var data = LogData.GetLogDataInstance();
+            data.SetLogData(1, Melvato.Util.LogKind.Information, "Product", "Program", "Agent", "Cls", "Run", 1, 2, "text");
+            var copy = LogData.GetLogDataInstance();
+            copy.Deserialization(data.Serializeation());
+            Assert.EndsWith(" Agent|text", copy.ToString());
+        }
+
+        [Fact]
         public void AclListsOfDifferentLengthAreNotEqual()
         {
             var a = new FileBaseDataBase();
