@@ -194,14 +194,10 @@ namespace Melvato.Common
 
 				if (cpParam.SingleExecution)
 				{
-					// Even with this option set, the mutex is still checked and a second copy is
-					// still refused, so the option does not bypass the single-instance check.
+					// With this option several copies may run, so the single-instance check is
+					// skipped.
 					if (argSupporter.CheckOption("$NotSingle"))
 					{
-						if (IsAlreadyExcecuted())
-						{
-							DoAlreadyProgram();
-						}
 					}
 					else if (argSupporter.CheckOption("$Restart"))
 					{

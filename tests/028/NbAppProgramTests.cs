@@ -61,6 +61,14 @@ namespace Melvato.Common.Tests
         }
 
         [Fact]
+        public void SecondInstanceWithNotSingleRuns()
+        {
+            var r = Run(Exe, Bin, "/dupmany");
+            Assert.Equal(3, r.Item1);
+            Assert.Contains("sample body ran", r.Item2);
+        }
+
+        [Fact]
         public void PropertiesAndPolicyAreReadFromTheEnvFiles()
         {
             var r = Run(Exe, Bin, "/lookup");

@@ -7,7 +7,8 @@ namespace Melvato.Common.Tests
 {
     /// <summary>
     /// A small console program on NbAppProgram. The tests start it as a child process:
-    /// no option = run the body (exit code 3); /dup = a second instance inside the first;
+    /// no option = run the body (exit code 3); /dup = a second instance inside the first
+    /// (/dupmany: the second one started with -NotSingle);
     /// /lookup = print property and policy values; /crash = an unhandled exception on a thread.
     /// </summary>
     public class SampleProgram : NbAppProgram
@@ -17,11 +18,11 @@ namespace Melvato.Common.Tests
             new SampleProgram().RunProcess(args);
         }
 
-        private readonly bool second;
+        private readonly string[] secondArgs;
 
         public SampleProgram() { }
 
-        private SampleProgram(bool second) { this.second = second; }
+        private SampleProgram(string[] secondArgs) { this.secondArgs = secondArgs; }
 
         protected override NcComponent GetNcComponent() { return NcComponent.MainProgram; }
 
@@ -29,11 +30,11 @@ namespace Melvato.Common.Tests
 
         protected override AppProgramParameter GetAppProgramParameter()
         {
-            if (second)
+            if (secondArgs != null)
             {
                 // The framework is already up in this process, so InitializeFrameWork does not
-                // read this instance's (empty) arguments; they are read here instead.
-                GetArgumentSupporter().Argument = new string[0];
+                // read this instance's arguments; they are read here instead.
+                GetArgumentSupporter().Argument = secondArgs;
                 GetArgumentSupporter().Analyze();
             }
             var p = new AppProgramParameter();
@@ -46,6 +47,7 @@ namespace Melvato.Common.Tests
         protected override void AddArgument(ArgumentSupporter a)
         {
             a.AddParameter("dup", "/dup");
+            a.AddParameter("dupmany", "/dupmany");
             a.AddParameter("lookup", "/lookup");
             a.AddParameter("crash", "/crash");
         }
@@ -53,10 +55,12 @@ namespace Melvato.Common.Tests
         protected override void ExecuteProcess()
         {
             var a = GetArgumentSupporter();
-            if (a.CheckOption("dup"))
+            if (a.CheckOption("dup") || a.CheckOption("dupmany"))
             {
-                // The second instance runs on another thread, so the mutex held by this one refuses it.
-                var t = new Thread(() => new SampleProgram(true).RunProcess(new string[0]));
+                // The second instance runs on another thread, so the mutex held by this one refuses it
+                // unless it has -NotSingle.
+                string[] second = a.CheckOption("dupmany") ? new[] { "-NotSingle" } : new string[0];
+                var t = new Thread(() => new SampleProgram(second).RunProcess(new string[0]));
                 t.Start();
                 t.Join();
             }
