@@ -789,12 +789,13 @@ namespace Melvato.BzProduct.Process.Agent
                             // The hive is saved only after a successful activation, so the first
                             // backup holds the new registration.
                             SaveVdiRegistry(externalRestorePath);
-                        }
 
-                        // Skipped if an exception is thrown above; the finally still writes the
-                        // registry flag, and the catch turns the exception into -1000 so that it
-                        // is retried.
-                        IsRestoreCompleted = true;
+                            // Left false when Activation fails, so the next SaveVdiData retries
+                            // it. Skipped if an exception is thrown above; the finally still
+                            // writes the registry flag, and the catch turns the exception into
+                            // -1000 so that it is retried.
+                            IsRestoreCompleted = true;
+                        }
                     }
                     finally
                     {
@@ -829,7 +830,7 @@ namespace Melvato.BzProduct.Process.Agent
                 DisconnectBackupServer();
             }
 
-            // Reached only from the master-image path; IsRestoreCompleted is true even if
+            // Reached only from the master-image path; IsRestoreCompleted stays false if
             // Activation failed.
             return new NcResponse(true, 0);
         }
