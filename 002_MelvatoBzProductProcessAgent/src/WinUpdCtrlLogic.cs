@@ -3634,12 +3634,12 @@ namespace Melvato.BzProduct.Process.Agent
         public static void RestoreWinUpdCtrlReg(XmlElement elem, BzMPDicWinUpdCtrlRegistryKey reg)
         {
             string isExist = elem.GetAttribute("IsExistKey");
-            // RestoreVal must parse as uint even when IsExistKey is FALSE. An empty value throws,
-            // and RegistWinUpdCtrlResieveData returns false.
-            uint restoreVal = uint.Parse(elem.GetAttribute("RestoreVal"));
+            // RestoreVal is parsed as uint only when IsExistKey is TRUE; a value that did not
+            // exist before is backed up with an empty RestoreVal and is deleted.
+            string restoreVal = elem.GetAttribute("RestoreVal");
             if (isExist.Equals("TRUE"))
             {
-                AgentManager.SetRegDword(RegistryUtil.Hkey.LocalMachine, reg.RegistryKey, reg.ValueName, restoreVal, OsInformation.Is64BitOS());
+                AgentManager.SetRegDword(RegistryUtil.Hkey.LocalMachine, reg.RegistryKey, reg.ValueName, uint.Parse(restoreVal), OsInformation.Is64BitOS());
             }
             else
             {

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Xml;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.AgentController;
 using Melvato.BzProduct.Process.Agent.BzConfig;
@@ -133,6 +135,35 @@ namespace Melvato.BzProduct.Process.Agent.Tests
                     {
                         RegistryUtil.DeleteReg(hive, key, "Hive");
                     }
+                }
+            }
+        }
+
+        /// <summary>A delivery-optimization setting the server sets, then clears, is deleted again when Windows had no such value before.</summary>
+        [Fact]
+        public void ClearedWinUpdSettingWithoutOriginalValueIsDeleted()
+        {
+            BzMPDicWinUpdCtrlRegistryKey reg = new BzMPDicWinUpdCtrlRegistryKey { KeyId = "DOMaxUploadBandwidth", RegistryKey = @"SOFTWARE\Melvato\BzAgentLibTests", ValueName = "DOMaxUploadBandwidth" };
+            var registryList = new Dictionary<string, BzMPDicWinUpdCtrlRegistryKey> { { reg.KeyId, reg } };
+            string backup = Path.GetTempFileName();
+            File.WriteAllText(backup, "<Registry><ChangeList /></Registry>");
+            try
+            {
+                Assert.True(WinUpdCtrlLogic.RegistWinUpdCtrlResieveData(reg.KeyId, "5", registryList, new Dictionary<string, XmlElement>(), backup));
+                Assert.True(RegistryUtil.Exists(RegistryUtil.Hkey.LocalMachine, reg.RegistryKey, reg.ValueName));
+                XmlDocument doc = new XmlDocument();
+                doc.Load(backup);
+                var restoreList = new Dictionary<string, XmlElement> { { reg.KeyId, (XmlElement)doc.GetElementsByTagName("Info")[0] } };
+
+                Assert.True(WinUpdCtrlLogic.RegistWinUpdCtrlResieveData(reg.KeyId, "", registryList, restoreList, backup));
+                Assert.False(RegistryUtil.Exists(RegistryUtil.Hkey.LocalMachine, reg.RegistryKey, reg.ValueName));
+            }
+            finally
+            {
+                File.Delete(backup);
+                if (RegistryUtil.Exists(RegistryUtil.Hkey.LocalMachine, reg.RegistryKey, reg.ValueName))
+                {
+                    RegistryUtil.DeleteReg(RegistryUtil.Hkey.LocalMachine, reg.RegistryKey, reg.ValueName);
                 }
             }
         }
