@@ -264,8 +264,9 @@ namespace Melvato.BzProduct.Process.Agent
                         data.SdOMode = client_environment.Information.Mode;
                     }
                     data.SdConfigName = "";
-                    // The two out messages are written into swapped fields: the repair type
-                    // message goes to SdOmodeName and the mode message to SdRTypeName.
+                    // GetSkModeTypeMsg's first out is the mode message and its second the type
+                    // message, so repairTypeMsg holds the mode text (SdOmodeName) and
+                    // skModeTypeMsg the repair type text (SdRTypeName).
                     if (AgentManager.GetSkModeTypeMsg(client_environment, out repairTypeMsg, out skModeTypeMsg, NcCultureInfo.GetTenantCulture()))
                     {
                         //２つ共返却できたので、状態は正常とみなす
