@@ -372,13 +372,13 @@ namespace Melvato.BzProduct.Functional.SecurityCheck
             {
                 try
                 {
-                    // Trims the last character of DisplayName on the stored object, so each call
-                    // shortens the list entries again.
-                    avInfo.DisplayName = avInfo.DisplayName.Substring(0, avInfo.DisplayName.Length - 1);
-                    NcLogger.Trace(MethodBase.GetCurrentMethod(), "avInfo.DisplayName:{0}", avInfo.DisplayName);
+                    // Trims the last character of DisplayName into a local copy; the shared list
+                    // entries stay as they are for the next call.
+                    var displayName = avInfo.DisplayName.Substring(0, avInfo.DisplayName.Length - 1);
+                    NcLogger.Trace(MethodBase.GetCurrentMethod(), "avInfo.DisplayName:{0}", displayName);
                     // DisplayName is a regex pattern; an invalid pattern throws and is swallowed
                     // below, and that entry counts as no match.
-                    if (Regex.IsMatch(invAv.ProductName, avInfo.DisplayName))
+                    if (Regex.IsMatch(invAv.ProductName, displayName))
                     {
                         return true;
                     }
