@@ -160,15 +160,22 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.AntiVirusSetting
                 oFileSecurity.AddAccessRule(accRule);
                 System.IO.File.SetAccessControl(outFilePathName, oFileSecurity);
 
-                //暗号化が完了したので、本フォルダに移動し一時ファイルを削除する
+                //暗号化が完了したので、本フォルダに移動する
                 AgentLocalControl localControl = new AgentLocalControl(BzCommunication.ConnectLocalAgent());
                 localControl.RL_MoveFile(outFilePathName, usrFilePathName);
-                FileUtil.DeleteFile(tmpFilePathName);
             }
             catch (Exception ex)
             {
                 NcLogger.Error(ex);
                 return false;
+            }
+            finally
+            {
+                //成否に関わらず平文の一時ファイルを削除する
+                if (FileUtil.ExistFile(tmpFilePathName))
+                {
+                    FileUtil.DeleteFile(tmpFilePathName);
+                }
             }
 
             NcLogger.Trace(baseMethod, "WriteUserPassword() End");
