@@ -77,3 +77,18 @@ public class OfflineInventoryTests : IDisposable
         Assert.Empty(Directory.GetFiles(output));
     }
 }
+
+// The session helper of the online run, called in this test process.
+public class UiCollectorSupporterTests
+{
+    [Fact]
+    public void AFailedConnectionToTheLocalAgentKeepsItsCause()
+    {
+        // this process has not started the framework, so the connect throws
+        Type t = typeof(Melvato.BzProduct.Functional.UseInformationCollector.UiCollector).Assembly
+            .GetType("Melvato.BzProduct.Functional.UseInformationCollector.UiCollectorSupporter");
+        object supporter = t.GetMethod("GetInstance").Invoke(null, null);
+        Assert.False((bool)t.GetProperty("IsActive").GetValue(supporter, null));
+        Assert.NotEqual("", t.GetProperty("ErrorMessage").GetValue(supporter, null));
+    }
+}

@@ -73,14 +73,14 @@ namespace Melvato.BzProduct.Functional.UseInformationCollector
             }
             catch (Exception e)
             {
-                this.ErrorMessage = e.Message;
                 this.Detach();
+                this.ErrorMessage = e.Message;
             }
         }
 
         /// <summary>
-        /// Detach clears ErrorMessage first, so a failure message from Attach is lost once Detach
-        /// runs, including the Detach call inside Attach's own catch.
+        /// Detach clears ErrorMessage first; Attach's catch sets the failure message after its own
+        /// Detach call, so the caller still reads it.
         /// </summary>
         private void Detach()
         {
