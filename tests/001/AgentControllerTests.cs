@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Melvato.BzProduct.Functional.AgentController;
 using Melvato.Common;
 using Melvato.Net;
@@ -53,6 +54,22 @@ namespace Melvato.BzProduct.Functional.AgentController.Tests
             // The sum is a success only when every agent succeeded; the result code counts them.
             Assert.Equal(successes == agents.Length, result.IsSuccess());
             Assert.Equal(successes, result.GetResultCode());
+        }
+
+        [Fact]
+        public void ShutDownConfirmedInItsDialogIsSentToTheAgent()
+        {
+            AgentInfo agent = Agent("agent-s", "192.0.2.10");
+            // Stands in for the user: confirms the shutdown dialog once it shows.
+            Timer user = new Timer { Interval = 200 };
+            user.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList()
+                .ForEach(f => f.DialogResult = DialogResult.OK);
+            user.Start();
+
+            new AgentController().Dispatch("ShutDown", new AgentInfoList(new[] { agent }), "message", 60, BTN_TYPE.NONE, true);
+            user.Stop();
+
+            Assert.NotNull(agent.Response);
         }
 
         [Fact]

@@ -7,8 +7,8 @@ namespace Melvato.BzProduct.Functional.AgentController.Behaviour
         : AbstractBehaviour
     {
         /// <summary>
-        /// When true, Execute shows a local dialog and does not send the request through
-        /// base.Execute.
+        /// When true, Execute shows a local dialog first and sends the request through
+        /// base.Execute only once it is confirmed.
         /// </summary>
         readonly bool _Confirm;
         
@@ -43,8 +43,8 @@ namespace Melvato.BzProduct.Functional.AgentController.Behaviour
                     {
                         return new NcResponse(false, "キャンセルされました");
                     }
-                    // The result only reports whether the dialog was confirmed.
-                    return new NcResponse(true, "");
+                    // Once confirmed, the request goes out as in the unconfirmed case.
+                    return base.Execute();
                 }               
             }
             else
