@@ -148,6 +148,29 @@ namespace Melvato.Gui.Tests
         }
 
         [Fact]
+        public void AutoFilterStarValueMatchesTheEndOrTheStart()
+        {
+            // Equal "*abc" means ends with abc; NotEqual "abc*" means does not start with abc.
+            var bean = new Melvato.Gui.CompoundPart.DataGridViewAutoFilterOptionForm.DataGridViewAutoFilterOptionFormBean { ColumnName = "Name", ValueType = typeof(string) };
+            bean.Values = new[] { "*abc", "abc*" };
+            bean.Verbs[0] = bean.Verbs[1] = Melvato.Gui.CompoundPart.DataGridViewAutoFilterOptionForm.DataGridViewAutoFilterOptionFormBean.QueryVerbs.Equal;
+            using (var dialog = new Melvato.Gui.CompoundPart.DataGridViewAutoFilterOptionForm(bean))
+            {
+                WhenShown("DataGridViewAutoFilterOptionForm", f =>
+                {
+                    Find<ComboBox>(f, "FormulaExpression2").SelectedIndex = 2;     // NotEqual
+                    Find<Button>(f, "OkButton").PerformClick();
+                });
+                dialog.ShowDialog();
+            }
+            var table = new System.Data.DataTable();
+            table.Columns.Add("Name", typeof(string));
+            foreach (string name in new[] { "abc", "xabc", "abcx", "xabcx" }) table.Rows.Add(name);
+            var view = new System.Data.DataView(table) { RowFilter = bean.ToFilter() };
+            Assert.Equal(new[] { "xabc" }, view.Cast<System.Data.DataRowView>().Select(r => (string)r["Name"]));
+        }
+
+        [Fact]
         public void TreeViewCountsANodeSelectedLikeAClickInSingleSelectMode()
         {
             using (var tree = new Melvato.Gui.Part.NgTreeView())

@@ -512,11 +512,11 @@ namespace Melvato.Gui.CompoundPart
                             }
                             else if (this._Bean.Values[index].StartsWith("*") && !this._Bean.Values[index].EndsWith("*"))
                             {
-                                this._Bean.Verbs[index] = DataGridViewAutoFilterOptionFormBean.QueryVerbs.StartWith;
+                                this._Bean.Verbs[index] = DataGridViewAutoFilterOptionFormBean.QueryVerbs.EndWith;
                             }
                             else if (!this._Bean.Values[index].StartsWith("*") && this._Bean.Values[index].EndsWith("*"))
                             {
-                                this._Bean.Verbs[index] = DataGridViewAutoFilterOptionFormBean.QueryVerbs.EndWith;
+                                this._Bean.Verbs[index] = DataGridViewAutoFilterOptionFormBean.QueryVerbs.StartWith;
                             }
                         }
                         else if (this._Bean.Verbs[index] == DataGridViewAutoFilterOptionFormBean.QueryVerbs.NotEqual)
@@ -527,11 +527,11 @@ namespace Melvato.Gui.CompoundPart
                             }
                             else if (this._Bean.Values[index].StartsWith("*") && !this._Bean.Values[index].EndsWith("*"))
                             {
-                                this._Bean.Verbs[index] = DataGridViewAutoFilterOptionFormBean.QueryVerbs.NotStartWith;
+                                this._Bean.Verbs[index] = DataGridViewAutoFilterOptionFormBean.QueryVerbs.NotEndWith;
                             }
                             else if (!this._Bean.Values[index].StartsWith("*") && this._Bean.Values[index].EndsWith("*"))
                             {
-                                this._Bean.Verbs[index] = DataGridViewAutoFilterOptionFormBean.QueryVerbs.NotEndWith;
+                                this._Bean.Verbs[index] = DataGridViewAutoFilterOptionFormBean.QueryVerbs.NotStartWith;
                             }
                         }
                     }
