@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml.Inventry;
@@ -13,42 +11,21 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
     /// The antivirus check: an outdated pattern file of a product on the auto-update list asks for an update. The check
     /// runs once per message language on the same list.
     /// </summary>
-    public class SecAntiVirusLogicTests : IDisposable
+    public class SecAntiVirusLogicTests : PolicyFolderTests
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "av-" + Guid.NewGuid().ToString("N"));
-
         public SecAntiVirusLogicTests()
-        {
-            NcManager.Startup(NcComponent.Agent, NcManager.StartupModeType.MinimumFunction, null);
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "ManagePolicy.xml"),
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<ManagePolicy>\n" +
-                "  <Info ID=\"7\" Version=\"2\" Name=\"Test\" />\n" +
-                "  <Item Serial=\"1\" Version=\"1\" Name=\"SE_AV_ANT_CheckAntiVirus\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"1\" />\n" +
+            : base("  <Item Serial=\"1\" Version=\"1\" Name=\"SE_AV_ANT_CheckAntiVirus\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"1\" />\n" +
                 "  <Item Serial=\"2\" Version=\"1\" Name=\"SE_AV_ANT_VirusPattern\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"1\" />\n" +
-                "  <Item Serial=\"3\" Version=\"1\" Name=\"SE_AV_ANT_VirusPatternLimit\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"7\" />\n" +
-                "</ManagePolicy>\n");
-            Assert.True(BzManagePolicy.Initialize(dir));
-        }
-
-        public void Dispose()
+                "  <Item Serial=\"3\" Version=\"1\" Name=\"SE_AV_ANT_VirusPatternLimit\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"7\" />\n")
         {
-            BzManagePolicy.Terminate();
-            Directory.Delete(dir, true);
         }
 
         [Fact]
         public void OutdatedPatternAsksForAnUpdateOnEachPass()
         {
-            string path = Path.Combine(dir, "BzSecInventry.xml");
-            File.WriteAllText(path,
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<BzSecInventry>\n" +
-                "  <Common><PolicyInfoID>7</PolicyInfoID><PolicyVersion>2</PolicyVersion><AgentVersion>1.0</AgentVersion></Common>\n" +
-                "  <AntiVirus><Result>true</Result><ProductName>Sample Guard 9</ProductName><Installed>true</Installed>" +
-                "<VirusSoftVersion>9.0</VirusSoftVersion><UnknownVersion>true</UnknownVersion><PatternDate>20000101</PatternDate></AntiVirus>\n" +
-                "</BzSecInventry>\n");
-            InventryXml inventry;
-            Assert.True(SecurityCollectManager.LoadInventryFile(path, out inventry));
+            InventryXml inventry = LoadInventry(
+                "<AntiVirus><Result>true</Result><ProductName>Sample Guard 9</ProductName><Installed>true</Installed>" +
+                "<VirusSoftVersion>9.0</VirusSoftVersion><UnknownVersion>true</UnknownVersion><PatternDate>20000101</PatternDate></AntiVirus>");
             var autoUpdate = new List<BzMPDicAntiVirusInfo> { new BzMPDicAntiVirusInfo { DisplayName = "^(Sample Guard.*)$" } };
             var alarm = new Dictionary<string, int> { { "SEC-1703", 0 } };
 

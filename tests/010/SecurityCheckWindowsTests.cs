@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Common;
 using Melvato.BzProduct.Functional.SecurityCheck.Xml.Inventry;
@@ -17,10 +15,8 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
     /// The judge: SecurityCheckWindows turns an inventory (BzSecInventry.xml, written here) into the check result
     /// under a policy written here. Welcome screen: SEC-3011 shown = OK, SEC-3012 hidden = NG.
     /// </summary>
-    public class SecurityCheckWindowsTests : IDisposable
+    public class SecurityCheckWindowsTests : PolicyFolderTests
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "judge-" + Guid.NewGuid().ToString("N"));
-
         // Result code -> level as the server's alarm table gives it (3 = the policy item's own alert).
         private readonly Dictionary<string, int> alarm = new Dictionary<string, int>
         {
@@ -28,33 +24,13 @@ namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
         };
 
         public SecurityCheckWindowsTests()
+            : base("  <Item Serial=\"1\" Version=\"1\" Name=\"SE_OS_OSS_WelcomeScreen\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"1\" />\n")
         {
-            NcManager.Startup(NcComponent.Agent, NcManager.StartupModeType.MinimumFunction, null);
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "ManagePolicy.xml"),
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<ManagePolicy>\n" +
-                "  <Info ID=\"7\" Version=\"2\" Name=\"Test\" />\n" +
-                "  <Item Serial=\"1\" Version=\"1\" Name=\"SE_OS_OSS_WelcomeScreen\" Valid=\"True\" Alert=\"2\" List=\"False\" Value=\"1\" />\n" +
-                "</ManagePolicy>\n");
-            Assert.True(BzManagePolicy.Initialize(dir));
-        }
-
-        public void Dispose()
-        {
-            BzManagePolicy.Terminate();
-            Directory.Delete(dir, true);
         }
 
         private SecResultXml Judge(string welcomeScreen)
         {
-            string path = Path.Combine(dir, "BzSecInventry.xml");
-            File.WriteAllText(path,
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<BzSecInventry>\n" +
-                "  <Common><PolicyInfoID>7</PolicyInfoID><PolicyVersion>2</PolicyVersion><AgentVersion>1.0</AgentVersion></Common>\n" +
-                "  <OsSetting>" + welcomeScreen + "</OsSetting>\n" +
-                "</BzSecInventry>\n");
-            InventryXml inventry;
-            Assert.True(SecurityCollectManager.LoadInventryFile(path, out inventry));
+            InventryXml inventry = LoadInventry("<OsSetting>" + welcomeScreen + "</OsSetting>");
 
             var updates = new List<BlibDataManger.SECURITY_UPDATE_PRODUCT>();
             SecResultXml result, upload;
