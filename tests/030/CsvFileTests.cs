@@ -56,5 +56,11 @@ namespace Melvato.Util.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void ParsedTextEndsAFieldAtEachLineEnd()
+        {
+            Assert.Equal(new[] { "a", "b", "c", "d" }, Melvato.Util.Text.CsvParser.Parse("a,b\nc,d\n"));
+        }
     }
 }

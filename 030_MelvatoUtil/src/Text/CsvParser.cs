@@ -6,8 +6,8 @@ using System.Text;
 namespace Melvato.Util.Text
 {
     /// <summary>
-    /// Splits delimited text into fields. Quotes of either kind hide commas, and an enumeration
-    /// yields fields lazily from the tokenizer.
+    /// Splits delimited text into fields. A line end ends a field as a comma does; quotes of either
+    /// kind hide both, and an enumeration yields fields lazily from the tokenizer.
     /// </summary>
     public class CsvParser : System.Collections.Generic.IEnumerable<string>
 	{
@@ -94,6 +94,7 @@ namespace Melvato.Util.Text
 						inQuote = !inQuote;
 						break;
 					case FormatTokenType.Comma:
+					case FormatTokenType.NewLine:
 						if(inQuote)
                             result.Append(token.Value);
 						else

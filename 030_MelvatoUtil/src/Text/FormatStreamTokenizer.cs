@@ -13,7 +13,8 @@ namespace Melvato.Util.Text
         Comma = 0,
         Tab = 1,
         Quote = 2,
-        Value = 3
+        Value = 3,
+        NewLine = 4
     }
 
     internal class FormatToken
@@ -30,8 +31,8 @@ namespace Melvato.Util.Text
     }
 
     /// <summary>
-    /// Breaks text into value, quote and delimiter tokens, one line at a time. Line breaks produce
-    /// no token, so a field spanning lines is joined without its newline.
+    /// Breaks text into value, quote and delimiter tokens, one line at a time. A line break between
+    /// two lines produces a NewLine token; one after the last line produces none.
     /// </summary>
     internal class FormatStreamTokenizer : IEnumerable<FormatToken>
     {
@@ -60,9 +61,16 @@ namespace Melvato.Util.Text
         {
             var value = new StringBuilder();
             string row;
+            var first = true;
 
             while ((row = _reader.ReadLine()) != null)
             {
+                if (!first)
+                {
+                    yield return new FormatToken(FormatTokenType.NewLine, "\n");
+                }
+                first = false;
+
                 foreach (var sign in row)
                 {
                     switch (sign)
@@ -118,9 +126,8 @@ namespace Melvato.Util.Text
                     }
                 }
 
-                // This flushes the value at the end of each line. Two lines "ab" and "cd"
-                // therefore give separate Value tokens, which the CSV parser concatenates into
-                // "abcd".
+                // This flushes the value at the end of each line, before the NewLine token of the
+                // next line.
                 if (value.Length > 0)
                 {
                     yield return new FormatToken(FormatTokenType.Value, value.ToString());
