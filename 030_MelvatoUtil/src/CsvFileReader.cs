@@ -111,9 +111,8 @@ namespace Melvato.Util {
 				return	null;
 			}
 			if (IsAllowNewline) {
-				// This path ignores both flags: markers are always replaced and lastCount is not
-				// passed on.
-				return ReadCsvLineWithAllowNewline();
+				// This path always replaces the markers, whatever newLineReplaceFlag says.
+				return ReadCsvLineWithAllowNewline(lastCount);
 			}
 
 			line = this.reader.ReadLine();
@@ -143,7 +142,7 @@ namespace Melvato.Util {
 			return	retList;
 		}
 
-		private	List<string> ReadCsvLineWithAllowNewline() {
+		private	List<string> ReadCsvLineWithAllowNewline(bool lastCount) {
 			List<string>	retList;
 			string			line;
 			line = this.reader.ReadLine();
@@ -151,7 +150,7 @@ namespace Melvato.Util {
 				return	null;
 			}
 			this.readCount++;
-			retList = CsvUtil.CsvToList(line);
+			retList = CsvUtil.CsvToList(line, lastCount);
 			if (retList == null) {
 				return	null;
 			}

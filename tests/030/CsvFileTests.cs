@@ -58,6 +58,25 @@ namespace Melvato.Util.Tests
         }
 
         [Fact]
+        public void ReaderAllowingNewlinesCountsATrailingDelimiterWhenAsked()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "csv-" + Guid.NewGuid().ToString("N") + ".csv");
+            try
+            {
+                File.WriteAllText(path, "a,b,\n");
+                using (CsvFileReader reader = new CsvFileReader(path, Encoding.UTF8))
+                {
+                    reader.IsAllowNewline = true;
+                    Assert.Equal(new List<string> { "a", "b", "" }, reader.ReadCsvLine(true, true));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void ParsedTextEndsAFieldAtEachLineEnd()
         {
             Assert.Equal(new[] { "a", "b", "c", "d" }, Melvato.Util.Text.CsvParser.Parse("a,b\nc,d\n"));
