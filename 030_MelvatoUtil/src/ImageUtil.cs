@@ -107,7 +107,7 @@ namespace Melvato.Util
 				}
 				else
 				{
-					return Image.FromStream(File.OpenRead(fname), false, false);
+					return Image.FromStream(new MemoryStream(File.ReadAllBytes(fname)), false, false);
 				}
 			}
 			catch

@@ -91,5 +91,20 @@ namespace Melvato.Util.Tests
             Assert.True(FileUtil.CanWriteFile(dir));
             Assert.Empty(Directory.GetFiles(dir));
         }
+
+        [Fact]
+        public void ImageLoadedFromAFileLeavesTheFileFree()
+        {
+            string path = Path.Combine(dir, "a.png");
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(2, 3))
+            {
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            using (System.Drawing.Image img = ImageUtil.GetImageFromFile(path))
+            {
+                File.WriteAllBytes(path, new byte[] { 0 });
+                Assert.Equal(3, img.Height);
+            }
+        }
     }
 }
