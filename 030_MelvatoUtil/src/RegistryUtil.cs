@@ -1308,32 +1308,36 @@ namespace Melvato.Util
             try
             {
                 // Passing true makes a missing subkey throw ArgumentException. That case is logged
-                // as a warning and execution falls through to return true.
+                // as a warning and returns false.
                 key.DeleteSubKey(subKeyName, true);
             }
             catch (InvalidOperationException)
             {
                 NcUtilLogger.Trace(mb, "指定したキーにサブキーが存在したため、キーを削除できませんでした。");
-                // InvalidOperationException means the key still has child subkeys. This is the
-                // only failure that returns false; other caught failures still reach return true.
-                // The finally block closes the parent before the return completes.
+                // InvalidOperationException means the key still has child subkeys. Like every
+                // caught failure it returns false; the finally block closes the parent before the
+                // return completes.
                 return false;
             }
             catch (ArgumentNullException)
             {
                 NcUtilLogger.Warning(mb, "指定されたレジストリキー名は存在しなかったため、削除できませんでした。");
+                return false;
             }
             catch (ArgumentException)
             {
                 NcUtilLogger.Warning(mb, "指定されたレジストリがルートであるか、もしくはkeyNameに、有効なレジストリ サブキーが指定されていません。");
+                return false;
             }
             catch (System.Security.SecurityException)
             {
                 NcUtilLogger.Warning(mb, "レジストリ削除のために必要なアクセス権がありませんでした。");
+                return false;
             }
             catch (UnauthorizedAccessException)
             {
                 NcUtilLogger.Warning(mb, "ユーザにキーの削除に必要なレジストリ権限がありませんでした。");
+                return false;
             }
             finally
             {

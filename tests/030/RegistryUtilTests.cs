@@ -54,6 +54,14 @@ namespace Melvato.Util.Tests
             Assert.False(RegistryUtil.HasRegistryKey(RegistryUtil.Hkey.CURRENT_USER, key + "\\Sub"));
         }
 
+        [Fact]
+        public void DeletingAMissingSubKeyReportsFailure()
+        {
+            RegistryUtil.SetString(RegistryUtil.Hkey.CURRENT_USER, key, "A", "1");
+
+            Assert.False(RegistryUtil.DeleteSubKey(RegistryUtil.Hkey.CURRENT_USER, key + "\\Missing"));
+        }
+
         /// <summary>Registry64Util, which the collectors and the agent read and write through, on a registry without native handles (Mono).</summary>
         [Fact]
         public void SixtyFourBitViewReadsAndWritesTheSameKeys()
