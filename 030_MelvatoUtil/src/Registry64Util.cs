@@ -859,7 +859,7 @@ namespace Melvato.Util
             try
             {
                 // throwOnMissingSubKey is true; the ArgumentException that follows is logged and
-                // the method still returns true.
+                // the method returns false.
                 keyReg.DeleteSubKey(subKeyName, true);
             }
             catch (InvalidOperationException)
@@ -872,19 +872,23 @@ namespace Melvato.Util
             {
                 NcUtilLogger.Warning(MethodBase.GetCurrentMethod(), "指定されたレジストリキー名は存在しなかったため、削除できませんでした。",
                     null);
+                return false;
             }
             catch (ArgumentException)
             {
                 NcUtilLogger.Warning(MethodBase.GetCurrentMethod(),
                     "指定されたレジストリがルートであるか、もしくはkeyNameに、有効なレジストリ サブキーが指定されていません。", null);
+                return false;
             }
             catch (System.Security.SecurityException)
             {
                 NcUtilLogger.Warning(MethodBase.GetCurrentMethod(), "レジストリ削除のために必要なアクセス権がありませんでした。", null);
+                return false;
             }
             catch (UnauthorizedAccessException)
             {
                 NcUtilLogger.Warning(MethodBase.GetCurrentMethod(), "ユーザにキーの削除に必要なレジストリ権限がありませんでした。", null);
+                return false;
             }
             finally
             {

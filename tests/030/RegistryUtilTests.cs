@@ -78,6 +78,15 @@ namespace Melvato.Util.Tests
         }
 
         [Fact]
+        public void SixtyFourBitViewDeletingAMissingSubKeyReportsFailure()
+        {
+            Microsoft.Win32.RegistryKey hive = Microsoft.Win32.Registry.CurrentUser;
+            Registry64Util.CreateSubKey(hive, key);
+
+            Assert.False(Registry64Util.DeleteSubKey(hive, key + "\\Missing"));
+        }
+
+        [Fact]
         public void SetOnAMissingKeyCreatesIt()
         {
             Microsoft.Win32.RegistryKey hive = Microsoft.Win32.Registry.CurrentUser;
