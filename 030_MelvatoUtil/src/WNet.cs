@@ -213,49 +213,56 @@ namespace Melvato.Util {
 
 
 			// ネットワーク一覧の取得
-			uint Count = 0xFFFFFFFF;
+			uint Count;
 			// 最大16Kバイトとする
 			uint BufferSize = 0x4000;
 			// バッファを割り当てる
 			pNetResource = Marshal.AllocHGlobal((int)BufferSize);
-			// A Count of 0xFFFFFFFF asks for as many entries as fit in the 16 KB buffer; on return
-			// Count holds the number actually written.
-			ret = WNetEnumResource(handle, ref (Count), pNetResource, ref (BufferSize));
+			// The resources come in batches: WNetEnumResource is called again until it no longer
+			// returns NO_ERROR (ERROR_NO_MORE_ITEMS at the end), and each batch is added to result.
+			do {
+				// A Count of 0xFFFFFFFF asks for as many entries as fit in the 16 KB buffer; on return
+				// Count holds the number actually written.
+				Count = 0xFFFFFFFF;
+				ret = WNetEnumResource(handle, ref (Count), pNetResource, ref (BufferSize));
 
-			switch (ret) {
-			case NO_ERROR:
-				// リソース情報をリストに追加する
-				result = new HostInfo[(int)Count];
-				for (uint i = 0; i < Count; i++) {
-					// Entries sit back to back at the start of the buffer, so entry i is at base +
-					// i * SizeOf(NETRESOURCE); the strings they point to lie further on in the
-					// same buffer.
-					NETRESOURCE nr = (NETRESOURCE)Marshal.PtrToStructure(new IntPtr(pNetResource.ToInt64() + (long)i * Marshal.SizeOf(typeof(NETRESOURCE))), typeof(NETRESOURCE));
-					// Strings are copied into managed HostInfo values before the buffer is freed
-					// below, because nr's pointers become invalid after that.
-					result[i].lpRemoteName = nr.lpRemoteName;
-					result[i].lpComment = nr.lpComment;
-					result[i].lpLocalName = nr.lpLocalName;
-					result[i].lpProvider = nr.lpProvider;
+				switch (ret) {
+				case NO_ERROR:
+					// リソース情報をリストに追加する
+					int n = (result == null) ? 0 : result.Length;
+					Array.Resize(ref result, n + (int)Count);
+					for (uint i = 0; i < Count; i++) {
+						// Entries sit back to back at the start of the buffer, so entry i is at base +
+						// i * SizeOf(NETRESOURCE); the strings they point to lie further on in the
+						// same buffer.
+						NETRESOURCE nr = (NETRESOURCE)Marshal.PtrToStructure(new IntPtr(pNetResource.ToInt64() + (long)i * Marshal.SizeOf(typeof(NETRESOURCE))), typeof(NETRESOURCE));
+						// Strings are copied into managed HostInfo values before the buffer is reused
+						// or freed, because nr's pointers become invalid after that.
+						result[n + i].lpRemoteName = nr.lpRemoteName;
+						result[n + i].lpComment = nr.lpComment;
+						result[n + i].lpLocalName = nr.lpLocalName;
+						result[n + i].lpProvider = nr.lpProvider;
+					}
+					break;
+				// With no items at all, or on an error in the first call, result stays null, so callers
+				// must handle a null return as well as an empty array; an error in a later call keeps
+				// the batches read before it.
+				case ERROR_NO_MORE_ITEMS:
+					break;
+				case ERROR_EXTENDED_ERROR:
+					{
+						uint ecode = 0;
+						StringBuilder sb1 = new StringBuilder(100);
+						StringBuilder sb2 = new StringBuilder(100);
+						WNetGetLastError(out (ecode), sb1, (uint)(sb1.Capacity), sb2, (uint)(sb2.Capacity));
+						NcUtilLogger.Warning(method, "WNetEnumResource において、ネットワーク固有のエラーが発生しました。(内容：{1}、プロバイダ名：{2})", ecode, sb1, sb2);
+					}
+					break;
+				case ERROR_NO_NETWORK:
+					NcUtilLogger.Warning(method, "ネットワークが利用できません。");
+					break;
 				}
-				break;
-			// With no items, or on any error, result stays null, so callers must handle a null
-			// return as well as an empty array.
-			case ERROR_NO_MORE_ITEMS:
-				break;
-			case ERROR_EXTENDED_ERROR:
-				{
-					uint ecode = 0;
-					StringBuilder sb1 = new StringBuilder(100);
-					StringBuilder sb2 = new StringBuilder(100);
-					WNetGetLastError(out (ecode), sb1, (uint)(sb1.Capacity), sb2, (uint)(sb2.Capacity));
-					NcUtilLogger.Warning(method, "WNetEnumResource において、ネットワーク固有のエラーが発生しました。(内容：{1}、プロバイダ名：{2})", ecode, sb1, sb2);
-				}
-				break;
-			case ERROR_NO_NETWORK:
-				NcUtilLogger.Warning(method, "ネットワークが利用できません。");
-				break;
-			}
+			} while (ret == NO_ERROR);
 
 			// バッファを解放する
 			Marshal.FreeHGlobal(pNetResource);
