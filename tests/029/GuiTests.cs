@@ -225,5 +225,31 @@ namespace Melvato.Gui.Tests
                 Assert.Equal(1, painted);
             }
         }
+
+        class KeyedGrid : Melvato.Gui.Part.NgDataGridView
+        {
+            public void Send(Message m) { WndProc(ref m); }
+        }
+
+        [Fact]
+        public void GridReportsAnExceptionOfAKeyHandler()
+        {
+            Exception reported = null;
+            ThreadExceptionEventHandler report = (s, e) => reported = e.Exception;
+            Application.ThreadException += report;
+            try
+            {
+                using (var grid = new KeyedGrid())
+                {
+                    grid.KeyDown += (s, e) => { throw new InvalidOperationException("key handler"); };
+                    grid.Send(Message.Create(grid.Handle, 0x100, (IntPtr)Keys.A, IntPtr.Zero));     // WM_KEYDOWN
+                }
+            }
+            finally
+            {
+                Application.ThreadException -= report;
+            }
+            Assert.Equal("key handler", reported?.Message);
+        }
     }
 }

@@ -725,11 +725,13 @@ namespace Melvato.Gui.Part
             {
                 try
                 {
-                    // Exceptions thrown by base message handling are swallowed here.
+                    // An exception of base message handling (own overrides, user event handlers) is
+                    // reported as an unhandled exception of the UI thread, as for any other control.
                     base.WndProc(ref m);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Application.OnThreadException(ex);
                 }
             }
         }
