@@ -52,9 +52,14 @@ namespace Melvato.Gui
 		static extern int GetWindowLong(IntPtr hWnd, int nIndex);
 
 
+		// Descriptions given by SetDescription, by field: each GetCustomAttributes call makes new
+		// attribute instances, so a change made to one of them is never read back.
+		private static readonly Dictionary<RuntimeFieldHandle, string> setDescriptions = new Dictionary<RuntimeFieldHandle, string>();
+
 		/// <summary>
 		/// Looks up a field named after control.Name on each ancestor's type, nearest first, and
-		/// uses the first ancestor that has one. Returns an empty string for a null or disposed
+		/// uses the first ancestor that has one; a description set for that field by SetDescription
+		/// comes before its attributes. Returns an empty string for a null or disposed
 		/// control, when no ancestor has such a field, or when lookup throws.
 		/// </summary>
 		public static string GetDescription(this Control control)
@@ -74,6 +79,8 @@ namespace Melvato.Gui
 				}
 				if (field != null)
 				{
+					if (setDescriptions.TryGetValue(field.FieldHandle, out description)) { return description; }
+
 					// The System.ComponentModel attribute is checked first; the Melvato
 					// DescriptionAttribute is read only when the field has none.
 					System.ComponentModel.DescriptionAttribute[] att1 = field.GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false) as System.ComponentModel.DescriptionAttribute[];
@@ -103,9 +110,9 @@ namespace Melvato.Gui
 
 
 		/// <summary>
-		/// Writes only to the Melvato DescriptionAttribute on the same field GetDescription finds. A
-		/// field without that attribute, or a System.ComponentModel one alone, is left unchanged.
-		/// Errors are swallowed.
+		/// Sets the description that GetDescription then returns for the same field it finds, only
+		/// where that field has the Melvato DescriptionAttribute. A field without that attribute,
+		/// or a System.ComponentModel one alone, is left unchanged. Errors are swallowed.
 		/// </summary>
 		public static void SetDescription(this Control control, string description)
 		{
@@ -126,7 +133,7 @@ namespace Melvato.Gui
 
 					if (att1 != null && att1.Length > 0)
 					{
-						att1[0].Description = description;
+						setDescriptions[field.FieldHandle] = description;
 					}
 				}
 			}

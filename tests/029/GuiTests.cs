@@ -251,5 +251,23 @@ namespace Melvato.Gui.Tests
             }
             Assert.Equal("key handler", reported?.Message);
         }
+
+        class DescribedPanel : Panel
+        {
+            [Melvato.Util.ExtensionAttributes.Description("old")]
+            public TextBox box = new TextBox { Name = "box" };
+            public DescribedPanel() { Controls.Add(box); }
+        }
+
+        [Fact]
+        public void SetDescriptionIsReadBack()
+        {
+            using (var panel = new DescribedPanel())
+            {
+                Assert.Equal("old", panel.box.GetDescription());
+                panel.box.SetDescription("new");
+                Assert.Equal("new", panel.box.GetDescription());
+            }
+        }
     }
 }
