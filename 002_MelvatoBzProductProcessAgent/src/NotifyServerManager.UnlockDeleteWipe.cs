@@ -292,15 +292,15 @@ namespace Melvato.BzProduct.Process.Agent
             return (ret == 0) && (entNetflag == false);
         }
         /// <summary>
-        /// Returns false only when the release user still exists and no account lacks both flag
-        /// bits 0x0002 and 0x0010. A missing user counts as deleted.
+        /// Returns false only when the release user still exists and has neither flag bit 0x0002
+        /// (disabled) nor 0x0010 (locked out). A missing user counts as deleted.
         /// </summary>
         private static bool IsUnlockAccountDelete(IWindowsOperateController controller, string releaseUser)
         {
             var userPropertys = controller.GetUserProperties(controller.GetAllUserName());
             if (userPropertys.Exists(x => x["Name"].ToString() == releaseUser))
             {
-                if (!userPropertys.Exists(x => ((int)x["UserFlags"] & 0x0002) != 0x0002 && ((int)x["UserFlags"] & 0x0010) != 0x0010))
+                if (userPropertys.Exists(x => x["Name"].ToString() == releaseUser && ((int)x["UserFlags"] & 0x0002) != 0x0002 && ((int)x["UserFlags"] & 0x0010) != 0x0010))
                 {
                     return false;
                 }

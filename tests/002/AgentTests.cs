@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
+using System.Reflection;
 using System.Xml;
 using Melvato.BzProduct.Common;
 using Melvato.BzProduct.Functional.AgentController;
@@ -40,8 +42,31 @@ namespace Melvato.BzProduct.Process.Agent.Tests
         }
     }
 
+    /// <summary>Windows operations that list a release user and another user, both enabled and unlocked.</summary>
+    public class TwoUsersController : RecordingWindowsOperateController, IWindowsOperateController
+    {
+        public new string[] GetAllUserName() { return new[] { "release", "other" }; }
+
+        public new List<OrderedDictionary> GetUserProperties(params string[] users)
+        {
+            return new List<OrderedDictionary>
+            {
+                new OrderedDictionary { { "Name", "release" }, { "UserFlags", 0x0200 } },
+                new OrderedDictionary { { "Name", "other" }, { "UserFlags", 0x0200 } },
+            };
+        }
+    }
+
     public class AgentTests : IClassFixture<RunningAgent>
     {
+        /// <summary>After an unlock, a release user that is still there and enabled is not taken for deleted.</summary>
+        [Fact]
+        public void UnlockSeesTheEnabledReleaseUserAsNotDeleted()
+        {
+            MethodInfo deleted = typeof(NotifyServerManager).GetMethod("IsUnlockAccountDelete", BindingFlags.Static | BindingFlags.NonPublic);
+            Assert.False((bool)deleted.Invoke(null, new object[] { new TwoUsersController(), "release" }));
+        }
+
         /// <summary>A local program's ParmEx flag set then read back (process code 5000) through AgentLocalControl.</summary>
         [Fact]
         public void LocalControlSetsThenGetsParmExFlag()
