@@ -1467,7 +1467,7 @@ namespace Melvato.BzProduct.Common
             try
             {
                 string key = policyXml.GetNodeValue(
-                    CheckPrefixString(CheckXPath(ManagePolicyItem, conditionFlag)) + "[@" + ManagePolicyItemName + " = " + "'" + BzManagePolicyEx.MPDICNAME_ANDROID_TELNUMBER + "'" + " and @" + ManagePolicyItemList + "=" + "'" + boolString + "'" + "]" + "/@" + BzManagePolicyEx.ManagePolicyItemName
+                    CheckPrefixString(CheckXPath(ManagePolicyItem, conditionFlag)) + "[@" + ManagePolicyItemName + " = " + "'" + BzManagePolicyEx.MPDICNAME_SECCHECKTIME_LIST + "'" + " and @" + ManagePolicyItemList + "=" + "'" + boolString + "'" + "]" + "/@" + BzManagePolicyEx.ManagePolicyItemName
                     );
                 if (key == null)
                 {
