@@ -1487,9 +1487,9 @@ namespace Melvato.BzProduct.Common
                     BzMPDicTimeList dicTimeList = new BzMPDicTimeList();
                     dicTimeList.Code = cnt;
                     sb.Length = 0;
-                    dicTimeList.Hour = GetPolicyValueAsInt(sb.Append(key).Append(".").Append(cnt).ToString());
+                    dicTimeList.Hour = GetPolicyValueAsInt(sb.Append(key).Append(".").Append(cnt).Append(".").Append("Hour").ToString());
                     sb.Length = 0;
-                    dicTimeList.Minutes = GetPolicyValueAsInt(sb.Append(key).Append(".").Append(cnt).ToString());
+                    dicTimeList.Minutes = GetPolicyValueAsInt(sb.Append(key).Append(".").Append(cnt).Append(".").Append("Minutes").ToString());
                     sb.Length = 0;
                     dicTimeList.Valid = true;
 
