@@ -12,8 +12,6 @@ using Melvato.Net;
 using Melvato.Util;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Melvato.BzProduct.Process.Agent.Tests
 {
     /// <summary>The agent service started in this process on the framework from bin/ (Env/ beside the assemblies).</summary>

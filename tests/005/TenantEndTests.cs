@@ -9,8 +9,6 @@ using Melvato.Common;
 using Microsoft.Win32;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace BzCommon.Tests
 {
     /// <summary>Starts the framework once as the agent, as the agent service does.</summary>

@@ -7,8 +7,6 @@ using Melvato.Common;
 using Microsoft.Win32;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Melvato.BzProduct.Functional.SecurityCheck.AppSetting.Tests
 {
     /// <summary>

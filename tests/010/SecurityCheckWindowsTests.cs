@@ -7,8 +7,6 @@ using Melvato.BzProduct.Process.Agent;
 using Melvato.Common;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Melvato.BzProduct.Functional.SecurityCheck.Tests
 {
     /// <summary>

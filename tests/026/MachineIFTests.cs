@@ -11,8 +11,6 @@ using Melvato.BzProduct.Functional.ServerInterface.Machine;
 using Melvato.Common;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Melvato.BzProduct.Functional.ServerInterface.Tests
 {
     /// <summary>Starts the framework once as the management console, a client that is not the agent.</summary>

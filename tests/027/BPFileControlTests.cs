@@ -11,8 +11,6 @@ using Melvato.Common;
 using Microsoft.Win32;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Melvato.BzProduct.Functional.ManagePolicy.Tests
 {
     /// <summary>

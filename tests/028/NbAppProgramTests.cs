@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Melvato.Common.Tests
 {
     public class NbAppProgramTests

@@ -6,8 +6,6 @@ using System.Net.Sockets;
 using Melvato.Common;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Melvato.Net.Tests
 {
     /// <summary>Answers process code 5000 for authenticated partners: "echo:" + the request string, result code 7.</summary>

@@ -13,8 +13,6 @@ using Melvato.Stubs.ManagementServer;
 using Microsoft.Win32;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace ServerCalls.Tests
 {
     /// <summary>
